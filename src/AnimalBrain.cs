@@ -1,4 +1,3 @@
-using FixedPointy;
 using LitJson;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DGame;
 
 public class CTRankItem : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Logic;
-using Const;
 
 public class ChestItem : MonoBehaviour
 {
@@ -16,7 +14,7 @@ public class ChestItem : MonoBehaviour
 
     public void Clear()
     {
-        texOut.SetIcon(null, (int)CommonIconSource.CIS_UNKNOW);
+        texOut.SetIcon(null, -1);
         texOut.gameObject.SetActive(false);
         objBubble.SetActive(false);
         tsProp.ResetToBeginning();

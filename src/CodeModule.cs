@@ -86,8 +86,7 @@ public class CodeModule : ModuleBase, ICode
         info.service = SERVICE_NAME;
         info.method = "convert";
         info.args = new object[]{ code };
-        // The declared type is a list, but the reply handler unboxes the data as an int.
-        info.type = typeof(List<ActivityAccessItem>);
+        info.type = typeof(int);
         info.cb = ReplyConvert;
         info.param = cb;
         SendRequest(info);

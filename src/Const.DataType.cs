@@ -64,6 +64,7 @@ public enum ControlState
 {
 	CS_NORMAL = 0, // 常态
 	CS_FEED = 1, // 表演
+	CS_VIEW = 2, // 浏览
 }
 
 public enum DetailType
@@ -74,7 +75,7 @@ public enum DetailType
 }
 
 /// <summary>
-/// Low and PriorityBegin share 1, and High and PriorityEnd share 2; PriorityBegin to PriorityEnd is
+/// Low, Middle and PriorityBegin share 1, and High and PriorityEnd share 2; PriorityBegin to PriorityEnd is
 /// the valid range to loop over, so a new level must move PriorityEnd.
 /// </summary>
 public enum DownloadPriority : int
@@ -82,6 +83,7 @@ public enum DownloadPriority : int
 	PriorityNone = 0,
 	PriorityBegin = 1,
 	Low = 1,
+	Middle = 1,
 	High = 2,
 	PriorityEnd = 2,
 }

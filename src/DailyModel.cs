@@ -1,26 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Daily diary tasks: holds the last "get" reply, its rewards split by step, and the per-item
-/// records.
-/// </summary>
-public interface IDaily : IModule
-{
-    void Get(LogicEmptyCallback cb);
-    DiaryData daily { get; }
-    DiaryChangeData changeData { get; }
-    List<ActivityItem> activity { get; }
-    List<DropGroupItem> rewards00 { get; }
-    List<DropGroupItem> rewards01 { get; }
-    List<DropGroupItem> rewards02 { get; }
-    Dictionary<long, ActivityRecord> records { get; }
-    ActivityRecord recordData { get; }
-    void Submit(long activityItemId, LogicCallback cb);
-    void Draw(long activityItemId, LogicCallback cb);
-    void Share();
-}
-
 public class DiaryChangeData
 {
     public DropGroupData dropGroupData;

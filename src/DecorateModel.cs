@@ -1,23 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Room decoration: suits from the server, the default layout, and a split of suit parts into owned
-/// and not owned.
-/// </summary>
-public interface IDecorate : IModule
-{
-    List<DecorationSuit> decorateSuits { get; }
-    int expend { get; }
-    List<UserProp> suitProp { get; }
-    List<Prop> noneProp { get; }
-    List<long> defaultDecorationIds { get; }
-    void ListSuits(LogicEmptyCallback cb);
-    void Decorate(List<long> userDecorateIds, List<long> decorationIds, LogicCallback cb);
-    List<Prop> GetDecorateProp(List<long> mDecoratePropId);
-    void SuitProp(DecorationSuit SuitProp);
-}
-
 public class DecorationSuit
 {
     public long id;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine;
 
 public class DecorateSpine : DecorateBase
 {

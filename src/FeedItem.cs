@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 
 public class FeedItem : MonoBehaviourClicker
 {

@@ -34,7 +34,7 @@ public class FishBuffItem : MonoBehaviour
             }
         }, null, null);
         ClimbTowerData actData = InstanceMng.instance.GetLogicModule<IFishing>().fishingData;
-        if (mData.type == BuffType.PROBABILITY)
+        if (mData.type == Buff.TYPE_REWARD_RATE_INCRECED)
         {
             // Probability buffs show value as a percentage, e.g. 5 -> "5%", next to the event
             // animal.
@@ -49,14 +49,14 @@ public class FishBuffItem : MonoBehaviour
                 }
             }, null, string.Empty);
         }
-        else if (mData.type == BuffType.REDUCE_TIME)
+        else if (mData.type == Buff.TYPE_SHIPPING_TIME_SHORTED)
         {
             labelAddition.text = string.Format("{0}s", mData.value);
             // Clear the portrait so a reused item does not keep an animal from an earlier
             // probability buff.
             texAnimal.mainTexture = null;
         }
-        else if (mData.type == BuffType.REDUCE_ENERGY)
+        else if (mData.type == Buff.TYPE_REWARD_COUNT_INCRECED)
         {
             texAnimal.mainTexture = null;
             labelAddition.text = string.Empty;

@@ -53,7 +53,7 @@ public class FishBuffMarketItem : MonoBehaviour
     {
         ShowBtn();
         ClimbTowerData actData = InstanceMng.instance.GetLogicModule<IFishing>().fishingData;
-        if (mData.type == BuffType.PROBABILITY)
+        if (mData.type == Buff.TYPE_REWARD_RATE_INCRECED)
         {
             labelAddition.text = string.Format("{0}%", mData.value);
             objAdd.SetActive(true);
@@ -72,13 +72,13 @@ public class FishBuffMarketItem : MonoBehaviour
             texBuff.width = 100;
             texBuff.height = 100;
         }
-        else if (mData.type == BuffType.REDUCE_TIME)
+        else if (mData.type == Buff.TYPE_SHIPPING_TIME_SHORTED)
         {
             labelAddition.text = string.Format("{0}s", mData.value);
             objAdd.SetActive(false);
             objReduce.SetActive(true);
         }
-        else if (mData.type == BuffType.REDUCE_ENERGY)
+        else if (mData.type == Buff.TYPE_REWARD_COUNT_INCRECED)
         {
             labelAddition.text = string.Empty;
             objAdd.SetActive(true);

@@ -1,34 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Fishing mini-game: tower data, buffs, food menu and rewards. Server values overwrite the local
-/// record fields.
-/// </summary>
-public interface IFishing : IModule
-{
-    void Get(LogicEmptyCallback cb);
-    ClimbTowerData fishingData { get; }
-    List<Buff> buffData { get; }
-    List<DropGroupItem> propMenu { get; }
-    int getDiamond { get; }
-    List<DropGroupItem> fishRewards { get; }
-    List<Buff> userBuffs { get; }
-    Buff ernieReward { get; }
-    int buffPos { get; }
-    DropGroupData fishResult { get; }
-    void Exchange(LogicCallback cb);
-    void ListBuff(LogicEmptyCallback cb);
-    void GetMenu(LogicEmptyCallback cb);
-    void GetDiamondRequired(LogicEmptyCallback cb);
-    void Fish(LogicCallback cb);
-    void GetResult(LogicCallback cb);
-    void DrawAnimal(LogicCallback cb);
-    void BuyBuff(long buffId, LogicCallback cb);
-    void BuyFood(long marketId, LogicCallback cb);
-    void DrawReward(LogicCallback cb);
-}
-
 public class FishingData
 {
     public const int TYPE_NONE = 0;

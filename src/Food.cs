@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gif2Textures;
 
 public class Food : MonoBehaviour
 {

@@ -1,17 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Advance event gift: the activity data and a copy of its gift rewards.
-/// </summary>
-public interface IForenotice : IModule
-{
-    void Get(LogicEmptyCallback cb);
-    ChargeActivityData forenotice { get; }
-    List<DropGroupItem> rewards { get; }
-    long giftId { get; }
-    void Draw(LogicCallback cb);
-}
-
 public class ForenoticeModule : ModuleBase, IForenotice
 {
     const string SERVICE_NAME = "forenoticeService";

@@ -1,35 +1,6 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Fusion of animals from props: current data, record state, and expedite and finish actions.
-/// </summary>
-public interface IFusion : IModule
-{
-    void Get(long propId, LogicEmptyCallback cb);
-    FusionData fusionData { get; }
-    bool filtering { get; }
-    List<Prop> fusionPieces { get; }
-    List<int> fusionPieceLevels { get; }
-    FusionRecord record { get; }
-    List<Animal> fusionLockAnimal { get; }
-    List<Animal> fusionAnimals { get; }
-    bool success { get; }
-    Animal animal { get; }
-    FusionRecord fusionRecord { get; }
-    FusionTipData fusionTipData { get; }
-    FusionExpditeData fusionExpditeData { get; }
-    bool IsInCurrentProbability(Animal animalDef);
-    List<Animal> GetUnLockAnimalList();
-    void Create(long propId, List<Animal> animalIds, LogicCallback cb);
-    void RefreshRecord(LogicEmptyCallback cb);
-    void ExpediteDiamond(LogicCallback cb);
-    void ExpediteChronograph(LogicCallback cb);
-    void Finish(LogicCallback cb);
-    void Quit(LogicCallback cb);
-    void GetCurrentAnimals();
-}
-
-/// <summary>
 /// state is STATE_NULL when idle and STATE_FUSING while a fusion runs between startTime and
 /// endTime.
 /// </summary>

@@ -101,7 +101,7 @@ public class FusionModule : ModuleBase, IFusion
 	/// <param name="param">Parameter.</param>
 	private void ReplyExpdite(object data, object param){
 		InvokeResult<FusionExpditeData> r = (InvokeResult<FusionExpditeData>)data;
-		if(r.statusCode == (int)ErrorCode.SUCCESS){
+		if(r.statusCode == 0){
 			FusionExpditeData d = r.data;
 			// The server sends the new diamond total, not a change, so it is assigned rather than
 			// subtracted.
@@ -141,7 +141,7 @@ public class FusionModule : ModuleBase, IFusion
 	/// <param name="param">Parameter.</param>
 	private void ReplyCreateFusion(object data, object param){
 		InvokeResult<FusionCreateData> r = (InvokeResult<FusionCreateData>)data;
-		if(r.statusCode == (int)ErrorCode.SUCCESS){
+		if(r.statusCode == 0){
 			FusionCreateData d = r.data;
 			User.mainUser.moneyValue = d.money;
 			if(d.userProps != null){
@@ -208,7 +208,7 @@ public class FusionModule : ModuleBase, IFusion
 	/// <param name="param">Parameter.</param>
 	private void ReplyGetResult(object data, object param){
 		InvokeResult<FusionResultData> r = (InvokeResult<FusionResultData>)data;
-		if(r.statusCode == (int)ErrorCode.SUCCESS){
+		if(r.statusCode == 0){
 			FusionResultData d = r.data;
 			mLastResult = d.icon;
 			if(d.animal != null){

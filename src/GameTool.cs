@@ -892,6 +892,7 @@ class LogicTime
 {
     public static int DELTA_TIME_THRESHOLD = 500;  // 时间修正的阈值
     public static float DELTA_TIME_FLOAT = 0.5f;  // 需要修正的阈值
+    public const int MILLISECOND_IN_SECONDS = time_t.PER_SECOND;  // 每秒毫秒数
 
     private static long mStartTick = 0;  // 开始的tick值
     private static time_t mCurTime = new time_t();  // 当前时间

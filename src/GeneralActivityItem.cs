@@ -108,7 +108,7 @@ public class GeneralActivityItem : MonoBehaviour
     {
         switch (statusCode)
         {
-            case LogicCode.SUCCESS:
+            case 0:
                 ShowGrant();
                 ButBuy.isEnabled = false;
                 break;

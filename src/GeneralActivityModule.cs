@@ -240,7 +240,7 @@ public class GeneralActivityModule : ModuleBase, IGeneralActivity
 	private void ReplyActivityGeneralActivitySubmit(object data, object param){
 		object[] p = param as object[];
 		InvokeResult<ChargeActivityData>  r = data as InvokeResult<ChargeActivityData>;
-		if(r.statusCode == (int)ErrorCode.SUCCESS)
+		if(r.statusCode == 0)
 		{
 			IUser user = GetModule<IUser>();
 			User u = user.user;

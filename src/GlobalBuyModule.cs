@@ -469,7 +469,7 @@ public class GlobalBuyModule : ModuleBase, IGlobalBuy
 	/// <param name="param">Parameter.</param>
 	private void ReplyGlobalBuySubmit(object data, object param){
 		InvokeResult<GlobalBuyData> itemData= data as InvokeResult<GlobalBuyData>;
-		if(itemData.statusCode == (int)ErrorCode.SUCCESS){
+		if(itemData.statusCode == 0){
 			// Only counts and ranks are patched. mRanks and mSelfRank are not rebuilt from the new
 			// userRanks until the next Get.
 			mGlobalBuyItem.globalTarget = itemData.data.globalTarget;
@@ -547,7 +547,7 @@ public class GlobalBuyModule : ModuleBase, IGlobalBuy
 	/// <param name="param">Parameter.</param>
 	private void ReplyGlobalBuyDraw(object data, object param){
 		InvokeResult<DropGroupData> itemData= data as InvokeResult<DropGroupData>;
-		if(itemData.statusCode == (int)ErrorCode.SUCCESS){
+		if(itemData.statusCode == 0){
 			IUser user = GetModule<IUser>();
 			User u = user.user;
 			u.moneyValue = itemData.data.money;

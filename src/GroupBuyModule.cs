@@ -148,7 +148,7 @@ public class GroupBuyModule : ModuleBase, IGroupBuy
 		object[] d = param as object[];
 		GroupBuyData buyData = d[1] as GroupBuyData;
 		InvokeResult<GroupbuyJoinData> r = data as InvokeResult<GroupbuyJoinData>;
-		if(r.statusCode == (int)ErrorCode.SUCCESS){
+		if(r.statusCode == 0){
 			buyData.totalTarget = r.data.totalTarget;		
 			
 			// 减少用户钻石
@@ -164,7 +164,7 @@ public class GroupBuyModule : ModuleBase, IGroupBuy
 			    	// 参团上限
 			    	break;
 			    }
-			    case (int)ErrorCode.ERR_DIAMOND:{
+			    case (int)StatusCode.ACTIVITY_GET_TARGET:{
 			    	IUser user = GetModule<IUser>();
 			    	User u = user.user;
 			    	// A diamond failure still carries data: the usable amount is stored, and

@@ -98,7 +98,7 @@ public class JsonRpcClient
             return null;
         }
 
-        return JsonMapper.ToObject(type, json);
+        return JsonMapper.ToObject(json, type);
     }
 
     public void SetTimeout(int timeout) {

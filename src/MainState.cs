@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Protocol;
-using Game.Logic;
 
 public class MainState : INetCallback
 {

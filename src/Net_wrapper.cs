@@ -183,7 +183,7 @@ public class NetWrapper:MonoBehaviour {
             return null;
         }
 
-        return JsonMapper.ToObject(type, json);
+        return JsonMapper.ToObject(json, type);
     }
 
     private void ProcessReq(RequestInfo req) {

@@ -456,39 +456,39 @@ public class PanelBook : PanelLogic
         labelAnimalName.text = GameTool.GetStringByLanguage(def.name);
         // This is the fallback source text for any source not matched below.
         string aa = InstanceMng.instance.GetDesc(120002);
-        if (def.source == (int)PropFrom.FARM || def.source == (int)PropFrom.COMMON)
+        if (def.source == (int)AnimalDef.SOURCE_MARKET || def.source == (int)AnimalDef.SOURCE_MARKET_DIAMOND)
         {
             aa = InstanceMng.instance.GetDesc(120003);
         }
-        else if (def.source == (int)PropFrom.GIFT)
+        else if (def.source == (int)AnimalDef.SOURCE_MIX)
         {
             aa = InstanceMng.instance.GetDesc(120004);
         }
-        else if (def.source == (int)PropFrom.CARD_LEVEL_UP)
+        else if (def.source == (int)AnimalDef.SOURCE_MIX_JEWEL)
         {
             aa = InstanceMng.instance.GetDesc(120008);
         }
-        else if (def.source == (int)PropFrom.TREE_LEVEL_UP)
+        else if (def.source == (int)AnimalDef.SOURCE_MIX_LIMIT)
         {
             aa = InstanceMng.instance.GetDesc(120009);
         }
-        else if (def.source == (int)PropFrom.GAME_ASK)
+        else if (def.source == (int)AnimalDef.SOURCE_FUSION)
         {
             aa = InstanceMng.instance.GetDesc(120011);
         }
-        else if (def.source == (int)PropFrom.MONSTER)
+        else if (def.source == (int)AnimalDef.SOURCE_FUSION_LIMIT)
         {
             aa = InstanceMng.instance.GetDesc(120012);
         }
-        else if (def.source == (int)PropFrom.ADVENTURE)
+        else if (def.source == (int)AnimalDef.SOURCE_SHIPPING)
         {
             aa = InstanceMng.instance.GetDesc(120013);
         }
-        else if (def.source == (int)PropFrom.LOVERS_TASK)
+        else if (def.source == (int)AnimalDef.SOURCE_INVITATION)
         {
             aa = InstanceMng.instance.GetDesc(120014);
         }
-        else if (def.source == (int)PropFrom.ZERO)
+        else if (def.source == (int)AnimalDef.SOURCE_DIAMOND_TWO)
         {
             aa = InstanceMng.instance.GetDesc(120015);
         }

@@ -437,7 +437,7 @@ public class PanelBuyer : PanelLogic
             {
                 TexIcon.mainTexture = tex;
             }
-            },null,String.Empty));
+            }),null,String.Empty);
 
         PropId = prop.id;
     }

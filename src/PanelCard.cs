@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Logic;
-
 public class PanelCard : PanelLogic
 {
 	public UILabel labelName;
@@ -107,7 +105,7 @@ public class PanelCard : PanelLogic
 
 	private void OnFreeze(int statusCode)
 	{
-        if (statusCode == (int)Const.ReturnCode.SUCCESS)
+        if (statusCode == 0)
         {
             InstanceMng.instance.uiInfo.selectStoreType = StoreType.ST_GRAZE;
             InstanceMng.instance.uiMng.PopState();
@@ -116,11 +114,11 @@ public class PanelCard : PanelLogic
         {
             // The server can still report a full storage. The storage type passed next (0 or 1)
             // depends on which kind of storage is full.
-            if (statusCode == (int)Const.ReturnCode.STORAGE_REGULAR_FULL)
+            if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
             {
                 InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, new LogicEmptyCallback(EnterNoCapacity));
             }
-            else if (statusCode == (int)Const.ReturnCode.STORAGE_EXPERIENCE_FULL)
+            else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
             {
                 InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, new LogicEmptyCallback(EnterNoCapacity));
             }
@@ -136,7 +134,7 @@ public class PanelCard : PanelLogic
 
 	private void OnRelease(int statusCode)
 	{
-        if (statusCode == (int)Const.ReturnCode.SUCCESS)
+        if (statusCode == 0)
         {
             InstanceMng.instance.uiInfo.selectStoreType = StoreType.ST_GRAZE;
             InstanceMng.instance.uiMng.PopState();
@@ -171,7 +169,7 @@ public class PanelCard : PanelLogic
 
 	private void OnExpediteProduce(int statusCode, string materialIcon)
 	{
-        if (statusCode == (int)Const.ReturnCode.SUCCESS)
+        if (statusCode == 0)
         {
             // The produced item's icon is cached before returning to the lobby, where it is
             // presumably shown on the animal.
@@ -179,7 +177,7 @@ public class PanelCard : PanelLogic
 
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
-        else if (statusCode == (int)Const.ReturnCode.DEDUCT_DIAMOND_UNENOUGH)
+        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
@@ -187,9 +185,9 @@ public class PanelCard : PanelLogic
 
 	private void OnExpedite(int statusCode)
 	{
-        if (statusCode == (int)Const.ReturnCode.SUCCESS)
+        if (statusCode == 0)
             UpdateDynamic();
-        else if (statusCode == (int)Const.ReturnCode.DEDUCT_DIAMOND_UNENOUGH)
+        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND)
             PopupMng.Show(UIState.RECHARGE);
 	}
 
@@ -322,7 +320,7 @@ public class PanelCard : PanelLogic
 			// renders into the card texture, sees it.
 			mAnimalObj.transform.position = new Vector3(100f, 0f, 0f);
 			AnimalBrain ab = mAnimalObj.GetComponent<AnimalBrain>();
-			ab.Init(Const.StrategyType.ST_NORMAL, mAnimal, null);
+			ab.Init(StrategyType.ST_NORMAL, mAnimal, null);
 			ab.SetIdle(true);
 
 			// The render texture matches the UI texture's pixel size, and the camera aspect is set
@@ -387,7 +385,7 @@ public class PanelCard : PanelLogic
 		bool normal = mAnimal != null;
 
 		objBtnGroup.SetActive(normal);
-        bool hide = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)(Const.FunctionType.FT_SHARE));
+        bool hide = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)(ServerConfig.FUNCTION_SHARE));
         // Sharing is shown only for a bare definition and only when the share function is not
         // hidden; for an owned animal the button group is shown instead.
         objShare.SetActive(!normal && !hide);

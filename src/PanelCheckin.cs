@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Logic;
-
 public class CheckinItem : MonoBehaviour
 {
     private const int MIN_SIZE = 65;
@@ -39,7 +37,7 @@ public class CheckinItem : MonoBehaviour
         mData = data;
         if (mData == null)
         {
-            texReward.SetIcon(null, (int)Const.CommonIconSource.CIS_UNKNOW);
+            texReward.SetIcon(null, -1);
             return;
         }
 
@@ -283,7 +281,7 @@ public class PanelCheckin : PanelLogic
 
     private void OnCheckin(int statusCode, bool gift)
     {
-        if (statusCode == (int)Const.ReturnCode.SUCCESS)
+        if (statusCode == 0)
         {
             btnCheckin.isEnabled = !mCheckinInfo.checkin;
             // Make-up is available only while it has a diamond price.

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.iOS;
-using DashFire;
-using Res;
-using DataTable;
 
 public class PanelClimbTower : PanelLogic
 {
@@ -360,12 +356,11 @@ public class PanelClimbTower : PanelLogic
 
     public void OnClickCloseDiscountMarket()
     {
-        // Closing asks for confirmation, showing the discount value. doNotShowType 10 is passed
-        // through to the message box.
+        // Closing asks for confirmation, showing the discount value.
         PopupMsgBox.Alert(String.Empty,string.Format(InstanceMng.instance.GetDesc(340031),mDiscount),obj =>
         {
             objDiscount.SetActive(false);
-        },doNotShowType:10);
+        });
     }
 
     public void OnClickBuyOfDiscount()
@@ -415,7 +410,7 @@ public class PanelClimbTower : PanelLogic
                 labelBtn.text = InstanceMng.instance.GetDesc(50002);
                 labelDesc.text = InstanceMng.instance.GetDesc(50004);
             }
-            else if (mAnimal.state == (int)AnimalLifecycleStatus.FROZEN)
+            else if (mAnimal.state == (int)Animal.STATE_STORE)
             {
                 labelBtn.text = InstanceMng.instance.GetDesc(50001);
                 labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -452,51 +447,51 @@ public class PanelClimbTower : PanelLogic
             // Sources not listed here do nothing.
             switch(mAnimalDef.source)
             {
-                case (int)AnimalSourceEnum.MIX:
-                case (int)AnimalSourceEnum.QUEST:
-                case (int)AnimalSourceEnum.HOST_ACHIEVE:
+                case (int)AnimalDef.SOURCE_MIX:
+                case (int)AnimalDef.SOURCE_MIX_JEWEL:
+                case (int)AnimalDef.SOURCE_MIX_LIMIT:
                     {
                         InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                         break;
                     }
-                case (int)AnimalSourceEnum.SHOP:
-                case (int)AnimalSourceEnum.HONOR_SHOP:
-                case (int)AnimalSourceEnum.TOKEN_SHOP:
+                case (int)AnimalDef.SOURCE_MARKET:
+                case (int)AnimalDef.SOURCE_MARKET_DIAMOND:
+                case (int)AnimalDef.SOURCE_DIAMOND_TWO:
                     {
                         InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                         break;
                     }
-                case (int)AnimalSourceEnum.ACTIVITY:           
+                case (int)AnimalDef.SOURCE_ACTIVITY:           
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                         break;
                     }
-                case (int)AnimalSourceEnum.DRAW:
+                case (int)AnimalDef.SOURCE_CHEST:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                         break;
                     }
-                case (int)AnimalSourceEnum.ENCYCLOPEDIA:
+                case (int)AnimalDef.SOURCE_CATEGORY:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                         break;
                     }
-                case (int)AnimalSourceEnum.ACCIDENT_FUSION:
-                case (int)AnimalSourceEnum.SKILL_FUSION:
+                case (int)AnimalDef.SOURCE_FUSION:
+                case (int)AnimalDef.SOURCE_FUSION_LIMIT:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                         break;
                     }
-                case (int)AnimalSourceEnum.SHIPPING:
+                case (int)AnimalDef.SOURCE_SHIPPING:
                     {
                         InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                         InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                         break;
                     }
-                case (int)AnimalSourceEnum.ISLAND:
+                case (int)AnimalDef.SOURCE_INVITATION:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                         break;
@@ -507,7 +502,7 @@ public class PanelClimbTower : PanelLogic
         {
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int islandLV = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int nCapacity = GameTool.PrivilegeIncrement((int)PrivilegeFuncType.PT_ISLAND_ANIMAL_CAPACITY, islandLV);
+            int nCapacity = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, islandLV);
             int targetCount = island.capacity + nCapacity;
             // Unfreezing requires free grazing space. The base island capacity plus the privilege
             // bonus gives the limit.
@@ -532,24 +527,24 @@ public class PanelClimbTower : PanelLogic
     #region Callback
     private void OnUnfreeze(int statusCode)
     {
-        if (statusCode == (int)Message.SMID_NO_ERROR)
+        if (statusCode == 0)
         {
           OnClickEmety();            
         }
     }
     private void OnBuyPower(int statusCode)
     {
-        if (statusCode == (int)(Message.SMID_NO_ERROR))
+        if (statusCode == 0)
         {
 
             objBuyPower.SetActive(false);
             UpdataInfo();
         }
-      else  if (statusCode == (int)Message.SMID_DIAMOND_NOT_ENOUGH) // 余额不足，跳转至充值界面
+      else  if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-      else if(statusCode == (int)Message.SMID_CT_TODAY_OVER)
+      else if(statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
       {
           PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
           {
@@ -560,24 +555,24 @@ public class PanelClimbTower : PanelLogic
 
     private void OnBuyOfDiscount(int statusCode)
     {
-        if (statusCode == (int)(Message.SMID_NO_ERROR))
+        if (statusCode == 0)
         {
             mClimbTowerData = InstanceMng.instance.GetLogicModule<IClimbTower>().climbTowerData;
             UpdateMarketList();
             objDiscount.SetActive(false);
         }
-        else if (statusCode == (int)Message.SMID_DIAMOND_NOT_ENOUGH) // 余额不足，跳转至充值界面
+        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == (int)Message.SMID_CT_TODAY_OVER)
+        else if (statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
             {
                 InstanceMng.instance.uiMng.PopState();
             });
         }
-        else if(statusCode == (int)Message.SMID_CT_BOUGHT_TODAY)
+        else if(statusCode == (int)StatusCode.ACTIVITY_REWARD_DRAWED)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340030), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -607,7 +602,7 @@ public class PanelClimbTower : PanelLogic
                   {
                       PopupMng.Show(UIState.RECHARGE);
                   }
-              }, doNotShowType: 10);
+              });
         }
         else
         {
@@ -618,7 +613,7 @@ public class PanelClimbTower : PanelLogic
     private void OnSubmit(int statusCode)
     {
         objSubmit.SetActive(false);
-        if (statusCode == (int)(Message.SMID_NO_ERROR))
+        if (statusCode == 0)
         {
             // Clears all list items before the rewards or discount panel is drawn and the data is
             // refreshed.
@@ -639,7 +634,7 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(true);
             }
         }
-        else if (statusCode == (int)Message.SMID_CT_NOT_ENOUGH_POWER)
+        else if (statusCode == (int)StatusCode.ACTIVITY_NOT_ENOUGH_STRENGTH)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340020), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -647,7 +642,7 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(false);
             });
         }
-        else if (statusCode == (int)Message.SMID_CT_TODAY_OVER)
+        else if (statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -655,11 +650,11 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(false);
             });
         }
-        else if (statusCode == (int)Message.SMID_DIAMOND_NOT_ENOUGH) // 余额不足，跳转至充值界面
+        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == (int)Message.SMID_CT_NOT_ENOUGH_COUNT)
+        else if (statusCode == (int)StatusCode.NOT_ENOUGH_PROP)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340019), InstanceMng.instance.GetDesc(10001), obj =>
             {

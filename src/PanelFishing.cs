@@ -161,7 +161,7 @@ public class PanelFishing : PanelLogic
             objBtn.SetActive(true);
             // When the check returns true, the share button is hidden and the action button is
             // centered. Otherwise the two sit at -80 and +80.
-            bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(FUNC.SHARE);   //分享功能是否开启
+            bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
             if (isOpenShare)
             {
                 objBtnShare.SetActive(false);
@@ -210,37 +210,37 @@ public class PanelFishing : PanelLogic
         {
             switch (mAnimalDef.source)
             {
-                case AnimalSource.ANIMAL_SOURCE_HATCH:              //孵化获得
-                case AnimalSource.ANIMAL_SOURCE_UNLOCK_MIX:
-                case AnimalSource.ANIMAL_SOURCE_UNLOCK_BOOK:
+                case AnimalDef.SOURCE_MIX:              //孵化获得
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_MARKET:             //商店获得
-                case AnimalSource.ANIMAL_SOURCE_GIFT:
-                case AnimalSource.ANIMAL_SOURCE_GIFT_EXCHANGE:
+                case AnimalDef.SOURCE_MARKET:             //商店获得
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                     InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_ACTIVITY:
+                case AnimalDef.SOURCE_ACTIVITY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_CHEST:              //宝箱获得
+                case AnimalDef.SOURCE_CHEST:              //宝箱获得
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_BOOK: //图鉴
+                case AnimalDef.SOURCE_CATEGORY: //图鉴
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_BLESS: //祈福
-                case AnimalSource.ANIMAL_SOURCE_ENERGY: //能量
+                case AnimalDef.SOURCE_FUSION: //祈福
+                case AnimalDef.SOURCE_FUSION_LIMIT: //能量
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_PASSCARD: //通行证
+                case AnimalDef.SOURCE_SHIPPING: //通行证
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case AnimalSource.ANIMAL_SOURCE_FIXEDISLAND:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
                 default:
@@ -252,7 +252,7 @@ public class PanelFishing : PanelLogic
             //放生
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int privilegeLV = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int iIncrement = GameTool.PrivilegeIncrement(IapModule.PRIVILEGE_FREESPACE, privilegeLV);
+            int iIncrement = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, privilegeLV);
             // Free space is island capacity plus the privilege bonus. Release goes ahead only
             // while grazing count is below it.
             int iCapacity = island.capacity + iIncrement;
@@ -263,7 +263,7 @@ public class PanelFishing : PanelLogic
             else
             {
                 //动物已满
-                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), TUTORIAL_ID.FREE_MAX);
+                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
             }
         }
     }
@@ -475,7 +475,7 @@ public class PanelFishing : PanelLogic
             labelFoodCount.text = string.Format("x{0}", mData.record.value);
             FishingTime();
         }
-        else if (statusCode == ErrorCode.ERROR_TIME)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -503,7 +503,7 @@ public class PanelFishing : PanelLogic
             texBuff.mainTexture = null;
             // Only the first display entry is read. A non-animal result counts as a fragment catch
             // toward the streak message in OnClickOk; an animal resets the streak to 0.
-            if (displayDatas[0].type == DisplayType.ANIMAL)
+            if (displayDatas[0].type == DisplayData.TYPE_DEFAULT)
             {
                 ShowAnimal(texBuff);
                 mFishFragment = 0;
@@ -522,7 +522,7 @@ public class PanelFishing : PanelLogic
             // count when it reaches ROLL_COUNT.
             mFishNum++;
         }
-        else if (statusCode == ErrorCode.ERROR_TIME)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -626,18 +626,18 @@ public class PanelFishing : PanelLogic
             // Roll's timing changes, change this delay with it.
             StartCoroutine(Wait(6.9f));
         }
-        else if (statusCode == ErrorCode.ERROR_FULL)
+        else if (statusCode == StatusCode.STORAGE_PROP_FULL)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(410013), (obj) =>
             {
 
             }, null);
         }
-        else if (statusCode == StoreModule.ERROR_NOT_ENOUGH)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == ErrorCode.ERROR_TIME)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -657,7 +657,7 @@ public class PanelFishing : PanelLogic
         Buff ernieReward = InstanceMng.instance.GetLogicModule<IFishing>().ernieReward;
         // Slot rewards have no common icon, so one set by an earlier catch is cleared here.
         texRewardIcon.SetCommonIcon(null);
-        if (ernieReward.type == BuffType.BUFF_ANIMAL)
+        if (ernieReward.type == Buff.TYPE_REWARD_RATE_INCRECED)
         {
             objFragment.SetActive(true);
             ShowAnimal(texBuff);
@@ -674,7 +674,7 @@ public class PanelFishing : PanelLogic
                     texBuff.mainTexture = texture;
                 }
             }, null, null);
-            if (ernieReward.type == BuffType.BUFF_REDUCE_TIME)
+            if (ernieReward.type == Buff.TYPE_SHIPPING_TIME_SHORTED)
             {
                 labelBuffValue.text = string.Format("{0}s", ernieReward.value);
             }
@@ -727,7 +727,7 @@ public class PanelFishing : PanelLogic
             // the exchange.
             InstanceMng.instance.GetLogicModule<IFishing>().GetMenu(PropInfo);
         }
-        else if (statusCode == ErrorCode.ERROR_TIME)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -744,11 +744,11 @@ public class PanelFishing : PanelLogic
         {
             // EXCHANGE mode asks the server for the animal before showing it. SHARE mode shows the
             // animal first, and the server draw happens only through OnClickShare.
-            if (mData.activity.subType == FishingType.FISHING_EXCHANGE)
+            if (mData.activity.subType == ActivityItem.HATCH_SHARE)
             {
                 InstanceMng.instance.GetLogicModule<IFishing>().DrawAnimal(OnExchangFragment);
             }
-            else if (mData.activity.subType == FishingType.FISHING_SHARE)
+            else if (mData.activity.subType == ActivityItem.HATCH_SHARE_DRAW)
             {
                 DrawAnimal();
             }
@@ -761,7 +761,7 @@ public class PanelFishing : PanelLogic
             DrawAnimal();
             FragmentValue();//碎片全部兑换完毕
         }
-        else if (statusCode == ErrorCode.ERROR_TIME)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -772,7 +772,7 @@ public class PanelFishing : PanelLogic
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
         }
-        else if (statusCode == ErrorCode.ERROR_MAX_ANIMAL)
+        else if (statusCode == StatusCode.NOT_GET_TARGET)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(370015));
         }
@@ -781,12 +781,12 @@ public class PanelFishing : PanelLogic
     
     public void OnClickShare()
     {
-        if (mData.activity.subType == FishingType.FISHING_EXCHANGE)
+        if (mData.activity.subType == ActivityItem.HATCH_SHARE)
         {
             InstanceMng.instance.uiInfo.shareModule = ShareModule.SM_HATCH;
             PopupMng.Show(UIState.SHARE);
         }
-        else if (mData.activity.subType == FishingType.FISHING_SHARE)
+        else if (mData.activity.subType == ActivityItem.HATCH_SHARE_DRAW)
         {
             InstanceMng.instance.GetLogicModule<IFishing>().DrawAnimal(OnShareDraw);
         }
@@ -801,7 +801,7 @@ public class PanelFishing : PanelLogic
             objDrawSucceed.SetActive(false);
             FragmentValue();//碎片全部兑换完毕
         }
-        else if (statuscode == ErrorCode.ERROR_TIME)
+        else if (statuscode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340032), (obj) =>
             {
@@ -812,7 +812,7 @@ public class PanelFishing : PanelLogic
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
         }
-        else if (statuscode == ErrorCode.ERROR_MAX_ANIMAL)
+        else if (statuscode == StatusCode.NOT_GET_TARGET)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(370015));
         }
@@ -841,16 +841,16 @@ public class PanelFishing : PanelLogic
 
     void Awake()
     {
-        labelFishing.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_01);
-        labelRewardTitle.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_02);
-        labelWish.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_03);
-        labelDescribe.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_04);
-        labelFragmentDes.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_06);
-        labelTimeDes.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_07);
-        labelFoodDes.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_08);
-        labelErnieDescribe.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_09);
-        labelPropShare.text = InstanceMng.instance.GetDesc((uint)DESC.STR_QUEST_7);
-        labelFishReward.text = InstanceMng.instance.GetDesc((uint)DESC.STR_FISHING_18);
+        labelFishing.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_01);
+        labelRewardTitle.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_02);
+        labelWish.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_03);
+        labelDescribe.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_04);
+        labelFragmentDes.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_06);
+        labelTimeDes.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_07);
+        labelFoodDes.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_08);
+        labelErnieDescribe.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_09);
+        labelPropShare.text = InstanceMng.instance.GetDesc((int)DESC.STR_QUEST_7);
+        labelFishReward.text = InstanceMng.instance.GetDesc((int)DESC.STR_FISHING_18);
     }
 
     protected override void OnOpen()
@@ -937,7 +937,7 @@ public class PanelFishing : PanelLogic
         {
             for (int i = 0; i < buffs.Count; i++)
             {
-                if (buffs[i].type == BuffType.BUFF_REDUCE_TIME)
+                if (buffs[i].type == Buff.TYPE_SHIPPING_TIME_SHORTED)
                 {
                     mReduceTime = buffs[i].value*1000;                    
                 }
@@ -958,11 +958,11 @@ public class PanelFishing : PanelLogic
         List<Buff> buffAnimals = new List<Buff>();
         for (int i = 0; i < buffDatas.Count; i++)
         {
-            if (buffDatas[i].type == BuffType.BUFF_REDUCE_TIME)
+            if (buffDatas[i].type == Buff.TYPE_SHIPPING_TIME_SHORTED)
             {
                 buffTime.Add(buffDatas[i]);
             }
-            else if (buffDatas[i].type == BuffType.BUFF_ANIMAL)
+            else if (buffDatas[i].type == Buff.TYPE_REWARD_RATE_INCRECED)
             {
                 buffAnimals.Add(buffDatas[i]);
             }
@@ -1064,15 +1064,15 @@ public class PanelFishing : PanelLogic
         objDrawSucceed.SetActive(true);
         objDrawAnimal.SetActive(true);
         objDrawProp.SetActive(false);
-        bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(FUNC.SHARE);   //分享功能是否开启
+        bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
         objShareBtn.SetActive(!isOpenShare);
         labelShareDes.text = GameTool.GetStringByLanguage(mData.activity.information);
         ShowAnimal(texCommon);
-        if (mData.activity.subType == FishingType.FISHING_EXCHANGE)
+        if (mData.activity.subType == ActivityItem.HATCH_SHARE)
         {
             labelShare.text = InstanceMng.instance.GetDesc(40019);
         }
-        else if (mData.activity.subType == FishingType.FISHING_SHARE)
+        else if (mData.activity.subType == ActivityItem.HATCH_SHARE_DRAW)
         {
             labelShare.text = InstanceMng.instance.GetDesc(390007);
         }        

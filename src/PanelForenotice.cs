@@ -90,7 +90,7 @@ public class PanelForenotice : PanelLogic
 
     private void OnGet(int statusCode)
     {
-        if (statusCode == (int)ErrorType.SUCCESS)
+        if (statusCode == 0)
             InstanceMng.instance.uiMng.PopState();
     }
     

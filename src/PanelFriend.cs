@@ -98,7 +98,7 @@ public class PanelFriend : PanelLogic
 
     private void OnAdd(int statusCode)
     {
-        if (statusCode == (int)ErrorType.SUCCESS)
+        if (statusCode == 0)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(80003));
             OnCancel();
@@ -166,7 +166,7 @@ public class PanelFriend : PanelLogic
     private void FriendPrivilege()
     {
         mPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-        increment = GameTool.PrivilegeIncrement((int)ProtoConst.Privilege.maximum_friends_add, mPrivilegeLevel);
+        increment = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_USERLINK, mPrivilegeLevel);
         // Without a privilege bonus the cap is maxFriend; with a bonus it is maxFriend plus that
         // bonus.
         if (increment == 0)
@@ -177,9 +177,9 @@ public class PanelFriend : PanelLogic
 
     public void UpdateList()
     {
-        mDatas = GetList((int)FriendType.Synchronizate);
+        mDatas = GetList((int)UserLink.TYPE_FRIEND);
 
-        List<UserLink> qq = GetList((int)FriendType.Recommend);
+        List<UserLink> qq = GetList((int)UserLink.TYPE_RECOMMEND);
 
         int count = mDatas.Count;
         // The friend part is rounded up to whole rows of 5. For example, 7 friends take 10 slots,
@@ -272,7 +272,7 @@ public class PanelFriend : PanelLogic
 
     private List<UserLink> GetList(int type)
     {
-        if (type == (int)FriendType.Synchronizate)
+        if (type == (int)UserLink.TYPE_FRIEND)
         {
             UIInfo uiInfo = InstanceMng.instance.uiInfo;
             // The shared list is reset and returned as is, so mDatas refers to uiInfo.userLinks.

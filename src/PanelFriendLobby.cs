@@ -96,7 +96,7 @@ public class PanelFriendLobby : PanelLogic
 
     private void OnFocus(int statusCode)
     {
-        if (statusCode == (int)ErrCode.SUCCESS)
+        if (statusCode == 0)
         {
             PlayFocus();
         }
@@ -109,12 +109,12 @@ public class PanelFriendLobby : PanelLogic
             {
                 // Delete is sent only after the user confirms in the dialog.
                 InstanceMng.instance.GetLogicModule<IUserLink>().Delete(mData.id, OnDelete);
-            }, null, null, null, (int)BtnType.CONFIRM_AND_CANCEL);
+            }, null, null, null, (int)PopupMsgBox.DefaultPriority);
     }
 
     private void OnDelete(int statusCode)
     {
-        if (statusCode == (int)ErrCode.SUCCESS)
+        if (statusCode == 0)
         {
             // Flag read by the friends list screen after a delete.
             InstanceMng.instance.uiInfo.friendFromDelete = true;
@@ -129,7 +129,7 @@ public class PanelFriendLobby : PanelLogic
 
     private void OnAdd(int statusCode)
     {
-        if (statusCode == (int)ErrCode.SUCCESS)
+        if (statusCode == 0)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(80003));
         }
@@ -152,10 +152,10 @@ public class PanelFriendLobby : PanelLogic
                 UserLink lastData = curIndex == 0 ? uiInfo.userLinks[uiInfo.userLinks.Count - 1] : uiInfo.userLinks[curIndex - 1];
                 uiInfo.targetUserId = lastData.target.id;
                 uiInfo.targetUserName = lastData.target.GetName();
-                uiInfo.targetPrivilegeLevel = lastData.target.privilegeLevel;
+                mTargetData.privilegeLevel = lastData.target.privilegeLevel;
                 // Labels and decorations are set now from the link; Visit then reloads the lobby
                 // through UpdateInfo.
-                uiInfo.targetDecorateIds = lastData.target.decorationIds;
+                mTargetData.decorationIds = lastData.target.decorationIds;
                 ShowPrivilegeSign();
                 FriendDecorate();
                 InstanceMng.instance.GetLogicModule<IUserLink>().Visit(uiInfo.targetUserId, UpdateInfo);
@@ -174,8 +174,8 @@ public class PanelFriendLobby : PanelLogic
                 UserLink nextData = curIndex == uiInfo.userLinks.Count - 1 ? uiInfo.userLinks[0] : uiInfo.userLinks[curIndex + 1];
                 uiInfo.targetUserId = nextData.target.id;
                 uiInfo.targetUserName = nextData.target.GetName();
-                uiInfo.targetPrivilegeLevel = nextData.target.privilegeLevel;
-                uiInfo.targetDecorateIds = nextData.target.decorationIds;
+                mTargetData.privilegeLevel = nextData.target.privilegeLevel;
+                mTargetData.decorationIds = nextData.target.decorationIds;
                 ShowPrivilegeSign();
                 FriendDecorate();
                 InstanceMng.instance.GetLogicModule<IUserLink>().Visit(uiInfo.targetUserId, UpdateInfo);
@@ -194,7 +194,7 @@ public class PanelFriendLobby : PanelLogic
                 delegate(object obj)
                 {
                     InstanceMng.instance.GetLogicModule<IUserLink>().Draw(new DisplayDataCallback(OnDraw));
-                }, null, null, null, (int)BtnType.CONFIRM_AND_CANCEL);
+                }, null, null, null, (int)PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -206,11 +206,11 @@ public class PanelFriendLobby : PanelLogic
     {
         switch (statusCode)
         {
-            case (int)ErrCode.SUCCESS:
+            case 0:
                 ShowOpen(displayData);
                 break;
             // This status also routes to recharge.
-            case (int)ErrCode.MODIFY_DATA_BAKED:
+            case (int)StatusCode.NOT_ENOUGH_DIAMOND:
                 PopupMng.Show(UIState.RECHARGE);
                 break;
             default:
@@ -347,8 +347,8 @@ public class PanelFriendLobby : PanelLogic
             objNext.SetActive(true);
             objStranger.SetActive(false);
             // System friends hide the stolen count and cannot be deleted.
-            objStolen.SetActive(mData.target.type != (int)FriendType.SYSTEM);
-            btnDelete.isEnabled = mData.target.type != (int)FriendType.SYSTEM;
+            objStolen.SetActive(mData.target.type != (int)User.TYPE_NPC);
+            btnDelete.isEnabled = mData.target.type != (int)User.TYPE_NPC;
             OnLeftStolenChange(mTargetData.leftStolenCountValue);
             ShowPrivilegeSign();
             FriendDecorate();
@@ -486,7 +486,7 @@ public class PanelFriendLobby : PanelLogic
 
     private void OnOpenChest(int statusCode, DisplayData displayData)
     {
-        if (statusCode == (int)ErrCode.SUCCESS)
+        if (statusCode == 0)
         {
             // A chest needing gems opens the paid draw prompt first; a free chest shows its reward
             // at once.

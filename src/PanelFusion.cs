@@ -172,7 +172,7 @@ public class PanelFusion : PanelLogic
     {
         switch (statusCode)
         {
-            case LogicCode.SUCCESS:
+            case 0:
                 state = FusionState.FS_PROCESS;
                 break;
             // Status 1 from the create call is treated as not enough money.
@@ -208,7 +208,7 @@ public class PanelFusion : PanelLogic
     {
         switch (statusCode)
         {
-            case LogicCode.SUCCESS:
+            case 0:
                 state = FusionState.FS_EMPTY;
                 CheckResult();
                 break;
@@ -415,7 +415,7 @@ public class PanelFusion : PanelLogic
 
     void OnGetResult(int statusCode)
     {
-        if (statusCode == LogicCode.SUCCESS)
+        if (statusCode == 0)
         {
             state = FusionState.FS_EMPTY;
             CheckResult();

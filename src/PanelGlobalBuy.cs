@@ -1,4 +1,3 @@
-using ClientServiceCommon;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -405,7 +404,7 @@ public class PanelGlobalBuy : PanelLogic
             labelBtn.text = InstanceMng.instance.GetDesc(50002);
             labelDesc.text = InstanceMng.instance.GetDesc(50004);
         }
-        else if (mAnimal.state == (int)AnimalState.AS_FREEZE)
+        else if (mAnimal.state == (int)Animal.STATE_STORE)
         {
             labelBtn.text = InstanceMng.instance.GetDesc(50001);
             labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -485,7 +484,7 @@ public class PanelGlobalBuy : PanelLogic
             // privilege bonus. For example, capacity 5 and bonus 2 allow unfreezing while the
             // count is 0 to 6.
             int privilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int cap = GameTool.PrivilegeIncrement((int)(PrivilegeType.PT_ISLAND_QUEST_COUNT), privilegeLevel);
+            int cap = GameTool.PrivilegeIncrement((int)(PrivilegeItem.TYPE_ISLAND_FREE_ROOM), privilegeLevel);
             int maxGrazeCount = island.capacity + cap;
 
             if (island.grazeCountVaule < maxGrazeCount)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using strange.extensions.signal.impl;
 
 /// <summary>
 /// Tutorial overlay. One instance is reachable through the static instance, set in Awake, so the

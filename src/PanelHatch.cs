@@ -219,7 +219,7 @@ public class PanelHatch : PanelLogic
 		{
 			Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
 			int Privilege = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-			int PrivilegeIncrement = GameTool.PrivilegeIncrement((int)PrivilegeType.PT_AROEA,Privilege);
+			int PrivilegeIncrement = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM,Privilege);
 			// An owned animal is unfrozen only while the island has room, where room is its base
 			// capacity plus the privilege bonus.
 			int integer = island.capacity + PrivilegeIncrement;
@@ -567,7 +567,7 @@ public class PanelHatch : PanelLogic
                     mSkeAnm.state.SetAnimation(0, "idle", true);
                 }
             }
-        }, null, InstanceMng.instance.platform == Platform.AR ? mData.activity.md5Information : mData.activity.iosMd5);
+        }, null, InstanceMng.instance.platform == LogicPlatform.LP_ANDROID ? mData.activity.md5Information : mData.activity.iosMd5);
 
 		DateTime sTime = new time_t(mData.activity.startTime).dTime;
 		DateTime eTime = new time_t(mData.activity.endTime).dTime;

@@ -111,7 +111,7 @@ public class PanelIsland : PanelLogic
     {
         if (statusCode == 0)
         {
-            PopupMsg.Show(InstanceMng.instance.GetDesc(GlobalCode.CODE_140003));
+            PopupMsg.Show(InstanceMng.instance.GetDesc(140003));
             OnCancel();
         }
         else
@@ -134,23 +134,23 @@ public class PanelIsland : PanelLogic
 
     void Awake()
     {
-        labelShare.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_40019);
-        labelInformation.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140004);
-        labelExchange.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140009);
-        labelInputNum.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140010);
-        labelTrue.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140011);
-        labelClose.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_10002);
-        labelgameCenter.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140012);
-        labelUngameCenter.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140013);
+        labelShare.text = InstanceMng.instance.GetDesc(40019);
+        labelInformation.text = InstanceMng.instance.GetDesc(140004);
+        labelExchange.text = InstanceMng.instance.GetDesc(140009);
+        labelInputNum.text = InstanceMng.instance.GetDesc(140010);
+        labelTrue.text = InstanceMng.instance.GetDesc(140011);
+        labelClose.text = InstanceMng.instance.GetDesc(10002);
+        labelgameCenter.text = InstanceMng.instance.GetDesc(140012);
+        labelUngameCenter.text = InstanceMng.instance.GetDesc(140013);
 
-        labelInviteTitle.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140014);
-        labelInviteDescribe.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140015);
-        labelSure.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140011);
-        labelInvite.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140021);
-        labelInputCord.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140022);
-        labelFinish.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140023);
-        labelMyCode.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140007);
-        labelDrawReward.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140025);
+        labelInviteTitle.text = InstanceMng.instance.GetDesc(140014);
+        labelInviteDescribe.text = InstanceMng.instance.GetDesc(140015);
+        labelSure.text = InstanceMng.instance.GetDesc(140011);
+        labelInvite.text = InstanceMng.instance.GetDesc(140021);
+        labelInputCord.text = InstanceMng.instance.GetDesc(140022);
+        labelFinish.text = InstanceMng.instance.GetDesc(140023);
+        labelMyCode.text = InstanceMng.instance.GetDesc(140007);
+        labelDrawReward.text = InstanceMng.instance.GetDesc(140025);
     }
 
     protected override void OnOpen()
@@ -200,7 +200,7 @@ public class PanelIsland : PanelLogic
 
     void UpdateInfo()
     {
-        objCode.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(GlobalCode.MAIN_FUNCTION_72));
+        objCode.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_CODE));
 
         user = InstanceMng.instance.GetLogicModule<IUser>().user;
 
@@ -219,7 +219,7 @@ public class PanelIsland : PanelLogic
         // gives 0.25. A zero upgrade value would give infinity or NaN instead of throwing.
         sliderExp.value = (float)user.expValue / user.expUpgradeValue;
         
-        labelUnlock.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140005), (user.levelValue + 1).ToString());
+        labelUnlock.text = string.Format(InstanceMng.instance.GetDesc(140005), (user.levelValue + 1).ToString());
         labelCode.text = user.invitation;
 
         ShowPrivilegeSign();
@@ -355,17 +355,17 @@ public class PanelIsland : PanelLogic
         {
             // Only these three error codes show a message; any other nonzero status fails without
             // showing anything.
-            if(statusCode == GlobalCode.CODE_1101)
+            if(statusCode == StatusCode.ACTIVITY_NO_ITEM)
             {
-                PopupMsg.Show(InstanceMng.instance.GetDesc(GlobalCode.CODE_140023));
+                PopupMsg.Show(InstanceMng.instance.GetDesc(140023));
             }
-            else if (statusCode == GlobalCode.CODE_1308)
+            else if (statusCode == StatusCode.NOT_GET_TARGET)
             {
-                PopupMsg.Show(InstanceMng.instance.GetDesc(GlobalCode.CODE_140024));
+                PopupMsg.Show(InstanceMng.instance.GetDesc(140024));
             }
-            else if (statusCode == GlobalCode.CODE_1107)
+            else if (statusCode == StatusCode.ACTIVITY_REWARD_DRAWED)
             {
-                PopupMsg.Show(InstanceMng.instance.GetDesc(GlobalCode.CODE_350025));
+                PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
             }
         }
     }
@@ -385,13 +385,13 @@ public class PanelIsland : PanelLogic
         // different progress format showing current and target counts.
         if (mData.target < mData.invitation.target)
         {
-            labelDraw.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_140008);
-            labelInviteLimit.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140020), mData.target, mData.invitation.target);
+            labelDraw.text = InstanceMng.instance.GetDesc(140008);
+            labelInviteLimit.text = string.Format(InstanceMng.instance.GetDesc(140020), mData.target, mData.invitation.target);
         }
         else if (mData.target >= mData.invitation.target)
         {
-            labelDraw.text = InstanceMng.instance.GetDesc(GlobalCode.CODE_200017);
-            labelInviteLimit.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140019), mData.target, mData.invitation.target);
+            labelDraw.text = InstanceMng.instance.GetDesc(200017);
+            labelInviteLimit.text = string.Format(InstanceMng.instance.GetDesc(140019), mData.target, mData.invitation.target);
         }
     }
 
@@ -444,9 +444,7 @@ public class PanelIsland : PanelLogic
                 icons01[2].SetCommonIcon(gs[1].displayData);
                 break;
             case 3:
-                // The loop bound comes from icons, not icons01, so icons01 must hold at least as
-                // many entries as icons, and the reward list must too, or indexing throws.
-                for (int i = 0; i < icons.Length; i++)
+                for (int i = 0; i < icons01.Length; i++)
                 {
                     icons01[i].SetCommonIcon(gs[i].displayData);
                 }
@@ -477,15 +475,15 @@ public class PanelIsland : PanelLogic
         // text in place.
         if (type == 0)
         {
-            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140016), mData.invitation.target);
+            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(140016), mData.invitation.target);
         }
         else if (type == 1)
         {
-            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140017), mData.invitation.target, mData.invitation.target_level);
+            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(140017), mData.invitation.target, mData.invitation.target_level);
         }
         else if (type == 2)
         {
-            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(GlobalCode.CODE_140018), mData.invitation.target);
+            labelTaskDiscribe.text = string.Format(InstanceMng.instance.GetDesc(140018), mData.invitation.target);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BalanceConfig;
 
 /// <summary>
 /// Shows up to four level-reward packs, one per tab, and lets the player claim a pack or pick one

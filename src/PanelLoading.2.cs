@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CatLib;
 
 //==========================================================================
 //FileName：PanelLoading.cs
@@ -182,7 +181,7 @@ public class PanelLoading : PanelLogic
 
         // A user still in the guide state goes to the intro comic; everyone else goes to the lobby
         // with the notice panel queued to open.
-        if (User.mainUser.state == UserState.GUIDE)
+        if (User.mainUser.state == User.STATE_NEW)
         {
             Scene.LoadScene("Comic");
         }

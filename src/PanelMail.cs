@@ -56,7 +56,7 @@ public class MailItem : MonoBehaviour
         }
         labelTime.text = string.Format(InstanceMng.instance.GetDesc(90003), createTime.dTime.Year, createTime.dTime.Month, createTime.dTime.Day, createTime.dTime.Hour, createTime.dTime.Minute, tf);
 
-        if (mData.type == (int)MailType.SYSTEM)
+        if (mData.type == (int)Mail.TYPE_SYSTEM)
         {
             objSystem.SetActive(true);
             objFriend.SetActive(false);
@@ -76,7 +76,7 @@ public class MailItem : MonoBehaviour
             }
         }
 
-        if (mData.type == (int)MailType.FRIEND_ADD)
+        if (mData.type == (int)Mail.TYPE_FRIEDND)
         {
             objSystem.SetActive(false);
             objFriend.SetActive(true);
@@ -119,7 +119,7 @@ public class MailItem : MonoBehaviour
     /// </summary>
     public void OnClickLeft()
     {
-        if (mData.type == (int)MailType.SYSTEM)
+        if (mData.type == (int)Mail.TYPE_SYSTEM)
         {
             mPanelMail.OpenMail(mData);
             if (mData.contain == false)
@@ -129,7 +129,7 @@ public class MailItem : MonoBehaviour
 
         }
 
-        if (mData.type == (int)MailType.FRIEND_ADD)
+        if (mData.type == (int)Mail.TYPE_FRIEDND)
         {
             InstanceMng.instance.GetLogicModule<IUserLink>().Accept(mData.id, OnAccept);
         }
@@ -177,20 +177,20 @@ public class MailItem : MonoBehaviour
     /// </summary>
     void OnAccept(int statusCode)
     {
-        if (statusCode == (int)BaseRet.RET_OK)
+        if (statusCode == 0)
         {
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)BaseRet.RET_FRIEND_FULL || statusCode == (int)BaseRet.RET_TARGET_FRIEND_FULL || statusCode == (int)BaseRet.RET_FRIEND_EXIST)
+        else if (statusCode == (int)StatusCode.USER_MAX_FRIEND || statusCode == (int)StatusCode.USER_LINK_TARGET_FULL || statusCode == (int)StatusCode.USER_LINK_FRIENDED)
         {
             PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), 10);
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)BaseRet.RET_APPLY_NOT_EXIST)
+        else if (statusCode == (int)StatusCode.MAIL_NO_THIS_MAIL)
         {
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)BaseRet.RET_FRIEND_IS_SELF)
+        else if (statusCode == (int)StatusCode.WRONG_ARGUMENT)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
         }
@@ -316,7 +316,7 @@ public class PanelMail : PanelLogic
 
         for (int i = 0; i < ls.Count; ++i)
         {
-            if (ls[i].type == (int)MailType.SYSTEM)
+            if (ls[i].type == (int)Mail.TYPE_SYSTEM)
             {
                 if (ls[i].animalDefId != 0)
                 {
@@ -364,7 +364,7 @@ public class PanelMail : PanelLogic
     /// </summary>
     void OnDraw(int statusCode, bool gift)
     {
-        if (statusCode == (int)BaseRet.RET_OK)
+        if (statusCode == 0)
         {
             UpdateList();
             OnClickClose();
@@ -374,18 +374,18 @@ public class PanelMail : PanelLogic
                 PopupMng.Show(UIState.GIFT);
             }
         }
-        else if (statusCode == (int)BaseRet.RET_FRIEND_EXIST)
+        else if (statusCode == (int)StatusCode.USER_LINK_FRIENDED)
         {
             PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), 10);
             UpdateList();
             OnClickClose();
         }
-        else if (statusCode == (int)BaseRet.RET_KEEPER_NO_CAPACITY)
+        else if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
         {
             InstanceMng.instance.uiInfo.storageType = 0;
             InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, EnterNoCapacity);
         }
-        else if (statusCode == (int)BaseRet.RET_PROP_NO_CAPACITY)
+        else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
         {
             InstanceMng.instance.uiInfo.storageType = 1;
             InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, EnterNoCapacity);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Protocol;
 using System.Collections.Generic;
 using System;
 
@@ -229,7 +228,7 @@ public class PanelMarket : PanelLogic
 				
 				// For grain the counter counts cans, and each can is 50 units, so the request
 				// sends mNum*50. Example: 3 cans sends 150.
-				if(  marketItem.type == 1 &&  marketItem.prop.type==(int)PropType.PROP_TYPE_GRAIN ){//mNum是罐数 再乘以50
+				if(  marketItem.type == 1 &&  marketItem.prop.type==(int)Prop.TYPE_FOOD ){//mNum是罐数 再乘以50
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum*50, OnBuy);
 				}else{//普通购买数量
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum, OnBuy);
@@ -732,7 +731,7 @@ public class PanelMarket : PanelLogic
 			foreach (MarketItem item in items.Values)
 			{
 				// Only grain props in category 0 are listed under food.
-				if (item.type == 1 && item.prop.type == (int)PropType.PROP_TYPE_GRAIN && item.category == 0)
+				if (item.type == 1 && item.prop.type == (int)Prop.TYPE_FOOD && item.category == 0)
 				{
 					result.Add(item);
 				}
@@ -905,14 +904,14 @@ public class PanelMarket : PanelLogic
 		else if (item.type == 1)
 		{
 			Prop prop = item.prop;
-			if (prop.type ==(int)PropType.PROP_TYPE_GRAIN
-			|| prop.type ==(int)PropType.PROP_TYPE_MATERIAL
-			|| prop.type ==(int)PropType.PROP_TYPE_FOOD)//道具
+			if (prop.type ==(int)Prop.TYPE_FOOD
+			|| prop.type ==(int)Prop.TYPE_MATIERAIL
+			|| prop.type ==(int)Prop.TYPE_OTHERS)//道具
 			{
 				objBuyFood.SetActive(true);
 				objPLevel.SetActive(false);
 				
-				if(prop.type ==(int)PropType.PROP_TYPE_GRAIN )
+				if(prop.type ==(int)Prop.TYPE_FOOD )
 				{
 					//粮食
 					labelMaterial.text = string.Empty;
@@ -922,8 +921,8 @@ public class PanelMarket : PanelLogic
 					labelValue.text = InstanceMng.instance.GetDesc(70014);
 					labelCalories.text = prop.value.ToString();
 				}
-				else if(prop.type ==(int)PropType.PROP_TYPE_MATERIAL 
-				|| prop.type ==(int)PropType.PROP_TYPE_FOOD)
+				else if(prop.type ==(int)Prop.TYPE_MATIERAIL 
+				|| prop.type ==(int)Prop.TYPE_OTHERS)
 				{
 					labelContent.text = string.Empty;
 					labelEnergy.text = string.Empty;
@@ -931,7 +930,7 @@ public class PanelMarket : PanelLogic
 					labelValue.text = string.Empty;
 					labelCalories.text = string.Empty;
 					
-					if (prop.type ==(int)PropType.PROP_TYPE_MATERIAL)
+					if (prop.type ==(int)Prop.TYPE_MATIERAIL)
 					{
 						labelMaterial.text = string.Empty;
 						
@@ -1071,7 +1070,7 @@ public class PanelMarket : PanelLogic
 			else if (item.type == 1 && item.category == 0)
 			{
 				Prop prop = item.prop;
-				if (prop.type ==(int)PropType.PROP_TYPE_GRAIN )
+				if (prop.type ==(int)Prop.TYPE_FOOD )
 				{
 					labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70005), GameTool.GetStringByLanguage(prop.name));
 					InstanceMng.instance.resLoader.GetUITex(prop.icon, delegate (string path, object obj, object param) {
@@ -1102,9 +1101,9 @@ public class PanelMarket : PanelLogic
 				else if (item.type == 1)
 				{
 					Prop prop = item.prop;
-					if (prop.type == (int)PropType.PROP_TYPE_MATERIAL 
-					    || prop.type == (int)PropType.PROP_TYPE_FOOD
-					    || prop.type == (int)PropType.PROP_TYPE_GRAIN)
+					if (prop.type == (int)Prop.TYPE_MATIERAIL 
+					    || prop.type == (int)Prop.TYPE_OTHERS
+					    || prop.type == (int)Prop.TYPE_FOOD)
 					{
 						labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70005), GameTool.GetStringByLanguage(prop.name));
 						InstanceMng.instance.resLoader.GetUITex(prop.icon, delegate (string path, object obj, object param) {

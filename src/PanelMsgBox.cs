@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boomlagoon.JSON;
-using Gif2Textures;
 
 /// <summary>
 /// Message box panel with no members of its own.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Msg.LogicMsg;
 
 /// <summary>
 /// Main membership-tier panel: shows the current tier, progress to the next tier, a browsable list
@@ -305,7 +304,7 @@ public class PanelPrivilege : PanelLogic
         for (int i = 0; i < icons.Length; i++)
         {
             UICommonIcon uc = icons[i];
-            uc.SetIcon();
+            uc.SetIcon(null);
             uc.gameObject.SetActive(false);
         }
     }

@@ -259,7 +259,7 @@ public class PanelQuest : PanelLogic
             // grazeCountVaule < 25.
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int privilegeLv = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int incre = GameTool.PrivilegeIncrement(PrivilegeMethodType.Island_Bonus, privilegeLv);
+            int incre = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, privilegeLv);
             int capacity = island.capacity + incre;
             if (island.grazeCountVaule < capacity)
             {

@@ -179,7 +179,7 @@ public class PanelShipping : PanelLogic
             }
 
             objBtn.SetActive(true);
-            bool functionHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)SystemFunctionType.SFT_SHARE);
+            bool functionHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)ServerConfig.FUNCTION_SHARE);
             objBtnShare.SetActive(!functionHidden);
             // When sharing is hidden, the action button moves to the centre. Otherwise the two
             // buttons sit 80 units to each side.
@@ -192,7 +192,7 @@ public class PanelShipping : PanelLogic
                 labelBtn.text = InstanceMng.instance.GetDesc(50002);
                 labelDesc.text = InstanceMng.instance.GetDesc(50004);
             }
-            else if (mAnimal.state == (int)AnimalState.AS_FREEZED)
+            else if (mAnimal.state == (int)Animal.STATE_STORE)
             {
                 labelBtn.text = InstanceMng.instance.GetDesc(50001);
                 labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -242,45 +242,45 @@ public class PanelShipping : PanelLogic
         {
             switch (mAnimalDef.source)
             {
-                case (int)AnimalSource.AS_ANIMAL_FUSION:
-                case (int)AnimalSource.AS_ISLAND_REWARD:
-                case (int)AnimalSource.AS_EVENT:
+                case (int)AnimalDef.SOURCE_MIX:
+                case (int)AnimalDef.SOURCE_MIX_JEWEL:
+                case (int)AnimalDef.SOURCE_MIX_LIMIT:
                     {
                         InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     }
                     break;
-                case (int)AnimalSource.AS_AUCTION:
-                case (int)AnimalSource.AS_NEWYEAR_SHOP:
-                case (int)AnimalSource.AS_CODEX_SHOP:
+                case (int)AnimalDef.SOURCE_MARKET:
+                case (int)AnimalDef.SOURCE_MARKET_DIAMOND:
+                case (int)AnimalDef.SOURCE_DIAMOND_TWO:
                     {
                         InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     }
                     break;
-                case (int)AnimalSource.AS_RACE:
+                case (int)AnimalDef.SOURCE_ACTIVITY:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     }
                     break;
-                case (int)AnimalSource.AS_STOREHOUSE:
+                case (int)AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case (int)AnimalSource.AS_CODEX:
+                case (int)AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case (int)AnimalSource.AS_RHYMING:
-                case (int)AnimalSource.AS_THREE_ANIMAL_FUSION:
+                case (int)AnimalDef.SOURCE_FUSION:
+                case (int)AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case (int)AnimalSource.AS_ANIMAL_LAKE:
+                case (int)AnimalDef.SOURCE_SHIPPING:
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     // The same screen is reopened for the main user, and the current state is
                     // pushed so that back returns here.
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case (int)AnimalSource.AS_CAKE_SHOP:
+                case (int)AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -290,7 +290,7 @@ public class PanelShipping : PanelLogic
             IPrivilege logicPrivilege = InstanceMng.instance.GetLogicModule<IPrivilege>();
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int level = logicPrivilege.privilegeLevel;
-            int privilegeCapacityInc = GameTool.PrivilegeIncrement((int)PrivilegeType.PT_CAPACITY, level);
+            int privilegeCapacityInc = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
             // Capacity is the island's base capacity plus the privilege bonus. For example, 20
             // plus 5 allows unfreezing while the graze count is 24 or less.
             int maxGrazeCount = island.capacity + privilegeCapacityInc;
@@ -307,7 +307,7 @@ public class PanelShipping : PanelLogic
 
     void OnUnfreeze(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             OnClickEmety();
         }
@@ -403,7 +403,7 @@ public class PanelShipping : PanelLogic
 
     void OnBuy(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(20007));
             for (int i = 0; i < mMarketItems.Count; ++i)
@@ -459,7 +459,7 @@ public class PanelShipping : PanelLogic
 
     void OnSubmit(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             mSelectItem.PlayFinished();
             SelectItem(null);
@@ -471,14 +471,14 @@ public class PanelShipping : PanelLogic
         {
             switch (statusCode)
             {
-                case (int)ErrorCode.RESOURCE_NOT_ENOUGH:
+                case (int)StatusCode.NOT_ENOUGH_DIAMOND:
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }
                     break;
                 // The server reports the box as already completed, so the UI marks it finished
                 // just as on success, but without the reward animation.
-                case (int)ErrorCode.QUEST_ITEM_COMPLETED:
+                case (int)StatusCode.SHIPPING_COMPLETED:
                     {
                         mSelectItem.PlayFinished();
                         SelectItem(null);
@@ -518,7 +518,7 @@ public class PanelShipping : PanelLogic
 
     void OnHelp(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             mSelectItem.PlayHelp();
         }
@@ -546,7 +546,7 @@ public class PanelShipping : PanelLogic
 
     void OnExpedite(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             UpdateInfo();
         }
@@ -554,7 +554,7 @@ public class PanelShipping : PanelLogic
         {
             switch (statusCode)
             {
-                case (int)ErrorCode.RESOURCE_NOT_ENOUGH:
+                case (int)StatusCode.NOT_ENOUGH_DIAMOND:
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }
@@ -583,7 +583,7 @@ public class PanelShipping : PanelLogic
 
     void OnSail(int statusCode)
     {
-        if (statusCode == (int)Consts.OK)
+        if (statusCode == 0)
         {
             InstanceMng.instance.uiInfo.shippingLeave = true;
             OnClickBack();
@@ -768,7 +768,7 @@ public class PanelShipping : PanelLogic
                         mState = ShippingState.SS_NULL;
                         InstanceMng.instance.GetLogicModule<IShipping>().GetShippingRecord(User.mainUser.id, (statusCode) =>
                         {
-                            if (statusCode == (int)Consts.OK)
+                            if (statusCode == 0)
                             {
                                 UpdateInfo();
                             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using strange.extensions.signal.impl;
 
 public class PanelWait : PanelLogic
 {

@@ -229,7 +229,7 @@ public class PopupMsgBox : PopupBase
 
     }
 
-    public static void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack callBack, object param, int priority = DefaultPriority)
+    public static void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack callBack, object param = null, int priority = DefaultPriority)
     {
         PopupMsgBox popupMsg = new PopupMsgBox(priority);
         popupMsg.Title = strTitle;
@@ -242,7 +242,7 @@ public class PopupMsgBox : PopupBase
         InstanceMng.instance.popupMng.OpenPopup(popupMsg);
     }
 
-    public static void Alert(string strTitle, string strText, BtnClickCallBack callBack, object param, int priority = DefaultPriority)
+    public static void Alert(string strTitle, string strText, BtnClickCallBack callBack, object param = null, int priority = DefaultPriority)
     {
         PopupMsgBox popupMsg = new PopupMsgBox(priority);
         popupMsg.Title = strTitle;

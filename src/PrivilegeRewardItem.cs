@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Msg.LogicMsg;
 using System.Collections.Generic;
 
 /// <summary>

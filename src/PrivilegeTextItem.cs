@@ -1,5 +1,4 @@
 using UnityEngine;
-using Msg.LogicMsg;
 
 /// <summary>
 /// One perk line; the text is picked by perk type from a description entry and filled with the row

@@ -50,7 +50,7 @@ public class ResLoader
     /// Order of lookup is Resources, then a fresh download or the copy on disk, depending on the
     /// age of the saved file.
     /// </summary>
-    public void LoadHeadImage(long player_id, string url, OnHeadImageLoaded callback, object param)
+    public void LoadHeadImage(long player_id, string url, OnHeadImageLoaded callback, object param = null)
     {
         LogWrapper.LogInfo("Pandora request load HeadImage " + player_id + " " + url);
         if (string.IsNullOrEmpty(url))
@@ -200,7 +200,7 @@ public class ResLoader
     /// Checks the resMng UI texture cache first; on a miss it loads through GetRes and stores the
     /// texture in that cache before calling back.
     /// </summary>
-    public void GetUITex(string path, ResCallback Callback, object param, string md5 = "")
+    public void GetUITex(string path, ResCallback Callback, object param = null, string md5 = "")
     {
         if (string.IsNullOrEmpty(path))
         {
@@ -239,7 +239,7 @@ public class ResLoader
      * Callback:回调函数
      * param：额外参数，回调函数中一起回传
      * */
-    public void GetRes<T>(string path, ResCallback Callback, object param, string md5 = "")
+    public void GetRes<T>(string path, ResCallback Callback, object param = null, string md5 = "")
     {
         LogWrapper.LogDebug("ResLoader getRes curReqCount:" + curReqCount);
         if (string.IsNullOrEmpty(path))

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Gif.Components;
 
 internal class LoadTask
 {

@@ -71,7 +71,7 @@ public class StorageModule : ModuleBase, IStorage{
         InvokeResult<StorageUpgradeData> result = data as InvokeResult<StorageUpgradeData>;
         // Props, storage and diamonds are only applied on OK; the callback still runs with the
         // failing status code.
-        if(result.statusCode == (int)ErrorCode.OK) {
+        if(result.statusCode == 0) {
             StorageUpgradeData upgradeData = result.data;
             GetModule<IProp>().UpdateProps(upgradeData.userProps);
             int type = (int)paramArray[1];

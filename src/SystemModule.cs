@@ -95,7 +95,7 @@ public class SystemModule : ModuleBase, ISystem {
         
         // The platform folder is appended to resUrl on every reply, so each config fetch must
         // return a fresh SystemConfig.
-        if(InstanceMng.instance.platform == LogicPlatform.LP_ANDROID_PERF ) {
+        if(InstanceMng.instance.platform == LogicPlatform.LP_ANDROID ) {
             mSysCfg.resUrl += "android/";
         }else if(InstanceMng.instance.platform == LogicPlatform.LP_IOS) {
             mSysCfg.resUrl += "ios/";
@@ -188,7 +188,7 @@ public class SystemModule : ModuleBase, ISystem {
     /// </summary>
     private void ReplySimpleStartupData(object data, object param) {
         InvokeResult<SimpleStartupData> result = data as InvokeResult<SimpleStartupData>;
-        if(result.statusCode == (int)ErrorCode.OK) {
+        if(result.statusCode == 0) {
             SimpleStartupData reqData = result.data;
             // The session is set before anything else so requests made from the module updates
             // below already carry it.

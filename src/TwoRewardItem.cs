@@ -1,5 +1,4 @@
 using UnityEngine;
-using BalanceConfig;
 
 public class TwoRewardItem : MonoBehaviour
 {

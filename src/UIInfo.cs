@@ -1,35 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum StoreType
-{
-    ST_ANIMAL,
-    ST_ADVERT,
-    ST_BOX,
-    ST_PROP,
-    ST_FREE,
-    ST_MARKET,
-}
-
-public enum MarketType
-{
-    MT_HOT,
-    MT_FRIEND,
-    MT_GM,
-}
-
-public enum ShareModule
-{
-    SM_CARD,
-    SM_LEVELUP,
-    SM_PRIVILEGE
-}
-public enum RechargeType
-{
-    RT_COMMON,
-    RT_MOBILE,
-}
-
 /// <summary>
 /// State shared between screens; popups read it when they are enabled.
 /// </summary>
@@ -91,7 +62,7 @@ public class UIInfo
         Dictionary<long, UserLink> userLinks = InstanceMng.instance.GetLogicModule<IUserLink>().userLinks;
         foreach (var item in userLinks.Values)
         {
-            if (item.target.type == UserType.FRIEND)
+            if (item.type == UserLink.TYPE_FRIEND)
             {
                 friends.Add(item);
             }

@@ -2,10 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Logic;
-using logic.config;
-using logic.entity;
-using logic.msg;
 
 public class PanelStore : PanelLogic
 {

@@ -222,7 +222,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
         object[] paramArray = (object[])param;
         int statusCode = (int)data;
         long mailId = (long)paramArray[1];
-        if (statusCode == (int)ErrorCode.OK){
+        if (statusCode == 0){
             GetModule<IMail>().DeleteMail(mailId);
         }else {
             // These non-OK codes also delete the mail, as does OK; any other failure keeps it.
@@ -254,7 +254,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
     private void ReplyFocus(object data, object param) {
         object[] paramArray = (object[])param;
         int statusCode = (int)data;
-        if (statusCode == (int)ErrorCode.OK) {
+        if (statusCode == 0) {
             long userLinkId = (long)paramArray[1];
             UserLink link = null;
             // Only the friend map is updated; a recommended link with this id keeps its old focus
@@ -284,7 +284,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
     private void ReplyCancelFocus(object data, object param) {
         object[] paramArray = (object[])param;
         int statusCode = (int)data;
-        if (statusCode == (int)ErrorCode.OK) {
+        if (statusCode == 0) {
             long userLinkId = (long)paramArray[1];
             UserLink link = null;
             if (mUserLinks.TryGetValue(userLinkId, out link)) {
@@ -312,7 +312,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
     private void ReplyDelete(object data, object param) {
         object[] paramArray = (object[])param;
         int statusCode = (int)data;
-        if (statusCode == (int)ErrorCode.OK) {
+        if (statusCode == 0) {
             long userLinkId = (long)paramArray[1];
             // Removes only from the friend map; the recommend map is left alone.
             mUserLinks.Remove(userLinkId);
@@ -393,7 +393,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
     private void ReplyOpen(object data, object param) {
         DisplayData rewards = null;
         InvokeResult<UserLinkRewardData> result = data as InvokeResult<UserLinkRewardData>;
-        if (result.statusCode == (int)ErrorCode.OK) {
+        if (result.statusCode == 0) {
             UserLinkRewardData reqData = result.data;
             mLinkReward.haveReward = false;
             mLinkReward.requiredDiamond = reqData.costDiamond;
@@ -432,7 +432,7 @@ public class UserLinkModule : ModuleBase, IUserLink {
     private void ReplyDraw(object data, object param) {
         DisplayData rewards = null;
         InvokeResult<UserLinkRewardData> result = data as InvokeResult<UserLinkRewardData>;
-        if (result.statusCode == (int)ErrorCode.OK) {
+        if (result.statusCode == 0) {
             UserLinkRewardData reqData = result.data;
             User user = GetModule<IUser>().user;
             user.diamondValue = reqData.diamond;

@@ -1,0 +1,180 @@
+// Stand-in for the Unity player: builds the launch scene, runs frames at the game's rate and takes a
+// person's actions, one a line, from the script named by the first argument or from stdin.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+static class Program
+{
+	static readonly Regex sTarget = new Regex(@"^(\w+)(?:#(\d+))?\.(\w+)$");
+
+	static int Main(string[] args)
+	{
+		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		Launch();
+		string line;
+		while ((line = input.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			if (line == "quit") break;
+			try
+			{
+				Do(line);
+			}
+			catch (ArgumentException e) when (e.TargetSite.DeclaringType == typeof(Program))
+			{
+				Console.WriteLine("[Player] " + e.Message);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("[Exception] " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+			}
+		}
+		return 0;
+	}
+
+	// The launch scene: GameLaunch with the global object (InstanceMng) and UIUtility prefabs; Awake runs on activation.
+	static void Launch()
+	{
+		GameObject go = new GameObject("GameLaunch");
+		go.SetActive(false);
+		GameLaunch launch = go.AddComponent<GameLaunch>();
+		launch.pfGlobalObject = Resources.Load("InstanceMng", typeof(GameObject)) as GameObject;
+		launch.pfUIUtility = Resources.Load("UIUtility", typeof(GameObject)) as GameObject;
+		go.SetActive(true);
+	}
+
+	static void Do(string line)
+	{
+		int sp = line.IndexOf(' ');
+		string cmd = sp < 0 ? line : line.Substring(0, sp);
+		string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		switch (cmd)
+		{
+		case "wait":
+			EngineHost.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "click":
+			try { Click(rest); }
+			finally { EngineHost.Frame(); }
+			break;
+		case "type":
+			TypeText(rest);
+			break;
+		case "screen":
+			foreach (GameObject root in EngineHost.Roots)
+				if (root != null && root.activeInHierarchy) Print(root.transform, 0, new StringBuilder());
+			break;
+		default:
+			Console.WriteLine("unknown command: " + cmd);
+			break;
+		}
+	}
+
+	static void Click(string target)
+	{
+		Match m = target.Contains("/") ? Match.Empty : sTarget.Match(target);
+		if (!m.Success)
+		{
+			GameObject go = FindPath(target);
+			if (go == null) throw new ArgumentException("no active object at " + target);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		MonoBehaviour c = FindInstance(m);
+		MethodInfo method = null;
+		foreach (MethodInfo mi in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+		{
+			ParameterInfo[] ps = mi.GetParameters();
+			if (mi.Name == m.Groups[3].Value && (ps.Length == 0 || ps.Length == 1 && ps[0].ParameterType == typeof(GameObject)))
+				method = mi;
+		}
+		if (method == null) throw new ArgumentException("no public handler " + target);
+		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { c.gameObject });
+	}
+
+	static void TypeText(string rest)
+	{
+		int sp = rest.IndexOf(' ');
+		Match m = sTarget.Match(sp < 0 ? rest : rest.Substring(0, sp));
+		if (!m.Success) throw new ArgumentException("type Class[#n].field text");
+		MonoBehaviour c = FindInstance(m);
+		FieldInfo f = c.GetType().GetField(m.Groups[3].Value, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		UIInput field = f == null ? null : f.GetValue(c) as UIInput;
+		if (field == null) throw new ArgumentException("no UIInput field " + m.Groups[3].Value);
+		field.value = sp < 0 ? "" : rest.Substring(sp + 1);
+	}
+
+	// The n-th live active instance of the class (or a subclass), walking the roots in creation order.
+	static MonoBehaviour FindInstance(Match m)
+	{
+		string cls = m.Groups[1].Value;
+		int n = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
+		foreach (GameObject root in EngineHost.Roots)
+		{
+			if (root == null || !root.activeInHierarchy) continue;
+			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(false))
+				if (c != null && IsA(c.GetType(), cls) && n-- == 0) return c;
+		}
+		throw new ArgumentException("no active instance " + m.Value.Substring(0, m.Groups[3].Index - 1));
+	}
+
+	static bool IsA(System.Type t, string name)
+	{
+		for (; t != null; t = t.BaseType)
+			if (t.Name == name) return true;
+		return false;
+	}
+
+	static GameObject FindPath(string path)
+	{
+		string[] parts = path.Split(new[] { '/' }, 2);
+		foreach (GameObject root in EngineHost.Roots)
+		{
+			if (root == null || !root.activeInHierarchy || root.name != parts[0]) continue;
+			Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		}
+		return null;
+	}
+
+	// Prints an object and its active children when something shown lies in that subtree.
+	static bool Print(Transform t, int depth, StringBuilder sb)
+	{
+		int start = sb.Length;
+		string state = Shown(t.gameObject);
+		sb.Append(' ', depth * 2).Append(t.gameObject.name).Append(state).Append('\n');
+		bool any = state.Length > 0;
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			if (child.gameObject.activeInHierarchy && Print(child, depth + 1, sb)) any = true;
+		}
+		if (!any) sb.Length = start;
+		else if (depth == 0) Console.Write(sb.ToString());
+		return any;
+	}
+
+	static string Shown(GameObject go)
+	{
+		StringBuilder s = new StringBuilder();
+		UILabel label = go.GetComponent<UILabel>();
+		if (label != null) s.Append(" label=\"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
+		UISprite sprite = go.GetComponent<UISprite>();
+		if (sprite != null) s.Append(" sprite=").Append(sprite.spriteName);
+		UITexture tex = go.GetComponent<UITexture>();
+		if (tex != null) s.Append(" texture=").Append(tex.mainTexture != null ? tex.mainTexture.name : "-");
+		UIToggle toggle = go.GetComponent<UIToggle>();
+		if (toggle != null) s.Append(" toggle=").Append(toggle.value);
+		UIButton button = go.GetComponent<UIButton>();
+		if (button != null) s.Append(" button=").Append(button.isEnabled ? "enabled" : "disabled");
+		UIInput field = go.GetComponent<UIInput>();
+		if (field != null) s.Append(" input=\"").Append(field.value).Append('"');
+		return s.ToString();
+	}
+}

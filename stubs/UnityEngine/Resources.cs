@@ -1,0 +1,147 @@
+// Stand-in for the Unity engine: Resources (TextAssets from EngineHost.ResourcesRoot, blank art) and the
+// placeholders that stand in for the missing prefabs and scenes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+        public TextAsset() : this(Array.Empty<byte>()) { }
+        internal TextAsset(byte[] data) { this.data = data; }
+        public byte[] bytes => data;
+        public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
+    }
+
+    public static class Resources
+    {
+        static readonly string[] textExt = { ".txt", ".json", ".bytes", ".xml", ".csv" };
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            var type = systemTypeInstance;
+            string last = path.Substring(path.LastIndexOf('/') + 1);
+            string file = textExt.Select(e => Path.Combine(EngineHost.ResourcesRoot, path + e)).FirstOrDefault(File.Exists);
+            if (type == typeof(Object))
+                type = file is not null ? typeof(TextAsset)
+                    : Placeholder.Resolve(last) is not null ? typeof(GameObject)
+                    : path.ToLowerInvariant().Split('/').Any(s => s == "audio" || s == "sound" || s == "music") ? typeof(AudioClip)
+                    : typeof(Texture2D);
+            if (type == typeof(TextAsset)) return file is null ? null : new TextAsset(File.ReadAllBytes(file)) { name = last };
+            if (type == typeof(GameObject)) return Placeholder.Prefab("path:" + path, last, Placeholder.Resolve(last));
+            if (typeof(Component).IsAssignableFrom(type))
+                return Placeholder.Prefab("path:" + path, last, Placeholder.Resolve(last)).GetComponent(type);
+            if (type == typeof(Texture)) type = typeof(Texture2D);
+            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract) return null;
+            string key = type.Name + ":" + path;
+            if (Placeholder.cache.TryGetValue(key, out var o) && o) return o;
+            o = type == typeof(Sprite) ? Sprite.Create(new Texture2D(8, 8) { name = last }, new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f))
+                : (Object)Activator.CreateInstance(type, true);
+            o.name = last;
+            return Placeholder.cache[key] = o;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
+    }
+
+    // A placeholder carries the game class its name gives; its serialized GameObject/Component fields are
+    // filled, before Awake, with blank children of the declared type. A field named pfX holds a prefab
+    // placeholder carrying X (a GameObject field) or the declared type (a component field). Fields of a
+    // PanelLogic type are left for the game to set.
+    internal static class Placeholder
+    {
+        internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        internal static Type Resolve(string name) =>
+            Types.Find(name) ?? (name.StartsWith("Panel") ? Types.Find("Popup" + name.Substring(5)) : null);
+
+        internal static GameObject Prefab(string key, string name, Type cls)
+        {
+            if (cache.TryGetValue(key, out var o) && o) return (GameObject)o;
+            var g = new GameObject(name, true) { placeholder = true };
+            cache[key] = g;
+            if (cls is not null) Fill(g, g.AddComponent(cls));
+            return g;
+        }
+
+        internal static GameObject Make(string name, Type cls)
+        {
+            var g = new GameObject(name, true) { placeholder = true };
+            if (cls is not null) Fill(g, g.AddComponent(cls));
+            return g;
+        }
+
+        internal static GameObject Child(GameObject parent, string name)
+        {
+            var g = new GameObject(name, true) { placeholder = true, asset = parent.asset };
+            g.transform.parentT = parent.transform;
+            parent.transform.kids.Add(g.transform);
+            return g;
+        }
+
+        internal static bool NonSer(FieldInfo f) => f.IsDefined(typeof(NonSerializedAttribute), false);
+        internal static bool Serialized(FieldInfo f) =>
+            (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !NonSer(f) && !f.IsInitOnly && !f.IsStatic;
+
+        static bool IsPanel(Type t)
+        {
+            for (; t is not null; t = t.BaseType) if (t.Name == "PanelLogic") return true;
+            return false;
+        }
+
+        static void Fill(GameObject g, Component c)
+        {
+            if (c is null) return;
+            for (var k = c.GetType(); k is not null && k.Assembly != typeof(Object).Assembly; k = k.BaseType)
+                foreach (var f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!Serialized(f) || f.GetValue(c) is not null) continue;
+                    var ft = f.FieldType;
+                    bool pf = f.Name.Length > 2 && f.Name.StartsWith("pf") && char.IsUpper(f.Name[2]);
+                    if (ft.IsArray)
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft == typeof(GameObject))
+                        f.SetValue(c, pf && Resolve(f.Name.Substring(2)) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
+                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsPanel(ft)
+                             && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
+                        f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
+                            : ft == typeof(Transform) ? Child(g, f.Name).transform
+                            : Existing(g, c, f.Name, ft) ?? Sub(g, c, f.Name, ft));
+                }
+        }
+
+        // A nested game component is filled too. A field of a type that an ancestor carries refers to it, and
+        // one of the same name and type as a field made for another component refers to that object, as a
+        // prefab's shared references would.
+        static Component Existing(GameObject g, Component owner, string name, Type t)
+        {
+            var root = g.transform;
+            for (var x = root; x is not null; root = x, x = x.parentT)
+                if (x.gameObject.GetComponent(t) is Component a) return a;
+            return root.gameObject.GetComponentsInChildren<Component>(true)
+                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o == owner));
+        }
+
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, Component> owners = new();
+
+        static Component Sub(GameObject g, Component owner, string name, Type t)
+        {
+            var c = Child(g, name).AddComponent(t);
+            owners.Add(c.gameObject, owner);
+            int depth = 0;
+            for (var x = g.transform; x is not null; x = x.parentT) depth++;
+            if (depth < 5 && t.Assembly != typeof(Object).Assembly) Fill(c.gameObject, c);
+            return c;
+        }
+    }
+}
