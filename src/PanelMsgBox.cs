@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Message box panel with no members of its own.
+/// Message box panel; its MessageBox draws the dialog.
 /// </summary>
 public class PanelMsgBox : PanelLogic
 {
+    public MessageBox messageBox;
 }

@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-static class Program
+public static class Player
 {
 	static readonly Regex sTarget = new Regex(@"^(\w+)(?:#(\d+))?\.(\w+)$");
 
@@ -26,7 +26,7 @@ static class Program
 			{
 				Do(line);
 			}
-			catch (ArgumentException e) when (e.TargetSite.DeclaringType == typeof(Program))
+			catch (ArgumentException e) when (e.TargetSite.DeclaringType == typeof(Player))
 			{
 				Console.WriteLine("[Player] " + e.Message);
 			}
@@ -39,7 +39,7 @@ static class Program
 	}
 
 	// The launch scene: GameLaunch with the global object (InstanceMng) and UIUtility prefabs; Awake runs on activation.
-	static void Launch()
+	public static void Launch()
 	{
 		GameObject go = new GameObject("GameLaunch");
 		go.SetActive(false);
@@ -49,7 +49,7 @@ static class Program
 		go.SetActive(true);
 	}
 
-	static void Do(string line)
+	public static void Do(string line)
 	{
 		int sp = line.IndexOf(' ');
 		string cmd = sp < 0 ? line : line.Substring(0, sp);
@@ -67,8 +67,7 @@ static class Program
 			TypeText(rest);
 			break;
 		case "screen":
-			foreach (GameObject root in EngineHost.Roots)
-				if (root != null && root.activeInHierarchy) Print(root.transform, 0, new StringBuilder());
+			Console.Write(Screen());
 			break;
 		default:
 			Console.WriteLine("unknown command: " + cmd);
@@ -143,7 +142,16 @@ static class Program
 		return null;
 	}
 
-	// Prints an object and its active children when something shown lies in that subtree.
+	// What the screen shows: the active objects with something shown, indented by hierarchy.
+	public static string Screen()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (GameObject root in EngineHost.Roots)
+			if (root != null && root.activeInHierarchy) Print(root.transform, 0, sb);
+		return sb.ToString();
+	}
+
+	// Adds an object and its active children when something shown lies in that subtree.
 	static bool Print(Transform t, int depth, StringBuilder sb)
 	{
 		int start = sb.Length;
@@ -156,7 +164,6 @@ static class Program
 			if (child.gameObject.activeInHierarchy && Print(child, depth + 1, sb)) any = true;
 		}
 		if (!any) sb.Length = start;
-		else if (depth == 0) Console.Write(sb.ToString());
 		return any;
 	}
 

@@ -143,7 +143,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.type is not null && g.GetComponent(r.type) is null) Add(g, r.type);
+                if (r.type is not null && g.Peek(r.type) is null) Add(g, r.type);
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = g;
             g.comps.Add(c);

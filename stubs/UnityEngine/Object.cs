@@ -93,8 +93,13 @@ namespace UnityEngine
             return Life.Add(this, t);
         }
 
-        public T GetComponent<T>() { foreach (var c in comps) if (c is T x) return x; return default; }
-        public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
+        public T GetComponent<T>() { foreach (var c in comps) if (c is T x) return x; return placeholder && Blank(typeof(T)) is T b ? b : default; }
+        public Component GetComponent(Type type) => Peek(type) ?? (placeholder ? Blank(type) : null);
+        internal Component Peek(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
+        // A placeholder answers a request for an engine component it lacks (a collider, an audio source) with
+        // a new blank one, as it answers Find.
+        Component Blank(Type t) => t.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(t)
+            && !t.IsAbstract && t != typeof(Transform) ? AddComponent(t) : null;
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
@@ -114,7 +119,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (var t = transform; t is not null; t = t.parentT)
-                if (t.go.Chain && t.go.GetComponent<T>() is T x) return x;
+                if (t.go.Chain && t.go.comps.OfType<T>().FirstOrDefault() is T x) return x;
             return default;
         }
 
@@ -136,11 +141,9 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
-        // A placeholder answers a shortcut to a component it lacks with a new blank one, as it answers Find.
-        public Renderer renderer => Shortcut<Renderer, MeshRenderer>();
-        public Camera camera => Shortcut<Camera, Camera>();
-        public AudioSource audio => Shortcut<AudioSource, AudioSource>();
-        T Shortcut<T, TNew>() where T : Component where TNew : T => GetComponent<T>() ?? (placeholder ? AddComponent<TNew>() : null);
+        public Renderer renderer => GetComponent<Renderer>() ?? (placeholder ? AddComponent<MeshRenderer>() : null);
+        public Camera camera => GetComponent<Camera>();
+        public AudioSource audio => GetComponent<AudioSource>();
     }
 
     public class Component : Object

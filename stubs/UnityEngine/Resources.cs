@@ -53,9 +53,10 @@ namespace UnityEngine
     }
 
     // A placeholder carries the game class its name gives; its serialized GameObject/Component fields are
-    // filled, before Awake, with blank children of the declared type. A field named pfX holds a prefab
+    // filled, before Awake, with blank children of the declared type. A field named pfX or prefabX holds a prefab
     // placeholder carrying X (a GameObject field) or the declared type (a component field). Fields of a
     // PanelLogic type are left for the game to set.
+    // An array field gets a fixed number of blank slots.
     internal static class Placeholder
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -69,6 +70,7 @@ namespace UnityEngine
             var g = new GameObject(name, true) { placeholder = true };
             cache[key] = g;
             if (cls is not null) Fill(g, g.AddComponent(cls));
+            Wire(g);
             return g;
         }
 
@@ -76,7 +78,27 @@ namespace UnityEngine
         {
             var g = new GameObject(name, true) { placeholder = true };
             if (cls is not null) Fill(g, g.AddComponent(cls));
+            Wire(g);
             return g;
+        }
+
+        // Arrays of an abstract element type refer, once the placeholder is whole, to the objects of that
+        // type it carries, in the order they were made.
+        static readonly List<(Component owner, FieldInfo f)> pending = new();
+
+        static void Wire(GameObject root)
+        {
+            foreach (var (owner, f) in pending.ToArray())
+            {
+                var top = owner.transform;
+                while (top.parentT is not null) top = top.parentT;
+                if (top.gameObject != root) continue;
+                pending.Remove((owner, f));
+                var et = f.FieldType.GetElementType();
+                var arr = (Array)f.GetValue(owner);
+                var found = root.GetComponentsInChildren<Component>(true).Where(et.IsInstanceOfType).OrderBy(x => x.id).Take(Slots).ToArray();
+                for (int i = 0; i < found.Length; i++) arr.SetValue(found[i], i);
+            }
         }
 
         internal static GameObject Child(GameObject parent, string name)
@@ -105,13 +127,20 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || f.GetValue(c) is not null) continue;
                     var ft = f.FieldType;
-                    bool pf = f.Name.Length > 2 && f.Name.StartsWith("pf") && char.IsUpper(f.Name[2]);
+                    string prefab = Prefixed(f.Name, "pf") ?? Prefixed(f.Name, "prefab");
+                    bool pf = prefab != null;
                     if (ft.IsArray)
-                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    {
+                        var et = ft.GetElementType();
+                        var arr = Array.CreateInstance(et, Slots);
+                        for (int i = 0; i < Slots; i++) arr.SetValue(Element(g, c, f.Name + i, et), i);
+                        f.SetValue(c, arr);
+                        if (et.IsAbstract) pending.Add((c, f));
+                    }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject))
-                        f.SetValue(c, pf && Resolve(f.Name.Substring(2)) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
+                        f.SetValue(c, pf && Resolve(prefab) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsPanel(ft)
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
@@ -120,6 +149,10 @@ namespace UnityEngine
                 }
         }
 
+        // The X of a field named pfX or prefabX, which holds a prefab.
+        static string Prefixed(string name, string prefix) =>
+            name.Length > prefix.Length && name.StartsWith(prefix) && char.IsUpper(name[prefix.Length]) ? name.Substring(prefix.Length) : null;
+
         // A nested game component is filled too. A field of a type that an ancestor carries refers to it, and
         // one of the same name and type as a field made for another component refers to that object, as a
         // prefab's shared references would.
@@ -127,12 +160,27 @@ namespace UnityEngine
         {
             var root = g.transform;
             for (var x = root; x is not null; root = x, x = x.parentT)
-                if (x.gameObject.GetComponent(t) is Component a) return a;
+                if (x.gameObject.Peek(t) is Component a) return a;
             return root.gameObject.GetComponentsInChildren<Component>(true)
                 .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o == owner));
         }
 
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, Component> owners = new();
+
+        // An array field holds a fixed number of slots, each a blank element of the declared type (see Wire
+        // for an abstract one), since the prefab's slot count is not known.
+        const int Slots = 16;
+
+        static object Element(GameObject g, Component owner, string name, Type t)
+        {
+            if (t == typeof(GameObject)) return Child(g, name);
+            if (t == typeof(Transform)) return Child(g, name).transform;
+            if (t.IsAbstract || !typeof(Object).IsAssignableFrom(t)) return null;
+            if (typeof(Component).IsAssignableFrom(t)) return Sub(g, owner, name, t);
+            var o = (Object)Activator.CreateInstance(t, true);
+            o.name = name;
+            return o;
+        }
 
         static Component Sub(GameObject g, Component owner, string name, Type t)
         {
