@@ -75,8 +75,12 @@ public static class Player
 		}
 	}
 
-	static void Click(string target)
+	// A handler that takes a GameObject gets the button that sends it: the object of the named field of the
+	// component (`click MessageBox.OnClickBtn btnOK`), else the component's own object.
+	static void Click(string line)
 	{
+		string[] words = line.Split(' ', 2);
+		string target = words[0];
 		Match m = target.Contains("/") ? Match.Empty : sTarget.Match(target);
 		if (!m.Success)
 		{
@@ -94,7 +98,14 @@ public static class Player
 				method = mi;
 		}
 		if (method == null) throw new ArgumentException("no public handler " + target);
-		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { c.gameObject });
+		GameObject sender = c.gameObject;
+		if (words.Length > 1)
+		{
+			FieldInfo f = c.GetType().GetField(words[1].Trim(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			object v = f == null ? null : f.GetValue(c);
+			sender = v is GameObject g ? g : v is Component k ? k.gameObject : throw new ArgumentException("no object field " + words[1]);
+		}
+		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { sender });
 	}
 
 	static void TypeText(string rest)
