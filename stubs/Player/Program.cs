@@ -167,20 +167,27 @@ public static class Player
 		return any;
 	}
 
+	// A component the object carries; printing makes none (GetComponent on a placeholder would).
+	static T Shown<T>(GameObject go) where T : Component
+	{
+		T[] all = go.GetComponents<T>();
+		return all.Length > 0 ? all[0] : null;
+	}
+
 	static string Shown(GameObject go)
 	{
 		StringBuilder s = new StringBuilder();
-		UILabel label = go.GetComponent<UILabel>();
+		UILabel label = Shown<UILabel>(go);
 		if (label != null) s.Append(" label=\"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
-		UISprite sprite = go.GetComponent<UISprite>();
+		UISprite sprite = Shown<UISprite>(go);
 		if (sprite != null) s.Append(" sprite=").Append(sprite.spriteName);
-		UITexture tex = go.GetComponent<UITexture>();
+		UITexture tex = Shown<UITexture>(go);
 		if (tex != null) s.Append(" texture=").Append(tex.mainTexture != null ? tex.mainTexture.name : "-");
-		UIToggle toggle = go.GetComponent<UIToggle>();
+		UIToggle toggle = Shown<UIToggle>(go);
 		if (toggle != null) s.Append(" toggle=").Append(toggle.value);
-		UIButton button = go.GetComponent<UIButton>();
+		UIButton button = Shown<UIButton>(go);
 		if (button != null) s.Append(" button=").Append(button.isEnabled ? "enabled" : "disabled");
-		UIInput field = go.GetComponent<UIInput>();
+		UIInput field = Shown<UIInput>(go);
 		if (field != null) s.Append(" input=\"").Append(field.value).Append('"');
 		return s.ToString();
 	}

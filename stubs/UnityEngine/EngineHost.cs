@@ -134,7 +134,7 @@ namespace UnityEngine
             if (g.activeInHierarchy) Activate(g);
         }
 
-        internal static Component Add(GameObject g, Type t)
+        internal static Component Add(GameObject g, Type t, Action<GameObject, Component> fill = null)
         {
             if (t == typeof(Transform)) return g.transform;
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)
@@ -147,6 +147,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = g;
             g.comps.Add(c);
+            fill?.Invoke(g, c);
             if (c is MonoBehaviour mb && g.activeInHierarchy) Wake(mb);
             return c;
         }
