@@ -168,3 +168,11 @@ public class PopupStorageUpgrade : PanelLogic
 		}
 	}
 }
+
+/// <summary>
+/// The storage-full popup (art/ui/popup/PanelStorageFull): the upgrade dialog, whose OnClickBack
+/// hides both.
+/// </summary>
+public class PopupStorageFull : PopupStorageUpgrade
+{
+}

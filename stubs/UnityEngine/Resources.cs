@@ -145,24 +145,28 @@ namespace UnityEngine
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
                             : ft == typeof(Transform) ? Child(g, f.Name).transform
-                            : Existing(g, c, f.Name, ft) ?? Sub(g, c, f.Name, ft));
+                            : Existing(g, c, f.Name, ft) ?? (SceneMain(ft) ? null : Sub(g, c, f.Name, ft)));
                 }
         }
+
+        // A scene's main class (the <Scene>Main its root carries) is a scene object, never part of a prefab: a
+        // field of that type refers to the root carrying it, or stays empty in another scene.
+        static bool SceneMain(Type t) => t.Name.Length > 4 && t.Name.EndsWith("Main");
 
         // The X of a field named pfX or prefabX, which holds a prefab.
         static string Prefixed(string name, string prefix) =>
             name.Length > prefix.Length && name.StartsWith(prefix) && char.IsUpper(name[prefix.Length]) ? name.Substring(prefix.Length) : null;
 
         // A nested game component is filled too. A field of a type that an ancestor carries refers to it, and
-        // one of the same name and type as a field made for another component refers to that object, as a
-        // prefab's shared references would.
+        // one of the same name and type as a field made for a component of another class refers to that object,
+        // as a prefab's shared references would (two objects of one class each have their own parts).
         static Component Existing(GameObject g, Component owner, string name, Type t)
         {
             var root = g.transform;
             for (var x = root; x is not null; root = x, x = x.parentT)
                 if (x.gameObject.Peek(t) is Component a) return a;
             return root.gameObject.GetComponentsInChildren<Component>(true)
-                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o == owner));
+                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o.GetType() == owner.GetType()));
         }
 
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, Component> owners = new();
