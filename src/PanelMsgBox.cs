@@ -6,4 +6,5 @@ using UnityEngine;
 public class PanelMsgBox : PanelLogic
 {
     public MessageBox messageBox;
+    public PopupMsg popupMsg;
 }

@@ -55,7 +55,9 @@ namespace UnityEngine
     // A placeholder carries the game class its name gives; its serialized GameObject/Component fields are
     // filled, before Awake, with blank children of the declared type. A field named pfX or prefabX holds a prefab
     // placeholder carrying X (a GameObject field) or the declared type (a component field). Fields of a
-    // PanelLogic type are left for the game to set.
+    // PanelLogic type are left for the game to set; one typed as a scene's script (<Scene>Main) refers to the scene
+    // root carrying it, or stays empty in another scene. In the scene X a field typed T holds X's own variant XT
+    // where the game has that subclass of T.
     // An array field gets a fixed number of blank slots.
     internal static class Placeholder
     {
@@ -126,7 +128,7 @@ namespace UnityEngine
                 foreach (var f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (!Serialized(f) || f.GetValue(c) is not null) continue;
-                    var ft = f.FieldType;
+                    var ft = Variant(g, f.FieldType);
                     string prefab = Prefixed(f.Name, "pf") ?? Prefixed(f.Name, "prefab");
                     bool pf = prefab != null;
                     if (ft.IsArray)
@@ -140,13 +142,40 @@ namespace UnityEngine
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject))
-                        f.SetValue(c, pf && Resolve(prefab) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
+                        f.SetValue(c, pf && Resolve(prefab) is Type x ? Guessed(Prefab("class:" + x.FullName, x.Name, x)) : Child(g, f.Name));
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsPanel(ft)
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
                             : ft == typeof(Transform) ? Child(g, f.Name).transform
-                            : Existing(g, c, f.Name, ft) ?? Sub(g, c, f.Name, ft));
+                            : Existing(g, c, f.Name, ft) ?? (ft.Name.EndsWith("Main") ? null : Sub(g, c, f.Name, ft)));
                 }
+        }
+
+        // The scene's own variant of t (the Friend scene's animal manager is a FriendAnimalMng).
+        static Type Variant(GameObject g, Type t)
+        {
+            var top = g.transform;
+            while (top.parentT is not null) top = top.parentT;
+            string scene = top.gameObject.name;
+            return Types.Find(scene + "Main") is Type main && top.gameObject.Peek(main) is not null
+                && Types.Find(scene + t.Name) is Type v && v.IsSubclassOf(t) ? v : t;
+        }
+
+        // The class a pfX name gives is a guess: the prefab (and each clone) asked for another game class gets
+        // it, filled as a prefab's would be (PanelGlobalBuy.pfFriendItem carries a FriendGlobalItem).
+        static GameObject Guessed(GameObject g) { g.guess = true; return g; }
+
+        internal static Component Adopt(GameObject g, Type t)
+        {
+            var c = (Component)Activator.CreateInstance(t, true);
+            c.go = g;
+            g.comps.Add(c);
+            Fill(g, c);
+            var top = g.transform;
+            while (top.parentT is not null) top = top.parentT;
+            Wire(top.gameObject);
+            if (c is MonoBehaviour mb && g.activeInHierarchy) Life.Wake(mb);
+            return c;
         }
 
         // The X of a field named pfX or prefabX, which holds a prefab.

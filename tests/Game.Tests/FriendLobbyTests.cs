@@ -1,0 +1,209 @@
+using System.Linq;
+using cn.sharesdk.unity3d;
+using UnityEngine;
+using Xunit;
+
+// J25 friend lobby, J26 steal record, J27 collect, J28 global buy, J29 general activity, J45 share.
+public class FriendLobbyTests
+{
+    static int sSeen;
+
+    // Logs in and closes the notice and the check-in, as a person does, to stand in the lobby.
+    static void Lobby(string account = "alice")
+    {
+        GameDriver.LogIn(account);
+        GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 2");
+        sSeen = EngineHost.Exceptions.Count;
+    }
+
+    static void Ok()
+    {
+        MessageBox box = GameDriver.Find<MessageBox>();
+        box.OnClickBtn(box.btnOK.gameObject);
+        GameDriver.Do("wait 2");
+    }
+
+    static string Args(string service, string method) => GameDriver.Server.CallsOf(service).Last(c => c.method == method).args;
+
+    static string Label(UILabel label) => label.gameObject.activeInHierarchy ? label.text : null;
+
+    // Food.Update throws while a hungry marker shows (known); nothing else may.
+    static void Clean() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen).Where(e => !e.StackTrace.Contains("Food.Update")));
+
+    static void OpenTile(int n) => GameDriver.Do("click PanelLobby.OnClickActivity", "wait 2",
+        "click _UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems" + n, "wait 2");
+
+    [Fact]
+    public void FriendLobbyVisitsStealsFocusesOpensTheChestAndGoesOn()
+    {
+        Lobby();
+        GameDriver.Do("click PanelLobby.OnClickFriend", "wait 2", "click FriendItem#1.OnClickFriend", "wait 3");
+        PanelFriendLobby panel = GameDriver.Find<PanelFriendLobby>();
+        Assert.Equal("Friend", Application.loadedLevelName);
+        Assert.IsType<FriendAnimalMng>(FriendMain.instance.animalMng);
+        Assert.Equal("Bob's island", panel.labelName.text);
+        Assert.Equal("1", Label(panel.labelPLevel));
+
+        GameDriver.Do("click AnimalBrain.OnPress", "wait 2");
+        Assert.StartsWith("[10002,", Args("animalService", "produce"));
+        Assert.Equal("Steals left: 2", panel.labelStealNum.text);
+
+        GameDriver.Do("click PanelFriendLobby.OnClickFocus", "wait 3");
+        Assert.Equal("friend_taoxin", panel.spriteFocus.spriteName);
+        GameDriver.Do("click PanelFriendLobby.OnClickFocus", "wait 3");
+        Assert.Equal("[1]", Args("userLinkService", "cancelFocus"));
+        Assert.Equal("friend_tiaoxinhuise", panel.spriteFocus.spriteName);
+
+        // The scene's chest gets OnPress from LobbyControl's touch; it costs 10 diamonds to open.
+        GameDriver.Find<Chest>().SendMessage("OnPress");
+        GameDriver.Do("wait 2");
+        Assert.Equal("10", panel.labelDiamond.text);
+        GameDriver.Do("click PanelFriendLobby.OnClickDraw", "wait 1");
+        Ok();
+        Assert.Equal("[1]", Args("userLinkService", "draw"));
+        Assert.Equal(110, GameDriver.Module<IUser>().user.diamondValue);
+        Assert.True(panel.objOpen.activeSelf);
+
+        // Next shows the next friend's privilege (and decorations) at once, before the visit answers.
+        panel.OnClickNext();
+        Assert.Null(Label(panel.labelPLevel));
+        GameDriver.Do("wait 2");
+        Assert.Equal("[10003]", Args("userLinkService", "visit"));
+        Assert.Equal("Carol's island", panel.labelName.text);
+        Assert.Null(GameDriver.Module<IUserLink>().targetData.decorationIds);
+        Assert.Null(Label(panel.labelPLevel));
+        Clean();
+    }
+
+    [Fact]
+    public void APaidChestDrawWithoutTheDiamondsOpensRecharge()
+    {
+        Lobby("poor");
+        GameDriver.Do("click PanelLobby.OnClickFriend", "wait 2", "click FriendItem#1.OnClickFriend", "wait 3");
+        GameDriver.Find<Chest>().SendMessage("OnPress");
+        GameDriver.Do("wait 2", "click PanelFriendLobby.OnClickDraw", "wait 2");
+        Assert.NotNull(GameDriver.Find<PopupRecharge>());
+        Assert.False(GameDriver.Called("userLinkService", "draw"));
+    }
+
+    [Fact]
+    public void StealRecordListsStealersAndJumpsToOnesIsland()
+    {
+        Lobby();
+        // The steal building of the Lobby scene (scene content the placeholder does not carry).
+        GameObject building = new GameObject("BuildSteal");
+        building.transform.parent = LobbyMain.instance.transform;
+        building.AddComponent<BuildHandler>().buildType = BuildType.BT_STEAL;
+        building.SendMessage("OnClick");
+        GameDriver.Do("wait 2");
+        Assert.Equal("Carol (ID 10003) stole from your island.", GameDriver.Find<StealItem>(1).labelContent.text);
+        GameDriver.Do("click StealItem#1.OnClickGoTo", "wait 3");
+        Assert.Equal("[10003]", Args("userLinkService", "visit"));
+        Assert.Equal("Carol's island", GameDriver.Find<PanelFriendLobby>().labelName.text);
+        Clean();
+    }
+
+    [Fact]
+    public void CollectSubmitsTheCountAndThenHasNothingLeftToHandIn()
+    {
+        Lobby();
+        OpenTile(4);
+        PanelCollect panel = GameDriver.Find<PanelCollect>();
+        Assert.Equal("3", panel.labelPropNum.text);
+        GameDriver.Do("click PanelCollect.OnClickSubmit", "click PanelCollect.OnClickTrue", "wait 2");
+        Assert.Equal("[3]", Args("gatherService", "submit"));
+        Assert.Equal(0, GameDriver.Module<IProp>().GetProp(301, -1).count);
+        Assert.False(panel.ButTrue.isEnabled);
+        Clean();
+    }
+
+    static void Tab(PanelGlobalBuy panel, UIToggle on)
+    {
+        // A tab is a toggle whose change (wired in the prefab) calls SelectPropType.
+        panel.togglePersonal.value = panel.toggleGlobal.value = panel.toggleOldGlobal.value = false;
+        on.value = true;
+        GameDriver.Do("click PanelGlobalBuy.SelectPropType", "wait 2");
+    }
+
+    [Fact]
+    public void GlobalBuySubmitsDrawsARewardAndShowsTheRounds()
+    {
+        Lobby();
+        OpenTile(5);
+        PanelGlobalBuy panel = GameDriver.Find<PanelGlobalBuy>();
+        Tab(panel, panel.togglePersonal);
+        Assert.Equal("8", panel.labelPAlreadySubmitCount.text);
+        GameDriver.Do("click PanelGlobalBuy.OnClickSubmit", "wait 2");
+        Ok();
+        Assert.True(GameDriver.Called("globalBuyService", "submit"));
+        Assert.Equal("9", panel.labelPAlreadySubmitCount.text);
+
+        GameDriver.Do("click GlobalBuyGiftItem.OnClickGift", "click PanelGlobalBuy.OnClickRewardGet", "wait 2");
+        Assert.Equal("[95]", Args("globalBuyService", "drawReward"));
+        Assert.Equal(4, GameDriver.Module<IProp>().GetProp(201, -1).count);
+
+        Tab(panel, panel.toggleGlobal);
+        Assert.Equal("1,000", panel.labelGSubmitNum.text);
+        Assert.Equal("Bob", GameDriver.Find<FriendGlobalItem>(1).labelName.text);
+        Tab(panel, panel.toggleOldGlobal);
+        Assert.True(GameDriver.Called("globalBuyService", "getPass"));
+        Assert.True(panel.ObjWin.activeSelf);
+        Clean();
+    }
+
+    [Fact]
+    public void GlobalBuyWithoutTheDiamondsOpensRecharge()
+    {
+        Lobby("poor");
+        OpenTile(5);
+        GameDriver.Do("click PanelGlobalBuy.SelectPropType", "click PanelGlobalBuy.OnClickSubmit", "wait 2");
+        Ok();
+        Assert.NotNull(GameDriver.Find<PopupRecharge>());
+        Assert.False(GameDriver.Called("globalBuyService", "submit"));
+    }
+
+    [Fact]
+    public void GeneralActivityBuysAPackAndRefusesOneBeyondTheDiamonds()
+    {
+        Lobby();
+        GameDriver.Do("click PanelLobby.OnClickGeneralActivity", "wait 2", "click GeneralActivityItem.OnClickButtonBuy", "wait 2");
+        Assert.Equal("[17,87]", Args("chargeActivityService", "submit"));
+        Assert.Equal(90, GameDriver.Module<IUser>().user.diamondValue);
+        Assert.False(GameDriver.Find<GeneralActivityItem>().ButBuy.isEnabled);
+        GameDriver.Do("click GeneralActivityItem#1.OnClickButtonBuy", "wait 2");
+        Assert.Single(GameDriver.Server.CallsOf("chargeActivityService").Where(c => c.method == "submit"));
+        Assert.NotNull(GameDriver.Find<PopupRecharge>());
+        Clean();
+    }
+
+    [Fact]
+    public void GeneralActivityChargeButtonOpensRecharge()
+    {
+        Lobby("poor");
+        GameDriver.Do("click PanelLobby.OnClickGeneralActivity", "wait 2", "click GeneralActivityItem.OnClickCharge", "wait 2");
+        Assert.Equal("[12]", Args("chargeActivityService", "get"));
+        Assert.Equal(RechargeType.RT_COMMON, InstanceMng.instance.uiInfo.rechargeType);
+        Assert.NotNull(GameDriver.Find<PopupRecharge>());
+        Assert.Null(GameDriver.Find<PanelGeneralActivity>());
+    }
+
+    [Fact]
+    public void ShareReachesTheDiaryAndItsToastOnlyOnSuccess()
+    {
+        Lobby();
+        GameDriver.Do("click PanelLobby.OnClickIsland", "wait 2", "click PanelIsland.OnClickShare", "wait 2");
+        PopupShare popup = GameDriver.Find<PopupShare>();
+        ShareSDK.shareResult = ResponseState.Cancel;
+        popup.OnClickShare(popup.objShareSina);
+        GameDriver.Do("wait 2");
+        Assert.False(GameDriver.Called("diaryService", "share"));
+
+        ShareSDK.shareResult = ResponseState.Success;
+        GameDriver.Do("click PanelIsland.OnClickShare", "wait 2");
+        popup.OnClickShare(popup.objShareQZone);
+        GameDriver.Do("wait 2");
+        Assert.True(GameDriver.Called("diaryService", "share"));
+        Assert.Equal(InstanceMng.instance.GetDesc(11012), PopupMsg.instance.labelContext.text);
+        Clean();
+    }
+}
