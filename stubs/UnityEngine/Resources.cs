@@ -55,7 +55,9 @@ namespace UnityEngine
     // A placeholder carries the game class its name gives; its serialized GameObject/Component fields are
     // filled, before Awake, with blank children of the declared type. A field named pfX or prefabX holds a prefab
     // placeholder carrying X (a GameObject field) or the declared type (a component field). Fields of a
-    // PanelLogic type are left for the game to set.
+    // PanelLogic type are left for the game to set; one typed as a scene's script (<Scene>Main) refers to the scene
+    // root carrying it, or stays empty in another scene. In the scene X a field typed T holds X's own variant XT
+    // where the game has that subclass of T.
     // An array field gets a fixed number of blank slots.
     internal static class Placeholder
     {
@@ -126,7 +128,7 @@ namespace UnityEngine
                 foreach (var f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (!Serialized(f) || f.GetValue(c) is not null) continue;
-                    var ft = f.FieldType;
+                    var ft = Variant(g, f.FieldType);
                     string prefab = Prefixed(f.Name, "pf") ?? Prefixed(f.Name, "prefab");
                     bool pf = prefab != null;
                     if (ft.IsArray)
@@ -152,6 +154,16 @@ namespace UnityEngine
         // A scene's main class (the <Scene>Main its root carries) is a scene object, never part of a prefab: a
         // field of that type refers to the root carrying it, or stays empty in another scene.
         static bool SceneMain(Type t) => t.Name.Length > 4 && t.Name.EndsWith("Main");
+
+        // The scene's own variant of t (the Friend scene's animal manager is a FriendAnimalMng).
+        static Type Variant(GameObject g, Type t)
+        {
+            var top = g.transform;
+            while (top.parentT is not null) top = top.parentT;
+            string scene = top.gameObject.name;
+            return Types.Find(scene + "Main") is Type main && top.gameObject.Peek(main) is not null
+                && Types.Find(scene + t.Name) is Type v && v.IsSubclassOf(t) ? v : t;
+        }
 
         // The X of a field named pfX or prefabX, which holds a prefab.
         static string Prefixed(string name, string prefix) =>

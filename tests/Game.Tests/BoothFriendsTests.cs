@@ -140,15 +140,15 @@ public class BoothFriendsTests
     public void ActivityTilesOpenTheirPanels()
     {
         Lobby();
-        string[] panels = { "PanelCheckin", "PanelQuest", "PanelMarket", "PanelGroupBuy", "PanelCollect", "PanelActivity" };
+        string[] panels = { "PanelCheckin", "PanelQuest", "PanelMarket", "PanelGroupBuy", "PanelCollect", "PanelGlobalBuy", "PanelActivity" };
         for (int i = 0; i < panels.Length; i++)
         {
             GameDriver.Do("click PanelLobby.OnClickActivity", "wait 1", "click " + Activity + i, "wait 2");
             Assert.True(Shows(panels[i]), panels[i]);
-            if (i < 5) InstanceMng.instance.uiMng.PopState();
+            if (i < 6) InstanceMng.instance.uiMng.PopState();
             GameDriver.Do("wait 1");
         }
-        Assert.Equal(6, GameDriver.Server.CallsOf("activityService").Count);
+        Assert.Equal(7, GameDriver.Server.CallsOf("activityService").Count);
     }
 
     [Fact]
