@@ -75,8 +75,12 @@ public static class Player
 		}
 	}
 
-	static void Click(string target)
+	// A handler that takes a GameObject gets the button that sends it: the object of the named field of the
+	// component (`click MessageBox.OnClickBtn btnOK`), else the component's own object.
+	static void Click(string line)
 	{
+		string[] words = line.Split(' ', 2);
+		string target = words[0];
 		Match m = target.Contains("/") ? Match.Empty : sTarget.Match(target);
 		if (!m.Success)
 		{
@@ -94,7 +98,14 @@ public static class Player
 				method = mi;
 		}
 		if (method == null) throw new ArgumentException("no public handler " + target);
-		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { c.gameObject });
+		GameObject sender = c.gameObject;
+		if (words.Length > 1)
+		{
+			FieldInfo f = c.GetType().GetField(words[1].Trim(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			object v = f == null ? null : f.GetValue(c);
+			sender = v is GameObject g ? g : v is Component k ? k.gameObject : throw new ArgumentException("no object field " + words[1]);
+		}
+		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { sender });
 	}
 
 	static void TypeText(string rest)
@@ -167,20 +178,27 @@ public static class Player
 		return any;
 	}
 
+	// A component the object carries; printing makes none (GetComponent on a placeholder would).
+	static T Shown<T>(GameObject go) where T : Component
+	{
+		T[] all = go.GetComponents<T>();
+		return all.Length > 0 ? all[0] : null;
+	}
+
 	static string Shown(GameObject go)
 	{
 		StringBuilder s = new StringBuilder();
-		UILabel label = go.GetComponent<UILabel>();
+		UILabel label = Shown<UILabel>(go);
 		if (label != null) s.Append(" label=\"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
-		UISprite sprite = go.GetComponent<UISprite>();
+		UISprite sprite = Shown<UISprite>(go);
 		if (sprite != null) s.Append(" sprite=").Append(sprite.spriteName);
-		UITexture tex = go.GetComponent<UITexture>();
+		UITexture tex = Shown<UITexture>(go);
 		if (tex != null) s.Append(" texture=").Append(tex.mainTexture != null ? tex.mainTexture.name : "-");
-		UIToggle toggle = go.GetComponent<UIToggle>();
+		UIToggle toggle = Shown<UIToggle>(go);
 		if (toggle != null) s.Append(" toggle=").Append(toggle.value);
-		UIButton button = go.GetComponent<UIButton>();
+		UIButton button = Shown<UIButton>(go);
 		if (button != null) s.Append(" button=").Append(button.isEnabled ? "enabled" : "disabled");
-		UIInput field = go.GetComponent<UIInput>();
+		UIInput field = Shown<UIInput>(go);
 		if (field != null) s.Append(" input=\"").Append(field.value).Append('"');
 		return s.ToString();
 	}

@@ -134,7 +134,7 @@ namespace UnityEngine
             if (g.activeInHierarchy) Activate(g);
         }
 
-        internal static Component Add(GameObject g, Type t)
+        internal static Component Add(GameObject g, Type t, Action<GameObject, Component> fill = null)
         {
             if (t == typeof(Transform)) return g.transform;
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)
@@ -147,6 +147,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = g;
             g.comps.Add(c);
+            fill?.Invoke(g, c);
             if (c is MonoBehaviour mb && g.activeInHierarchy) Wake(mb);
             return c;
         }
@@ -378,7 +379,14 @@ namespace UnityEngine
                 else if (ser && v is Array a && a.Rank == 1)
                 {
                     var b = (Array)a.Clone();
-                    for (int i = 0; i < b.Length; i++) if (b.GetValue(i) is Object e && map.TryGetValue(e, out var me)) b.SetValue(me, i);
+                    for (int i = 0; i < b.Length; i++)
+                        if (b.GetValue(i) is Object e && map.TryGetValue(e, out var me)) b.SetValue(me, i);
+                        else if (b.GetValue(i) is object p && Placeholder.Inline(p.GetType()))
+                        {
+                            var q = Activator.CreateInstance(p.GetType(), true);
+                            CopyFields(p, q, map);
+                            b.SetValue(q, i);
+                        }
                     v = b;
                 }
                 else if (ser && v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))

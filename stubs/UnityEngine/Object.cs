@@ -96,10 +96,10 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in comps) if (c is T x) return x; return placeholder && Blank(typeof(T)) is T b ? b : default; }
         public Component GetComponent(Type type) => Peek(type) ?? (placeholder ? Blank(type) : null);
         internal Component Peek(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
-        // A placeholder answers a request for an engine component it lacks (a collider, an audio source) with
-        // a new blank one, as it answers Find.
-        Component Blank(Type t) => t.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(t)
-            && !t.IsAbstract && t != typeof(Transform) ? AddComponent(t) : null;
+        // A placeholder answers a request for a component it lacks (a collider, a button, the item class its
+        // prefab carries) with a new blank one, filled as placeholders are, as it answers Find.
+        Component Blank(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Transform)
+            ? Life.Add(this, t, Placeholder.Fill) : null;
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();

@@ -119,7 +119,7 @@ namespace UnityEngine
             return false;
         }
 
-        static void Fill(GameObject g, Component c)
+        internal static void Fill(GameObject g, Component c)
         {
             if (c is null) return;
             for (var k = c.GetType(); k is not null && k.Assembly != typeof(Object).Assembly; k = k.BaseType)
@@ -155,14 +155,14 @@ namespace UnityEngine
 
         // A nested game component is filled too. A field of a type that an ancestor carries refers to it, and
         // one of the same name and type as a field made for another component refers to that object, as a
-        // prefab's shared references would.
+        // prefab's shared references would; instances of one class (the slots of an array) keep their own.
         static Component Existing(GameObject g, Component owner, string name, Type t)
         {
             var root = g.transform;
             for (var x = root; x is not null; root = x, x = x.parentT)
                 if (x.gameObject.Peek(t) is Component a) return a;
             return root.gameObject.GetComponentsInChildren<Component>(true)
-                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o == owner));
+                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o.GetType() == owner.GetType()));
         }
 
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, Component> owners = new();
@@ -175,10 +175,26 @@ namespace UnityEngine
         {
             if (t == typeof(GameObject)) return Child(g, name);
             if (t == typeof(Transform)) return Child(g, name).transform;
+            if (Inline(t)) return Plain(Child(g, name), owner, t);
             if (t.IsAbstract || !typeof(Object).IsAssignableFrom(t)) return null;
             if (typeof(Component).IsAssignableFrom(t)) return Sub(g, owner, name, t);
             var o = (Object)Activator.CreateInstance(t, true);
             o.name = name;
+            return o;
+        }
+
+        // An element of a [Serializable] class is held inline, as Unity serializes it: an instance whose
+        // object fields refer to blank children of its own holder.
+        internal static bool Inline(Type t) => t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t)
+            && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(string).Assembly;
+
+        static object Plain(GameObject holder, Component owner, Type t)
+        {
+            var o = Activator.CreateInstance(t, true);
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f) && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform)
+                    || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+                    f.SetValue(o, Element(holder, owner, f.Name, f.FieldType));
             return o;
         }
 
