@@ -379,7 +379,14 @@ namespace UnityEngine
                 else if (ser && v is Array a && a.Rank == 1)
                 {
                     var b = (Array)a.Clone();
-                    for (int i = 0; i < b.Length; i++) if (b.GetValue(i) is Object e && map.TryGetValue(e, out var me)) b.SetValue(me, i);
+                    for (int i = 0; i < b.Length; i++)
+                        if (b.GetValue(i) is Object e && map.TryGetValue(e, out var me)) b.SetValue(me, i);
+                        else if (b.GetValue(i) is object p && Placeholder.Inline(p.GetType()))
+                        {
+                            var q = Activator.CreateInstance(p.GetType(), true);
+                            CopyFields(p, q, map);
+                            b.SetValue(q, i);
+                        }
                     v = b;
                 }
                 else if (ser && v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))

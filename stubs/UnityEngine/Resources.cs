@@ -191,10 +191,26 @@ namespace UnityEngine
         {
             if (t == typeof(GameObject)) return Child(g, name);
             if (t == typeof(Transform)) return Child(g, name).transform;
+            if (Inline(t)) return Plain(Child(g, name), owner, t);
             if (t.IsAbstract || !typeof(Object).IsAssignableFrom(t)) return null;
             if (typeof(Component).IsAssignableFrom(t)) return Sub(g, owner, name, t);
             var o = (Object)Activator.CreateInstance(t, true);
             o.name = name;
+            return o;
+        }
+
+        // An element of a [Serializable] class is held inline, as Unity serializes it: an instance whose
+        // object fields refer to blank children of its own holder.
+        internal static bool Inline(Type t) => t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t)
+            && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(string).Assembly;
+
+        static object Plain(GameObject holder, Component owner, Type t)
+        {
+            var o = Activator.CreateInstance(t, true);
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f) && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform)
+                    || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+                    f.SetValue(o, Element(holder, owner, f.Name, f.FieldType));
             return o;
         }
 

@@ -30,7 +30,7 @@ public class BookRankIslandTests
         Assert.Equal("[1,0]", GameDriver.Server.CallsOf("animalCategoryService").Last().args);
         Assert.True(GameDriver.Module<IAnimalCategory>().animalCategorys[0].firstDrawed);
         Assert.False(book.objDraw.activeSelf);
-        Assert.Equal(1, GameDriver.Module<IProp>().GetProp(401, -1).count);
+        Assert.Equal(7, GameDriver.Module<IProp>().GetProp(401, -1).count);
         // An animal not yet obtained shows where it comes from; an obtained one opens its card.
         GameDriver.Do("click PanelBook.OnClickNext", "wait 1", "click BookItem#0.OnClickBook", "wait 1");
         Assert.Equal("Found at: The market", book.labelAnimalFrom.text);

@@ -141,9 +141,10 @@ public class BoothFriendsTests
     {
         Lobby();
         string[] panels = { "PanelCheckin", "PanelQuest", "PanelMarket", "PanelGroupBuy", "PanelCollect", "PanelGlobalBuy", "PanelActivity" };
+        int[] tiles = { 0, 1, 2, 3, 4, 5, 8 };
         for (int i = 0; i < panels.Length; i++)
         {
-            GameDriver.Do("click PanelLobby.OnClickActivity", "wait 1", "click " + Activity + i, "wait 2");
+            GameDriver.Do("click PanelLobby.OnClickActivity", "wait 1", "click " + Activity + tiles[i], "wait 2");
             Assert.True(Shows(panels[i]), panels[i]);
             if (i < 6) InstanceMng.instance.uiMng.PopState();
             GameDriver.Do("wait 1");
