@@ -6,4 +6,6 @@ using UnityEngine;
 public class PanelMsgBox : PanelLogic
 {
     public MessageBox messageBox;
+    // The toast that PopupMsg.Show uses lives in this global panel.
+    public PopupMsg popupMsg;
 }

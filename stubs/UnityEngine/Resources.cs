@@ -145,9 +145,12 @@ namespace UnityEngine
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
                             : ft == typeof(Transform) ? Child(g, f.Name).transform
-                            : Existing(g, c, f.Name, ft) ?? Sub(g, c, f.Name, ft));
+                            : Existing(g, c, f.Name, ft) ?? (SceneScript(ft) ? null : Sub(g, c, f.Name, ft)));
                 }
         }
+
+        // A scene's script (<Scene>Main) is only the scene root's: a field of that type elsewhere stays empty.
+        static bool SceneScript(Type t) => t.Name.Length > 4 && t.Name.EndsWith("Main");
 
         // The X of a field named pfX or prefabX, which holds a prefab.
         static string Prefixed(string name, string prefix) =>
@@ -155,14 +158,14 @@ namespace UnityEngine
 
         // A nested game component is filled too. A field of a type that an ancestor carries refers to it, and
         // one of the same name and type as a field made for another component refers to that object, as a
-        // prefab's shared references would.
+        // prefab's shared references would; two components of one class (array slots) keep their own.
         static Component Existing(GameObject g, Component owner, string name, Type t)
         {
             var root = g.transform;
             for (var x = root; x is not null; root = x, x = x.parentT)
                 if (x.gameObject.Peek(t) is Component a) return a;
             return root.gameObject.GetComponentsInChildren<Component>(true)
-                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o == owner));
+                .FirstOrDefault(c => t.IsInstanceOfType(c) && c.name == name && !(owners.TryGetValue(c.gameObject, out var o) && o.GetType() == owner.GetType()));
         }
 
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, Component> owners = new();
