@@ -348,7 +348,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject s, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var d = new GameObject(s.name, true) { self = s.self, layer = s.layer, tag = s.tag, placeholder = s.placeholder };
+            var d = new GameObject(s.name, true) { self = s.self, layer = s.layer, tag = s.tag, placeholder = s.placeholder, slot = s.slot };
             map[s] = d;
             map[s.transform] = d.transform;
             pairs.Add((s.transform, d.transform));

@@ -55,7 +55,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> comps = new List<Component>();
-        [NonSerialized] internal bool self = true, asset, placeholder, keep;
+        [NonSerialized] internal bool self = true, asset, placeholder, keep, slot;
         public int layer;
         public string tag = "Untagged";
         public Transform transform { get; }
@@ -97,9 +97,11 @@ namespace UnityEngine
         public Component GetComponent(Type type) => Peek(type) ?? (placeholder ? Blank(type) : null);
         internal Component Peek(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         // A placeholder answers a request for an engine component it lacks (a collider, an audio source) with
-        // a new blank one, as it answers Find.
+        // a new blank one, as it answers Find; an array slot (an entry of a prefab's list) answers so for a
+        // game script too, filled as a placeholder's.
         Component Blank(Type t) => t.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(t)
-            && !t.IsAbstract && t != typeof(Transform) ? AddComponent(t) : null;
+            && !t.IsAbstract && t != typeof(Transform) ? AddComponent(t)
+            : slot && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract ? Placeholder.Script(this, t) : null;
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();

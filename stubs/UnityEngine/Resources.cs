@@ -173,13 +173,28 @@ namespace UnityEngine
 
         static object Element(GameObject g, Component owner, string name, Type t)
         {
-            if (t == typeof(GameObject)) return Child(g, name);
+            if (t == typeof(GameObject)) { var e = Child(g, name); e.slot = true; return e; }
             if (t == typeof(Transform)) return Child(g, name).transform;
             if (t.IsAbstract || !typeof(Object).IsAssignableFrom(t)) return null;
             if (typeof(Component).IsAssignableFrom(t)) return Sub(g, owner, name, t);
             var o = (Object)Activator.CreateInstance(t, true);
             o.name = name;
             return o;
+        }
+
+        // A game script asked of an array slot, filled (as if the slot were a prefab's root) before it wakes.
+        internal static Component Script(GameObject g, Type t)
+        {
+            bool on = g.self;
+            var up = g.transform.parentT;
+            g.self = false;
+            g.transform.parentT = null;
+            var c = g.AddComponent(t);
+            Fill(g, c);
+            g.transform.parentT = up;
+            g.self = on;
+            Life.Changed(g, false);
+            return c;
         }
 
         static Component Sub(GameObject g, Component owner, string name, Type t)
