@@ -15,7 +15,8 @@ public static class NGUIText
 
 public static class NGUITools
 {
-    // Activating also activates every child, recursively; deactivating switches off the object only.
+    // Activating also activates the children, recursively, when none of them is active (NGUI's
+    // compatibility mode); deactivating switches off the object only.
     public static void SetActive(GameObject go, bool state)
     {
         if (go == null) return;
@@ -26,6 +27,7 @@ public static class NGUITools
     static void Activate(Transform t)
     {
         t.gameObject.SetActive(true);
+        for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).gameObject.activeSelf) return;
         for (int i = 0; i < t.childCount; i++) Activate(t.GetChild(i));
     }
 }

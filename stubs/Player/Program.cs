@@ -2,6 +2,7 @@
 // person's actions, one a line, from the script named by the first argument or from stdin.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -167,20 +168,23 @@ public static class Player
 		return any;
 	}
 
+	// Looks without asking: a placeholder slot asked for a script grows one.
+	static T Has<T>(GameObject go) => go.GetComponents<T>().FirstOrDefault();
+
 	static string Shown(GameObject go)
 	{
 		StringBuilder s = new StringBuilder();
-		UILabel label = go.GetComponent<UILabel>();
+		UILabel label = Has<UILabel>(go);
 		if (label != null) s.Append(" label=\"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
-		UISprite sprite = go.GetComponent<UISprite>();
+		UISprite sprite = Has<UISprite>(go);
 		if (sprite != null) s.Append(" sprite=").Append(sprite.spriteName);
-		UITexture tex = go.GetComponent<UITexture>();
+		UITexture tex = Has<UITexture>(go);
 		if (tex != null) s.Append(" texture=").Append(tex.mainTexture != null ? tex.mainTexture.name : "-");
-		UIToggle toggle = go.GetComponent<UIToggle>();
+		UIToggle toggle = Has<UIToggle>(go);
 		if (toggle != null) s.Append(" toggle=").Append(toggle.value);
-		UIButton button = go.GetComponent<UIButton>();
+		UIButton button = Has<UIButton>(go);
 		if (button != null) s.Append(" button=").Append(button.isEnabled ? "enabled" : "disabled");
-		UIInput field = go.GetComponent<UIInput>();
+		UIInput field = Has<UIInput>(go);
 		if (field != null) s.Append(" input=\"").Append(field.value).Append('"');
 		return s.ToString();
 	}

@@ -97,8 +97,9 @@ namespace UnityEngine
         public Component GetComponent(Type type) => Peek(type) ?? (placeholder ? Blank(type) : null);
         internal Component Peek(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         // A placeholder answers a request for an engine component it lacks (a collider, an audio source) with
-        // a new blank one, as it answers Find; an array slot (an entry of a prefab's list) answers so for a
-        // game script too, filled as a placeholder's.
+        // a new blank one, as it answers Find; a slot (an entry of a prefab's array, or the prefab a pfX field
+        // holds, whose script the code names only when it asks for it) answers so for a game script too,
+        // filled as a placeholder's.
         Component Blank(Type t) => t.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(t)
             && !t.IsAbstract && t != typeof(Transform) ? AddComponent(t)
             : slot && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract ? Placeholder.Script(this, t) : null;

@@ -140,7 +140,7 @@ namespace UnityEngine
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject))
-                        f.SetValue(c, pf && Resolve(prefab) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
+                        f.SetValue(c, Slot(pf && Resolve(prefab) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name), pf));
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsPanel(ft)
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)
@@ -173,7 +173,7 @@ namespace UnityEngine
 
         static object Element(GameObject g, Component owner, string name, Type t)
         {
-            if (t == typeof(GameObject)) { var e = Child(g, name); e.slot = true; return e; }
+            if (t == typeof(GameObject)) return Slot(Child(g, name), true);
             if (t == typeof(Transform)) return Child(g, name).transform;
             if (t.IsAbstract || !typeof(Object).IsAssignableFrom(t)) return null;
             if (typeof(Component).IsAssignableFrom(t)) return Sub(g, owner, name, t);
@@ -182,7 +182,13 @@ namespace UnityEngine
             return o;
         }
 
-        // A game script asked of an array slot, filled (as if the slot were a prefab's root) before it wakes.
+        static GameObject Slot(GameObject g, bool on)
+        {
+            g.slot |= on;
+            return g;
+        }
+
+        // A game script asked of a slot, filled (as if the slot were a prefab's root) before it wakes.
         internal static Component Script(GameObject g, Type t)
         {
             bool on = g.self;
