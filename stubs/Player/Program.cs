@@ -2,6 +2,7 @@
 // person's actions, one a line, from the script named by the first argument or from stdin.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;

@@ -99,7 +99,7 @@ namespace UnityEngine
         // A placeholder answers a request for a component it lacks (a collider, a button, the item class its
         // prefab carries) with a new blank one, filled as placeholders are, as it answers Find.
         Component Blank(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Transform)
-            ? Life.Add(this, t, Placeholder.Fill) : null;
+            ? Life.Add(this, t, Placeholder.FillAsRoot) : null;
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();

@@ -165,6 +165,16 @@ namespace UnityEngine
                 && Types.Find(scene + t.Name) is Type v && v.IsSubclassOf(t) ? v : t;
         }
 
+        // A component a placeholder is asked for is filled as if its object were a prefab's root, so that
+        // its parts are its own and not those of the objects around it.
+        internal static void FillAsRoot(GameObject g, Component c)
+        {
+            var up = g.transform.parentT;
+            g.transform.parentT = null;
+            try { Fill(g, c); Wire(g); }
+            finally { g.transform.parentT = up; }
+        }
+
         // The X of a field named pfX or prefabX, which holds a prefab.
         static string Prefixed(string name, string prefix) =>
             name.Length > prefix.Length && name.StartsWith(prefix) && char.IsUpper(name[prefix.Length]) ? name.Substring(prefix.Length) : null;

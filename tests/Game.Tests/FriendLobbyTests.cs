@@ -144,7 +144,7 @@ public class FriendLobbyTests
 
         Tab(panel, panel.toggleGlobal);
         Assert.Equal("1,000", panel.labelGSubmitNum.text);
-        Assert.Equal("Bob", GameDriver.Find<FriendGlobalItem>(1).labelName.text);
+        Assert.Equal("Bob", panel.gridItem.transform.Find("FriendGlobalItem002").GetComponent<FriendGlobalItem>().labelName.text);
         Tab(panel, panel.toggleOldGlobal);
         Assert.True(GameDriver.Called("globalBuyService", "getPass"));
         Assert.True(panel.ObjWin.activeSelf);
