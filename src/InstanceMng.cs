@@ -64,6 +64,7 @@ public class InstanceMng : MonoBehaviour {
         DontDestroyOnLoad(this.gameObject);
         this.gameObject.AddComponent<ShareSDK>();
         shareSDKWrapper = this.gameObject.AddComponent<ShareSDKWrapper>();
+        this.gameObject.AddComponent<SDKWrapper>();
 
         GameTool.InitLanguage();
         mUIMng = new UIMng();
