@@ -59,6 +59,13 @@ public class GHandleBooth : GuideHandlerBase
             if (mPanelBooth == null || mPanelBooth.firstStallItem == null)
                 return false;
 
+            // Only an empty stall opens the prop list; a booth already in use ends the guide.
+            if (mPanelBooth.firstStallItem.data.state != BoothItem.STATE_NULL)
+            {
+                FinishGuide();
+                return true;
+            }
+
             flag += 1;
 
             PanelGuide.instance.ShowGuide(mPanelBooth.firstStallItem.transform, PointState.PS_RIGHT, 170012, () => 

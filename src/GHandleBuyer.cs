@@ -55,6 +55,14 @@ public class GHandleBuyer : GuideHandlerBase
             if (mPanelBuyer == null)
                 return false;
 
+            // The guide goes on only on the page it was made for: choosing (1) for Buyer, the
+            // results (2) for Buyer_Again. On any other page it ends.
+            if (InstanceMng.instance.GetLogicModule<IBuyer>().state != (guideEntry == GuideHandleEntry.Buyer ? 1 : 2))
+            {
+                FinishGuide();
+                return true;
+            }
+
             if (guideEntry == GuideHandleEntry.Buyer_Again)
             {
                 // Waits for the result list before pointing at the third result.
