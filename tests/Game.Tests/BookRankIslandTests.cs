@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J15 book, J16 rank, J17 island, J18 code and invitation, J19 settings, J20 chest, J21 mail.
 public class BookRankIslandTests

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J12 booth, J13 advert board, J14 friend booth, J22 activity hub, J23 group buy, J24 friends.
 public class BoothFriendsTests
@@ -30,19 +31,9 @@ public class BoothFriendsTests
         EventDelegate.Add(b.toggleJewel.onChange, b.SelectPropType);
     }
 
-    static void Confirm()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 1");
-    }
 
     static bool Shows(string name) => EngineHost.Roots.Where(r => r != null && r.activeInHierarchy)
         .SelectMany(r => r.GetComponentsInChildren<Transform>(false)).Any(t => t.name == name + "(Clone)");
-
-    static string Args(string method) => GameDriver.Server.Calls.Last(c => c.method == method).args;
-
-    static User Me => GameDriver.Module<IUser>().user;
 
     [Fact]
     public void BoothDrawsSellsOpensASlotAndOrders()
@@ -61,7 +52,7 @@ public class BoothFriendsTests
         Assert.True(booth.cfg.CheckAd(4));
 
         GameDriver.Do("click StallItem#1.OnClickType", "wait 1");
-        Confirm();
+        Ok();
         Assert.True(GameDriver.Called("boothService", "open"));
         Assert.Equal(BoothItem.STATE_NULL, booth.sellItems[1].state);
         Assert.Equal(115, Me.diamondValue);
@@ -160,7 +151,7 @@ public class BoothFriendsTests
         GroupBuyItem item = GameDriver.Find<GroupBuyItem>();
         Assert.Equal("10", item.labelCost.text);
         GameDriver.Do("click GroupBuyItem.OnClickJoin", "wait 1");
-        Confirm();
+        Ok();
         Assert.Equal("[121,2]", Args("join"));
         Assert.Equal(110, Me.diamondValue);
         Assert.Equal("Entries left: 7", item.labelRestNum.text);
@@ -180,7 +171,7 @@ public class BoothFriendsTests
         Assert.Equal("You are already friends.", PopupMsg.instance.labelContext.text);
 
         GameDriver.Do("click PanelFriend.OnClickDelete", "click FriendItem#1.OnClickDelete", "wait 1");
-        Confirm();
+        Ok();
         Assert.Equal("[1]", Args("delete"));
         Assert.Equal("001/030", GameDriver.Find<PanelFriend>().labelNum.text);
 

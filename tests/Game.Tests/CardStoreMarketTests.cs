@@ -1,41 +1,18 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J07 animal card, J08 store, J09 market, J10 quest, J11 mix. A toggle's change handler (a tab) is
 // clicked as its prefab wires it; Tab turns a tab on and the previous one off, as the toggle group does.
 public class CardStoreMarketTests
 {
-    static void Lobby(string account = "alice", string data = null)
-    {
-        GameDriver.LogIn(account, data);
-        GameDriver.Do("click PanelNotice.OnClickBack", "wait 1", "click PanelCheckin.OnClickBack", "wait 1");
-    }
-
-    static void Do(params string[] lines) => GameDriver.Do(lines);
-
-    static void Ok()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        Do("wait 1");
-    }
-
-    static string Alert()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        return box == null ? null : (box.txtMultiLine.gameObject.activeSelf ? box.txtMultiLine.text.Replace("\n", "") : box.txtLable.text);
-    }
 
     static void Tab(UIToggle from, UIToggle to)
     {
         from.value = false;
         to.value = true;
     }
-
-    static string Args(string method) => GameDriver.Server.Calls.Last(c => c.method == method).args;
-
-    static User Me => GameDriver.Module<IUser>().user;
 
     [Fact]
     public void TheCardRenamesExpeditesFreezesAndShares()

@@ -1,11 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J30 restaurant, J31 daily, J32 shipping, J33 level reward, J34 forenotice, J35 climb tower.
 public class EventTests
 {
-    static T Find<T>(int n = 0) where T : Component => GameDriver.Find<T>(n);
 
     // Logs in as alice and closes the notice and check-in that come first.
     static void Lobby(string dataDir = null)
@@ -19,20 +19,6 @@ public class EventTests
     {
         Lobby();
         GameDriver.Do("click PanelLobby.OnClickDaily", "wait 2", "click DailyItem#" + row + ".OnClickConduct", "wait 2");
-    }
-
-    // The text of the open message box (a long one is broken into lines).
-    static string Alert()
-    {
-        MessageBox box = Find<MessageBox>();
-        return box == null ? null : box.txtLable.gameObject.activeSelf ? box.txtLable.text : box.txtMultiLine.text.Replace("\n", "");
-    }
-
-    static void Ok()
-    {
-        MessageBox box = Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 2");
     }
 
     [Fact]

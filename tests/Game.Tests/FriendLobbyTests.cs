@@ -2,6 +2,7 @@ using System.Linq;
 using cn.sharesdk.unity3d;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J25 friend lobby, J26 steal record, J27 collect, J28 global buy, J29 general activity, J45 share.
 public class FriendLobbyTests
@@ -16,22 +17,10 @@ public class FriendLobbyTests
         sSeen = EngineHost.Exceptions.Count;
     }
 
-    static void Ok()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 2");
-    }
-
-    static string Args(string service, string method) => GameDriver.Server.CallsOf(service).Last(c => c.method == method).args;
-
     static string Label(UILabel label) => label.gameObject.activeInHierarchy ? label.text : null;
 
     // Food.Update throws while a hungry marker shows (known); nothing else may.
     static void Clean() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen).Where(e => !e.StackTrace.Contains("Food.Update")));
-
-    static void OpenTile(int n) => GameDriver.Do("click PanelLobby.OnClickActivity", "wait 2",
-        "click _UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems" + n, "wait 2");
 
     [Fact]
     public void FriendLobbyVisitsStealsFocusesOpensTheChestAndGoesOn()
@@ -107,7 +96,7 @@ public class FriendLobbyTests
     public void CollectSubmitsTheCountAndThenHasNothingLeftToHandIn()
     {
         Lobby();
-        OpenTile(4);
+        Tile(4);
         PanelCollect panel = GameDriver.Find<PanelCollect>();
         Assert.Equal("3", panel.labelPropNum.text);
         GameDriver.Do("click PanelCollect.OnClickSubmit", "click PanelCollect.OnClickTrue", "wait 2");
@@ -129,7 +118,7 @@ public class FriendLobbyTests
     public void GlobalBuySubmitsDrawsARewardAndShowsTheRounds()
     {
         Lobby();
-        OpenTile(5);
+        Tile(5);
         PanelGlobalBuy panel = GameDriver.Find<PanelGlobalBuy>();
         Tab(panel, panel.togglePersonal);
         Assert.Equal("8", panel.labelPAlreadySubmitCount.text);
@@ -155,7 +144,7 @@ public class FriendLobbyTests
     public void GlobalBuyWithoutTheDiamondsOpensRecharge()
     {
         Lobby("poor");
-        OpenTile(5);
+        Tile(5);
         GameDriver.Do("click PanelGlobalBuy.SelectPropType", "click PanelGlobalBuy.OnClickSubmit", "wait 2");
         Ok();
         Assert.NotNull(GameDriver.Find<PopupRecharge>());

@@ -2,35 +2,16 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J36 achieve, J37 fusion, J38 privilege, J39 hatch, J40 buyer, J41 decorate. The "later" data is
 // alice some time on: charged 100 diamonds, the buyer back with finds, a fusion done, hatching over.
 public class FusionPrivilegeTests
 {
-    static void Lobby(string account = "alice", string data = null)
-    {
-        GameDriver.LogIn(account, data);
-        GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 2");
-    }
 
-    static T Find<T>(int n = 0) where T : Component => GameDriver.Find<T>(n);
-    static User Me => GameDriver.Module<IUser>().user;
     static string Toast => PopupMsg.instance.labelContext.text;
-    static string Desc(int id) => InstanceMng.instance.GetDesc(id);
-    static string Args(string service, string method) => GameDriver.Server.CallsOf(service).Last(c => c.method == method).args;
 
     static string Box => Find<MessageBox>() is MessageBox b && b.txtLable.gameObject.activeSelf ? b.txtLable.text : Find<MessageBox>().txtMultiLine.text;
-
-    static void Ok()
-    {
-        MessageBox box = Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 2");
-    }
-
-    // An event tile of the activity hub: 6 is the buyer, 7 the hatch house.
-    static void Tile(int n) => GameDriver.Do("click PanelLobby.OnClickActivity", "wait 2",
-        "click _UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems" + n, "wait 2");
 
     // Fills the three slots with crowns: a slot's button, the crown and level tabs, the crown row.
     static PanelFusion PickCrowns()

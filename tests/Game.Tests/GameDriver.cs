@@ -47,6 +47,40 @@ public static class GameDriver
         Do("type PanelLogin.input " + account, "click PanelLogin.OnClickLogin", "wait 10");
     }
 
+    // Logs in and closes the notice and the check-in that come first, as a player reaching the lobby does.
+    public static void Lobby(string account = "alice", string dataDir = null)
+    {
+        LogIn(account, dataDir);
+        Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 2");
+    }
+
+    // Presses the open message box's OK button.
+    public static void Ok()
+    {
+        MessageBox box = Find<MessageBox>();
+        box.OnClickBtn(box.btnOK.gameObject);
+        Do("wait 2");
+    }
+
+    // The text of the open message box (a long one is broken into lines), or null.
+    public static string Alert()
+    {
+        MessageBox box = Find<MessageBox>();
+        return box == null ? null : box.txtLable.gameObject.activeSelf ? box.txtLable.text : box.txtMultiLine.text.Replace("\n", "");
+    }
+
+    // Opens the n-th tile of the activity hub.
+    public static void Tile(int n) => Do("click PanelLobby.OnClickActivity", "wait 2",
+        "click _UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems" + n, "wait 2");
+
+    public static string Args(string method) => Server.Calls.Last(c => c.method == method).args;
+
+    public static string Args(string service, string method) => Server.CallsOf(service).Last(c => c.method == method).args;
+
+    public static string Desc(int id) => InstanceMng.instance.GetDesc(id);
+
+    public static User Me => Module<IUser>().user;
+
     public static void Do(params string[] lines)
     {
         foreach (string line in lines) Player.Do(line);

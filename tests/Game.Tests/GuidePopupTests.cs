@@ -2,30 +2,14 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J42 recharge, J43 fishing, J44 guide, J46 level-up, J47 common popups, J48 sound and music.
 public class GuidePopupTests
 {
     const string Acts = "_UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems";
 
-    static void Lobby(string account, string data = null)
-    {
-        GameDriver.LogIn(account, data);
-        GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 3");
-    }
-
-    static string Desc(int id) => InstanceMng.instance.GetDesc(id);
-
     static int Count(string service, string method) => GameDriver.Server.CallsOf(service).Count(c => c.method == method);
-
-    static string Args(string service, string method) => GameDriver.Server.CallsOf(service).Last(c => c.method == method).args;
-
-    static void Ok()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 1");
-    }
 
     [Fact]
     public void RechargeGoesThroughTheSdkAndChargesOnlyAReportedPayment()

@@ -3,21 +3,13 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameDriver;
 
 // J02 contact form, J03 loading, J04 notice, J05 check-in, J06 lobby, and the README's example script.
 public class LobbyTests
 {
-    static string Desc(int id) => InstanceMng.instance.GetDesc(id);
 
     static string Toast() => PopupMsg.instance.labelContext.text;
-
-    // Answers the message box with its OK button, as a tap on it does.
-    static void Ok()
-    {
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 1");
-    }
 
     static void ToLobby() => GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 2");
 
