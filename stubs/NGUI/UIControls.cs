@@ -132,9 +132,11 @@ public class UIRoot : MonoBehaviour
 
 public class UICamera : MonoBehaviour
 {
-    // There are no colliders to hit here, so no NGUI widget ever lies under a screen point.
+    // The widget under the touch: the host sets it while a finger drags one, as no collider is hit here.
+    public static GameObject hoveredObject;
+
     public static bool Raycast(Vector3 inPos)
     {
-        return false;
+        return hoveredObject != null;
     }
 }

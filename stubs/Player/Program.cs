@@ -11,6 +11,8 @@ using UnityEngine;
 public static class Player
 {
 	static readonly Regex sTarget = new Regex(@"^(\w+)(?:#(\d+))?\.(\w+)$");
+	static readonly Regex sObject = new Regex(@"^(\w+)(?:#(\d+))?()$");
+	static readonly Regex sMember = new Regex(@"^(\w+)(?:\[(\d+)\])?$");
 
 	static int Main(string[] args)
 	{
@@ -67,6 +69,17 @@ public static class Player
 		case "type":
 			TypeText(rest);
 			break;
+		case "tap":
+			Tap(rest);
+			break;
+		case "touch":
+			Drag(null, rest + " 0 0");
+			break;
+		case "drag":
+			string[] w = rest.Split(' ', 2);
+			if (w.Length > 1 && !float.TryParse(w[0], out _)) Drag(Object(w[0]), w[1]);
+			else Drag(null, rest);
+			break;
 		case "screen":
 			Console.Write(Screen());
 			break;
@@ -85,9 +98,7 @@ public static class Player
 		Match m = target.Contains("/") ? Match.Empty : sTarget.Match(target);
 		if (!m.Success)
 		{
-			GameObject go = FindPath(target);
-			if (go == null) throw new ArgumentException("no active object at " + target);
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Object(target).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return;
 		}
 		MonoBehaviour c = FindInstance(m);
@@ -102,11 +113,62 @@ public static class Player
 		GameObject sender = c.gameObject;
 		if (words.Length > 1)
 		{
-			FieldInfo f = c.GetType().GetField(words[1].Trim(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			object v = f == null ? null : f.GetValue(c);
+			object v = c;
+			foreach (string part in words[1].Trim().Split('.'))
+			{
+				Match p = sMember.Match(part);
+				FieldInfo f = v == null || !p.Success ? null : v.GetType().GetField(p.Groups[1].Value, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+				v = f == null ? null : f.GetValue(v);
+				if (v is System.Collections.IList list && p.Groups[2].Success) v = list[int.Parse(p.Groups[2].Value)];
+			}
 			sender = v is GameObject g ? g : v is Component k ? k.gameObject : throw new ArgumentException("no object field " + words[1]);
 		}
 		method.Invoke(c, method.GetParameters().Length == 0 ? null : new object[] { sender });
+	}
+
+	// The object of `Class[#n]` or at `path/to/object`.
+	static GameObject Object(string target)
+	{
+		Match m = sObject.Match(target);
+		GameObject go = m.Success ? FindInstance(m).gameObject : FindPath(target);
+		if (go == null) throw new ArgumentException("no active object at " + target);
+		return go;
+	}
+
+	// A tap on a world object, as LobbyControl passes on a press and release on it.
+	static void Tap(string target)
+	{
+		GameObject go = Object(target);
+		foreach (string message in new[] { "OnPress", "OnRelease", "OnClick" })
+			go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+	}
+
+	// A finger down at the screen point `x y`, moved by `dx dy` at most 10 pixels a frame, then lifted; the Input
+	// stand-in holds it while the frames run. On a UI object it lies over that widget, which gets OnDrag for each step.
+	static void Drag(GameObject widget, string args)
+	{
+		float[] v = args.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(a => float.Parse(a, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		if (v.Length != 4) throw new ArgumentException("touch x y, drag [Class[#n]|path] x y dx dy");
+		Vector2 at = new Vector2(v[0], v[1]), by = new Vector2(v[2], v[3]);
+		int steps = Math.Max(1, (int)Math.Ceiling(by.magnitude / 10f));
+		UICamera.hoveredObject = widget;
+		try
+		{
+			EngineHost.Touch(at);
+			EngineHost.Frame();
+			for (int i = 1; i <= steps && by != Vector2.zero; i++)
+			{
+				EngineHost.Touch(at + by * (i / (float)steps));
+				if (widget != null) widget.SendMessage("OnDrag", by / steps, SendMessageOptions.DontRequireReceiver);
+				EngineHost.Frame();
+			}
+		}
+		finally
+		{
+			UICamera.hoveredObject = null;
+			EngineHost.Touch(null);
+		}
 	}
 
 	static void TypeText(string rest)
@@ -132,7 +194,7 @@ public static class Player
 			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(false))
 				if (c != null && IsA(c.GetType(), cls) && n-- == 0) return c;
 		}
-		throw new ArgumentException("no active instance " + m.Value.Substring(0, m.Groups[3].Index - 1));
+		throw new ArgumentException("no active instance " + m.Value.Substring(0, m.Groups[3].Length > 0 ? m.Groups[3].Index - 1 : m.Length));
 	}
 
 	static bool IsA(System.Type t, string name)

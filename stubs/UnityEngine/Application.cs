@@ -80,10 +80,10 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    // No touch screen, mouse buttons or keys on the host.
+    // The host's touch screen (EngineHost.Touch); no mouse buttons or keys.
     public static class Input
     {
-        static readonly Touch[] touches = new Touch[0];
+        internal static Touch[] touches = new Touch[0];
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static Vector3 mousePosition => Vector3.zero;

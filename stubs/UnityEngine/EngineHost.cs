@@ -80,6 +80,22 @@ namespace UnityEngine
             }
         }
 
+        // A finger on the screen at a point for the frames that follow: Began where none was, Moved after; null lifts
+        // it (Ended for one frame).
+        public static void Touch(Vector2? position)
+        {
+            var old = Input.touches.Length > 0 && Input.touches[0].phase != TouchPhase.Ended ? Input.touches[0] : (Touch?)null;
+            if (position is Vector2 p)
+                Input.touches = new[] { new Touch { position = p, deltaPosition = old is Touch o ? p - o.position : Vector2.zero,
+                    phase = old is null ? TouchPhase.Began : TouchPhase.Moved } };
+            else if (old is Touch o)
+            {
+                Input.touches = new[] { new Touch { position = o.position, phase = TouchPhase.Ended } };
+                Frame();
+                Input.touches = new Touch[0];
+            }
+        }
+
         public static void Run(float seconds)
         {
             double end = Time.real + seconds - 1e-6;
@@ -104,6 +120,7 @@ namespace UnityEngine
             Application.targetFrameRate = -1;
             LoadedLevels.Clear();
             exceptions.Clear();
+            Input.touches = new Touch[0];
         }
     }
 
@@ -236,7 +253,9 @@ namespace UnityEngine
         {
             foreach (var r in EngineHost.roots.ToArray()) if (!r.keep) DestroyNow(r);
             Application.loadedLevelName = name;
-            MoveToScene(Placeholder.Make(name, Types.Find(name + "Main")));
+            var root = Placeholder.Make(name, Types.Find(name + "Main"));
+            Placeholder.SceneContent(root);
+            MoveToScene(root);
             op.done = true;
         }
     }

@@ -96,15 +96,17 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in comps) if (c is T x) return x; return placeholder && Blank(typeof(T)) is T b ? b : default; }
         public Component GetComponent(Type type) => Peek(type) ?? (placeholder ? Blank(type) : null);
         internal Component Peek(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
-        // A placeholder answers a request for a component it lacks (a collider, a button, the item class its
-        // prefab carries) with a new blank one, filled as placeholders are, as it answers Find.
+        // A placeholder answers a request for a component it lacks, on it or in its children (a collider, a
+        // button, the item class its prefab carries), with a new blank one, filled as placeholders are, as it answers Find.
         Component Blank(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Transform)
             ? Life.Add(this, t, Placeholder.FillAsRoot) : null;
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => GetComponentsInChildren<Component>().FirstOrDefault(type.IsInstanceOfType);
+        public T GetComponentInChildren<T>(bool includeInactive = false) =>
+            GetComponentsInChildren<T>(includeInactive).FirstOrDefault() is T x ? x : placeholder && Blank(typeof(T)) is T b ? b : default;
+        public Component GetComponentInChildren(Type type) =>
+            GetComponentsInChildren<Component>().FirstOrDefault(type.IsInstanceOfType) ?? (placeholder ? Blank(type) : null);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var l = new List<T>();

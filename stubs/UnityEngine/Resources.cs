@@ -84,6 +84,31 @@ namespace UnityEngine
             return g;
         }
 
+        // The scene file (Scenes.txt beside the engine): what a scene holds at a path under its root, each object
+        // carrying a game script with the field values the line gives (an enum by name), and the values a prefab's
+        // script is saved with (`prefab` lines), given to each placeholder that carries the script.
+        static string[][] sceneFile;
+
+        static string[][] SceneFile() => sceneFile ??= File.Exists(Path.Combine(AppContext.BaseDirectory, "Scenes.txt"))
+            ? File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Scenes.txt")).Select(l => l.Split('\t')).Where(w => w.Length >= 3).ToArray()
+            : new string[0][];
+
+        internal static void SceneContent(GameObject root)
+        {
+            foreach (var w in SceneFile().Where(w => w[0] == root.name))
+                Set(root.transform.Find(w[1]).gameObject.AddComponent(Types.Find(w[2])), w.Skip(3));
+        }
+
+        static void Set(Component c, IEnumerable<string> values)
+        {
+            foreach (var pair in values.Select(p => p.Split('=', 2)))
+            {
+                var f = c.GetType().GetField(pair[0]);
+                f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, pair[1])
+                    : Convert.ChangeType(pair[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
         // Arrays of an abstract element type refer, once the placeholder is whole, to the objects of that
         // type it carries, in the order they were made.
         static readonly List<(Component owner, FieldInfo f)> pending = new();
@@ -124,6 +149,7 @@ namespace UnityEngine
         internal static void Fill(GameObject g, Component c)
         {
             if (c is null) return;
+            foreach (var w in SceneFile().Where(w => w[0] == "prefab" && w[1] == c.GetType().Name)) Set(c, w.Skip(2));
             for (var k = c.GetType(); k is not null && k.Assembly != typeof(Object).Assembly; k = k.BaseType)
                 foreach (var f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
@@ -142,7 +168,7 @@ namespace UnityEngine
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft == typeof(GameObject))
-                        f.SetValue(c, pf && Resolve(prefab) is Type x ? Prefab("class:" + x.FullName, x.Name, x) : Child(g, f.Name));
+                        f.SetValue(c, pf ? Prefab("prefab:" + prefab, prefab, null) : Child(g, f.Name));
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsPanel(ft)
                              && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
                         f.SetValue(c, pf ? Prefab("class:" + ft.FullName, ft.Name, ft).GetComponent(ft)

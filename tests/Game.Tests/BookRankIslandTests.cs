@@ -16,9 +16,8 @@ public class BookRankIslandTests
 
     static string Last(string service) => GameDriver.Server.Calls.Last(c => c.service == service).method;
 
-    // The lobby's hungry marker throws in Food.Update (known); any other exception is a fault.
     static int sSeen;
-    static void NoFaults() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen).Where(e => !e.StackTrace.Contains("Food.Update")));
+    static void NoFaults() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen));
 
     [Fact]
     public void BookDrawsACompletedSetAndOpensACard()

@@ -133,14 +133,8 @@ public class CardStoreMarketTests
         Assert.False(GameDriver.Called("marketService", "buy"));
     }
 
-    // The quest board is a building of the lobby scene: a BuildHandler of type BT_QUEST.
-    static void OpenQuest()
-    {
-        GameObject building = new GameObject("Quest");
-        building.AddComponent<BuildHandler>().buildType = BuildType.BT_QUEST;
-        building.SendMessage("OnClick");
-        Do("wait 1");
-    }
+    // The quest board is a building of the lobby scene.
+    static void OpenQuest() => Do("tap Lobby/BT_QUEST", "wait 1");
 
     [Fact]
     public void TheQuestBoardExpeditesResetsSubmitsAndTheLobbyPlaysTheQuestEffect()
@@ -149,7 +143,7 @@ public class CardStoreMarketTests
         OpenQuest();
         PanelQuest quest = GameDriver.Find<PanelQuest>();
         Assert.Equal("Wool order", quest.labelName.text);
-        quest.questItems[2].SendMessage("OnClick");
+        Do("click QuestItem#2");
         Assert.True(quest.objReset.activeSelf);
         Do("click PanelQuest.OnClickQuicken");
         Ok();
@@ -157,14 +151,14 @@ public class CardStoreMarketTests
         Assert.True(quest.objUnreset.activeSelf);
         Assert.Equal(115, Me.diamondValue);
 
-        quest.questItems[1].SendMessage("OnClick");
-        quest.OnClickProp(quest.labelPropNums[0].gameObject);
+        Do("click QuestItem#1");
+        Do("click PanelQuest.OnClickProp labelPropNums[0]");
         Assert.Equal(InstanceMng.instance.GetDesc(50005), quest.labelDesc.text);
         Do("click PanelQuest.OnClickReset", "wait 1");
         Assert.Equal("[2]", Args("reset"));
         Assert.True(quest.objReset.activeSelf);
 
-        quest.questItems[0].SendMessage("OnClick");
+        Do("click QuestItem#0");
         Do("click PanelQuest.OnClickSubmit", "wait 3");
         Assert.Equal("[1]", Args("submit"));
         Assert.NotNull(GameDriver.Find<PanelLobby>());
@@ -178,7 +172,7 @@ public class CardStoreMarketTests
         Lobby("poor");
         OpenQuest();
         PanelQuest quest = GameDriver.Find<PanelQuest>();
-        quest.questItems[1].SendMessage("OnClick");
+        Do("click QuestItem#1");
         Do("click PanelQuest.OnClickSubmit", "wait 1");
         Assert.Equal("[2]", Args("getRequiredDiamond"));
         Ok();
@@ -208,8 +202,7 @@ public class CardStoreMarketTests
         Do("click PanelMix.OnClickClose");
         Tab(mix.toggleFragment, mix.toggleJewel);
         Do("click PanelMix.SelectType");
-        MixItem rule = GameDriver.Find<MixItem>(1);
-        rule.OnClickProp(rule.labelPropNums[1].gameObject);
+        Do("click MixItem#1.OnClickProp labelPropNums[1]");
         Assert.Equal(InstanceMng.instance.GetDesc(50002), mix.labelBtn.text);
         Do("click PanelMix.OnClickAnimal", "wait 1");
         Assert.Equal(2, InstanceMng.instance.uiInfo.marketAnimalDefId);

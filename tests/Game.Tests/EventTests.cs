@@ -109,19 +109,15 @@ public class EventTests
     public void ShippingGivesHelpOnAFriendsShip()
     {
         Lobby();
-        // The friend island's dock building, as a visit to Bob leaves it.
-        InstanceMng.instance.uiInfo.targetUserId = 10002;
-        BuildHandler dock = new GameObject("dock").AddComponent<BuildHandler>();
-        dock.buildType = BuildType.BT_FRIEND_SHIPPING;
-        dock.SendMessage("OnClick");
-        GameDriver.Do("wait 2", "click _UIUtility/uiRoot/CommonScreen/PanelShipping(Clone)/shippingItems0", "click PanelShipping.OnClickSubmit", "wait 2");
+        // The friend island's dock building, on a visit to Bob.
+        GameDriver.Do("click PanelLobby.OnClickFriend", "wait 2", "click FriendItem#1.OnClickFriend", "wait 3", "tap Friend/BT_FRIEND_SHIPPING",
+            "wait 2", "click _UIUtility/uiRoot/CommonScreen/PanelShipping(Clone)/shippingItems0", "click PanelShipping.OnClickSubmit", "wait 2");
         Assert.Equal("[10002,11]", GameDriver.Server.CallsOf("shippingService").Last().args);
         Assert.Equal("Spend 4 diamonds?", Alert());
         Ok();
         ShippingBox box = Find<PanelShipping>().shippingItems[0].data;
         Assert.True(box.completed);
         Assert.Equal("Alice", box.name);
-        Object.Destroy(dock.gameObject);
     }
 
     [Fact]

@@ -19,8 +19,7 @@ public class FriendLobbyTests
 
     static string Label(UILabel label) => label.gameObject.activeInHierarchy ? label.text : null;
 
-    // Food.Update throws while a hungry marker shows (known); nothing else may.
-    static void Clean() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen).Where(e => !e.StackTrace.Contains("Food.Update")));
+    static void Clean() => Assert.Empty(EngineHost.Exceptions.Skip(sSeen));
 
     [Fact]
     public void FriendLobbyVisitsStealsFocusesOpensTheChestAndGoesOn()
@@ -43,9 +42,8 @@ public class FriendLobbyTests
         Assert.Equal("[1]", Args("userLinkService", "cancelFocus"));
         Assert.Equal("friend_tiaoxinhuise", panel.spriteFocus.spriteName);
 
-        // The scene's chest gets OnPress from LobbyControl's touch; it costs 10 diamonds to open.
-        GameDriver.Find<Chest>().SendMessage("OnPress");
-        GameDriver.Do("wait 2");
+        // A tap on the scene's chest opens it; it costs 10 diamonds to draw.
+        GameDriver.Do("tap Chest", "wait 2");
         Assert.Equal("10", panel.labelDiamond.text);
         GameDriver.Do("click PanelFriendLobby.OnClickDraw", "wait 1");
         Ok();
@@ -69,8 +67,7 @@ public class FriendLobbyTests
     {
         Lobby("poor");
         GameDriver.Do("click PanelLobby.OnClickFriend", "wait 2", "click FriendItem#1.OnClickFriend", "wait 3");
-        GameDriver.Find<Chest>().SendMessage("OnPress");
-        GameDriver.Do("wait 2", "click PanelFriendLobby.OnClickDraw", "wait 2");
+        GameDriver.Do("tap Chest", "wait 2", "click PanelFriendLobby.OnClickDraw", "wait 2");
         Assert.NotNull(GameDriver.Find<PopupRecharge>());
         Assert.False(GameDriver.Called("userLinkService", "draw"));
     }
@@ -79,12 +76,7 @@ public class FriendLobbyTests
     public void StealRecordListsStealersAndJumpsToOnesIsland()
     {
         Lobby();
-        // The steal building of the Lobby scene (scene content the placeholder does not carry).
-        GameObject building = new GameObject("BuildSteal");
-        building.transform.parent = LobbyMain.instance.transform;
-        building.AddComponent<BuildHandler>().buildType = BuildType.BT_STEAL;
-        building.SendMessage("OnClick");
-        GameDriver.Do("wait 2");
+        GameDriver.Do("tap Lobby/BT_STEAL", "wait 2");
         Assert.Equal("Carol (ID 10003) stole from your island.", GameDriver.Find<StealItem>(1).labelContent.text);
         GameDriver.Do("click StealItem#1.OnClickGoTo", "wait 3");
         Assert.Equal("[10003]", Args("userLinkService", "visit"));

@@ -13,6 +13,8 @@ public class FusionPrivilegeTests
 
     static string Box => Find<MessageBox>() is MessageBox b && b.txtLable.gameObject.activeSelf ? b.txtLable.text : Find<MessageBox>().txtMultiLine.text;
 
+    const string Fusion = "_UIUtility/uiRoot/CommonScreen/PanelFusion(Clone)/";
+
     // Fills the three slots with crowns: a slot's button, the crown and level tabs, the crown row.
     static PanelFusion PickCrowns()
     {
@@ -20,16 +22,11 @@ public class FusionPrivilegeTests
         PanelFusion panel = Find<PanelFusion>();
         for (int i = 0; i < 3; i++)
         {
-            panel.OnClickOpenProp(panel.fusionProps[i].objOther);
+            GameDriver.Do("click PanelFusion.OnClickOpenProp fusionProps[" + i + "].objOther");
             if (i == 0)
-            {
-                panel.toggleJewel.value = false;
-                panel.toggleCrown.value = true;
-                panel.SelectPropType();
-                panel.SelectLevelType();
-            }
-            Find<FusionPropItem>().SendMessage("OnClick");
-            GameDriver.Do("wait 1");
+                GameDriver.Do("click " + Fusion + "toggleJewel", "click " + Fusion + "toggleCrown", "click PanelFusion.SelectPropType",
+                    "click PanelFusion.SelectLevelType");
+            GameDriver.Do("click FusionPropItem", "wait 1");
         }
         return panel;
     }
@@ -126,7 +123,7 @@ public class FusionPrivilegeTests
         GameDriver.Do("click PanelLobby.OnClickDecoration", "wait 2");
         StageMng stage = LobbyMain.instance.stageMng;
         Assert.True(stage.objDecorate.activeSelf);
-        Frame(stage, 0);
+        GameDriver.Do("tap Lobby/stageMng/objDecorate/frame0", "wait 1");
         Assert.Equal("Golden Ship", Find<DecorateItem>().labelName.text);
         Assert.True(Find<DecorateItem>(1).objShadow.activeSelf);
         GameDriver.Do("click DecorateItem.OnClickTry", "click PanelDecorate.OnClickFinish", "wait 1");
@@ -139,17 +136,6 @@ public class FusionPrivilegeTests
         Assert.Equal("spine/ship_gold/SkeletonAnimation", typeof(DecorateSpine)
             .GetField("mSpineRes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stage.DecorateBuild[0]));
         Assert.False(stage.objDecorate.activeSelf);
-    }
-
-    // A tap on a slot frame of the stage in decorate mode is scene content that the code lacks: the test
-    // lists the slot's decorations through the game's own market and panel calls.
-    static void Frame(StageMng stage, int position)
-    {
-        GameDriver.Module<IMarket>().GetDecorate(position);
-        PanelDecorate panel = UIUtility.GetPanelScript<PanelDecorate>(UIState.DECORATE);
-        panel.ShowMarket(true);
-        panel.UpdateDecorateList();
-        GameDriver.Do("wait 1");
     }
 
     [Fact]

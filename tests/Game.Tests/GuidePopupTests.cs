@@ -90,6 +90,10 @@ public class GuidePopupTests
         GameDriver.Do("click PanelGuide.OnClickGuide", "wait 2", "click PanelGuide.OnClickGuide", "wait 2");
         Assert.Equal(Desc(170004), PanelGuide.instance.labelTalk.text);
         Assert.Equal(new[] { "[4294967296]", "[8589934592]" }, GameDriver.Server.CallsOf("userService").Where(c => c.method == "updateGuide").Select(c => c.args));
+        // Dragging a finger over the island feeds the animal four times, which ends the step.
+        GameDriver.Do("drag _UIUtility/uiRoot/GlobalScreen/PanelGuide(Clone)/dragFeedHandler 640 400 300 0", "wait 2");
+        Assert.Equal("[17179869184]", Args("userService", "updateGuide"));
+        Assert.NotEqual(Desc(170004), PanelGuide.instance.labelTalk.text);
     }
 
     [Fact]

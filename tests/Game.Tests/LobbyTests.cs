@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -13,9 +14,10 @@ public class LobbyTests
 
     static void ToLobby() => GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickBack", "wait 2");
 
-    // The island's animals are world objects; LobbyControl turns a tap on one into SendMessage("OnPress").
-    static AnimalBrain Animal(long id) => EngineHost.Roots.Where(r => r != null && r.activeInHierarchy)
-        .SelectMany(r => r.GetComponentsInChildren<AnimalBrain>(false)).First(b => b.animal.id == id);
+    static AnimalBrain[] Animals() => EngineHost.Roots.Where(r => r != null && r.activeInHierarchy)
+        .SelectMany(r => r.GetComponentsInChildren<AnimalBrain>(false)).ToArray();
+
+    static AnimalBrain Animal(long id) => Animals().First(b => b.animal.id == id);
 
     static bool Shows(string panel) => EngineHost.Roots.Where(r => r != null && r.activeInHierarchy)
         .SelectMany(r => r.GetComponentsInChildren<PanelLogic>(false)).Any(p => p.GetType().Name == panel);
@@ -124,11 +126,9 @@ public class LobbyTests
         Assert.Equal(new[] { "20", "5 " }, new[] { 1, 2 }.Select(i => GameDriver.Find<FeedItem>(i).labelNum.text));
         GameDriver.Do("click _UIUtility/uiRoot/CommonScreen/PanelLobby(Clone)/tfFeedGroup/FeedItem2", "wait 0.5");
         Assert.Equal("prop_grass", lobby.texFeedBtn.mainTexture.name);
-        // A tap on the island in feed state drops the food there (LobbyControl.ProcessFeed); the placeholder
-        // food prefab is given the few seconds of life its prefab would set.
-        FoodMng foodMng = LobbyMain.instance.foodMng;
-        foodMng.prefabFood.GetComponent<Food>().aliveTime = 10f;
-        foodMng.CreateFood(foodMng.GetFoodInfos()[0], cow.transform.position + new Vector3(0.3f, 0.3f, 0));
+        // A touch on the island in feed state drops the food there (LobbyControl.ProcessFeed).
+        Vector3 at = LobbyMain.instance.lobbyControl.currentCamera.WorldToScreenPoint(cow.transform.position + new Vector3(0.3f, 0.3f, 0));
+        GameDriver.Do(FormattableString.Invariant($"touch {at.x} {at.y}"));
         Assert.Equal("19", lobby.labelFeedNum.text);
         for (int i = 0; i < 20 && !GameDriver.Called("animalService", "feed"); i++) GameDriver.Do("wait 0.5");
         GameDriver.Do("wait 1");
@@ -143,14 +143,12 @@ public class LobbyTests
         GameDriver.LogIn("alice");
         ToLobby();
         AnimalBrain sheep = Animal(1001);
-        sheep.SendMessage("OnPress");
-        GameDriver.Do("wait 0.5");
+        GameDriver.Do("tap AnimalBrain#" + Array.IndexOf(Animals(), sheep), "wait 0.5");
         Assert.Equal(4, GameDriver.Module<IProp>().GetProp(301).count);
         EffDrop drop = GameDriver.Find<EffDrop>();
         Assert.Equal("prop_wool", drop.spriteProp.sprite.texture.name);
 
-        sheep.SendMessage("OnPress");
-        GameDriver.Do("wait 0.5");
+        GameDriver.Do("tap AnimalBrain#" + Array.IndexOf(Animals(), sheep), "wait 0.5");
         PanelLobby lobby = GameDriver.Find<PanelLobby>();
         Assert.Equal("Dolly", lobby.labelAnimalName.text);
         Assert.Equal(Desc(40010), lobby.labelProduce.text);
@@ -184,7 +182,7 @@ public class LobbyTests
     {
         GameDriver.LogIn("alice");
         ToLobby();
-        // The Lobby scene's buildings (BT_*) carry BuildHandler; a tap on one reaches it as OnClick.
+        // The Lobby scene's buildings (BT_*) carry BuildHandler; a tap on one opens its screen.
         foreach (string pair in new[] { "Graze PanelStore", "Activity PanelActivity", "Friend PanelFriend", "Mail PanelMail", "Market PanelMarket",
             "GeneralActivity PanelGeneralActivity", "Daily PanelDaily", "LevelReward PanelLevelReward", "Decoration PanelDecorate",
             "Island PanelIsland", "Mix PanelMix", "Book PanelBook", "Set PanelSet", "Achieve PanelAchieve", "Diamond PopupRecharge",
@@ -192,14 +190,7 @@ public class LobbyTests
             "BT_STEAL PanelSteal", "BT_SHIPPING PanelShipping", "BT_BUYER PanelBuyer" })
         {
             string[] p = pair.Split(' ');
-            GameObject build = p[0].StartsWith("BT_") ? new GameObject(p[0]) : null;
-            if (build == null) GameDriver.Do("click PanelLobby.OnClick" + p[0]);
-            else
-            {
-                build.AddComponent<BuildHandler>().buildType = (BuildType)System.Enum.Parse(typeof(BuildType), p[0]);
-                build.SendMessage("OnClick");
-            }
-            GameDriver.Do("wait 1");
+            GameDriver.Do(p[0].StartsWith("BT_") ? "tap Lobby/" + p[0] : "click PanelLobby.OnClick" + p[0], "wait 1");
             Assert.True(Shows(p[1]), pair);
             if (p[1].Contains("Recharge")) GameDriver.Do("click " + p[1] + ".OnClickBack");
             else InstanceMng.instance.uiMng.PopState();
