@@ -48,6 +48,7 @@ public class PopupRecharge : PanelLogic
 	
 	public void MobileBuyItem(MobileRechargeItem item)
 	{
+		this.mSelectItem = null;
 		this.mSelectMobileItem = item;
 		InstanceMng.instance.GetLogicModule<ICharge>().getChargeId(this.mSelectMobileItem.data.id, delegate(string val) 
 		{
@@ -57,7 +58,7 @@ public class PopupRecharge : PanelLogic
 	
 	private void OnPlantformPay(string receipt)
 	{
-		InstanceMng.instance.GetLogicModule<ICharge>().Charge(this.mSelectItem.data.id, receipt, new LogicCallback(this.OnPay));
+		InstanceMng.instance.GetLogicModule<ICharge>().Charge(this.mSelectItem != null ? this.mSelectItem.data.id : this.mSelectMobileItem.data.id, receipt, new LogicCallback(this.OnPay));
 	}
 	
 	/// <summary>
@@ -75,7 +76,10 @@ public class PopupRecharge : PanelLogic
 		PopupMsg.Show(InstanceMng.instance.GetDesc(20007));
 		InstanceMng.instance.GetLogicModule<IPrivilege>().List(delegate
 		{
-			this.mSelectItem.UpdateDouble();
+			if (this.mSelectItem != null)
+			{
+				this.mSelectItem.UpdateDouble();
+			}
 			// mNoRecharged was captured on enable, before this purchase. The first-recharge panel
 			// therefore follows only the top-up that started from an empty chargedSet.
 			if (mNoRecharged)

@@ -196,6 +196,8 @@ public class CardStoreMarketTests
         PanelMix mix = GameDriver.Find<PanelMix>();
         Assert.Equal("[2]", Args("mix"));
         Assert.Equal(1, GameDriver.Module<IProp>().GetProp(202).count);
+        Assert.Equal(20, GameDriver.Module<IProp>().GetProp(101, (int)Prop.TYPE_FOOD).count);
+        Assert.Equal(6, GameDriver.Module<IProp>().GetProp(401).count);
         Assert.True(mix.objDraw.activeSelf);
 
         Do("click PanelMix.OnClickClose");

@@ -67,6 +67,7 @@ public class EventTests
         GameDriver.Do("click PanelDaily.OnClickGift01", "click PanelDaily.OnClickDraw", "wait 2");
         Assert.Equal("[63]", GameDriver.Server.CallsOf("diaryService").Last().args);
         Assert.Equal(1, GameDriver.Module<IDaily>().recordData.drawState);
+        Assert.Equal("40", daily.labelProgress.text);
         // The claimed chest offers only the way back.
         GameDriver.Do("click PanelDaily.OnClickGift01");
         Assert.False(daily.BtnDraw.gameObject.activeSelf);

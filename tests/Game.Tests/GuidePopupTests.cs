@@ -27,6 +27,12 @@ public class GuidePopupTests
         Assert.Equal("[2,\"receipt-1\",4]", Args("chargeService", "charge"));
         Assert.Equal(Desc(20008), PopupMsg.instance.labelContext.text);
         Assert.Equal(120, User.mainUser.diamondValue);
+
+        // A mobile row charges its own charge id.
+        GameDriver.Do("click PopupRecharge.OnClickBack", "click PanelLobby.OnClickMMDiamond", "wait 1", "click MobileRechargeItem#2.OnClickBuy", "wait 2");
+        GameDriver.Find<SDKWrapper>()._BuySuccess("receipt-2");
+        GameDriver.Do("wait 2");
+        Assert.Equal("[3,\"receipt-2\",4]", Args("chargeService", "charge"));
     }
 
     [Fact]

@@ -90,7 +90,8 @@ public class LobbyTests
         PanelCheckin panel = GameDriver.Find<PanelCheckin>();
         Assert.Equal("3", panel.labelCheckinCount.text);
         Assert.False(panel.btnCheckin.isEnabled);
-        Assert.Equal("gift_box", GameDriver.Find<PopupGift>().icons[2].texIcon.mainTexture.name);
+        Assert.Equal("general_06", GameDriver.Find<PopupGift>().icons[2].spriteCommon.spriteName);
+        Assert.Equal(5100, GameDriver.Module<IUser>().user.moneyValue);
         GameDriver.Do("click PopupGift.OnClickBack", "click PanelCheckin.OnClickComplete", "wait 1");
         Assert.Equal(string.Format(Desc(40005), 5), GameDriver.Find<MessageBox>().txtLable.text);
         Ok();
@@ -98,6 +99,7 @@ public class LobbyTests
         Assert.Equal("4", panel.labelCheckinCount.text);
         Assert.Equal(string.Format(Desc(160001), 0), panel.labelComplete.text);
         Assert.Equal(115, GameDriver.Module<IUser>().user.diamondValue);
+        Assert.Equal(5100, GameDriver.Module<IUser>().user.moneyValue);
     }
 
     [Fact]
@@ -155,9 +157,10 @@ public class LobbyTests
         Assert.Equal("Dolly", lobby.labelAnimalName.text);
         Assert.Equal(Desc(40010), lobby.labelProduce.text);
         GameDriver.Do("click PanelLobby.OnClickExpediteProduce", "wait 0.5");
+        Assert.Equal(string.Format(Desc(40002), 1), Alert());
         Ok();
         Assert.True(GameDriver.Called("animalService", "produceByDiamond"));
-        Assert.Equal("118", lobby.labelDiamond.text);
+        Assert.Equal("119", lobby.labelDiamond.text);
     }
 
     [Fact]

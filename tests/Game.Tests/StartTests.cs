@@ -38,6 +38,25 @@ public class StartTests
     }
 
     [Fact]
+    public void AnOptionalUpdateCanBeDeclinedToLogIn()
+    {
+        GameDriver.LogIn("alice", "optional");
+        Assert.False(GameDriver.Called("systemService", "getSimpleStartupData"));
+        Assert.Equal(InstanceMng.instance.GetDesc(20003), GameDriver.Alert());
+        GameDriver.Do("click MessageBox.OnClickBtn btnCancle", "wait 10");
+        Assert.Equal("Lobby", Application.loadedLevelName);
+        Assert.Equal("Alice", GameDriver.Module<IUser>().user.name);
+    }
+
+    [Fact]
+    public void ABannedAccountGetsTheLockedCodesText()
+    {
+        GameDriver.LogIn("banned");
+        Assert.Equal(InstanceMng.instance.GetDesc(StatusCode.SERVER_LOCKED), GameDriver.Alert());
+        Assert.Equal("Login", Application.loadedLevelName);
+    }
+
+    [Fact]
     public void AServerErrorLogsOutToTheLoginScene()
     {
         GameDriver.LogIn("broken");
