@@ -52,7 +52,7 @@ public class StartTests
     public void ABannedAccountGetsTheLockedCodesText()
     {
         GameDriver.LogIn("banned");
-        Assert.Equal(InstanceMng.instance.GetDesc(StatusCode.SERVER_LOCKED), GameDriver.Alert());
+        Assert.Equal("This account is locked.", GameDriver.Alert());
         Assert.Equal("Login", Application.loadedLevelName);
     }
 
