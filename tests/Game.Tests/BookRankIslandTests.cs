@@ -167,9 +167,7 @@ public class BookRankIslandTests
         // Deleting a mail that still holds its attachment asks first.
         GameDriver.Do("click MailItem#1.OnClickRight", "wait 1");
         Assert.False(GameDriver.Called("mailService", "delete"));
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 1", "click MailItem#0.OnClickLeft", "wait 1");
+        GameDriver.Do("click MessageBox.OnClickBtn btnOK", "wait 1", "click MailItem#0.OnClickLeft", "wait 1");
         Assert.Equal("[2]", GameDriver.Server.CallsOf("userLinkService").Last().args);
         Assert.Empty(mails.mails);
         Assert.True(mail.objEmpty.activeSelf);

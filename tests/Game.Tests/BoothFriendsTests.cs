@@ -137,7 +137,7 @@ public class BoothFriendsTests
         {
             GameDriver.Do("click PanelLobby.OnClickActivity", "wait 1", "click " + Activity + tiles[i], "wait 2");
             Assert.True(Shows(panels[i]), panels[i]);
-            if (i < 6) InstanceMng.instance.uiMng.PopState();
+            if (i < 6) GameDriver.Do("click " + panels[i] + ".OnClickBack");
             GameDriver.Do("wait 1");
         }
         Assert.Equal(7, GameDriver.Server.CallsOf("activityService").Count);

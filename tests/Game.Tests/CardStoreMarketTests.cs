@@ -8,11 +8,7 @@ using static GameDriver;
 public class CardStoreMarketTests
 {
 
-    static void Tab(UIToggle from, UIToggle to)
-    {
-        from.value = false;
-        to.value = true;
-    }
+    static void Tab(UIToggle from, UIToggle to) => GameDriver.Switch((from, false), (to, true));
 
     [Fact]
     public void TheCardRenamesExpeditesFreezesAndShares()

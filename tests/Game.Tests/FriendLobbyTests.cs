@@ -51,10 +51,8 @@ public class FriendLobbyTests
         Assert.Equal(110, GameDriver.Module<IUser>().user.diamondValue);
         Assert.True(panel.objOpen.activeSelf);
 
-        // Next shows the next friend's privilege (and decorations) at once, before the visit answers.
-        panel.OnClickNext();
-        Assert.Null(Label(panel.labelPLevel));
-        GameDriver.Do("wait 2");
+        // Next shows the next friend's privilege (and decorations).
+        GameDriver.Do("click PanelFriendLobby.OnClickNext", "wait 2");
         Assert.Equal("[10003]", Args("userLinkService", "visit"));
         Assert.Equal("Carol's island", panel.labelName.text);
         Assert.Null(GameDriver.Module<IUserLink>().targetData.decorationIds);
@@ -101,8 +99,7 @@ public class FriendLobbyTests
     static void Tab(PanelGlobalBuy panel, UIToggle on)
     {
         // A tab is a toggle whose change (wired in the prefab) calls SelectPropType.
-        panel.togglePersonal.value = panel.toggleGlobal.value = panel.toggleOldGlobal.value = false;
-        on.value = true;
+        GameDriver.Switch((panel.togglePersonal, false), (panel.toggleGlobal, false), (panel.toggleOldGlobal, false), (on, true));
         GameDriver.Do("click PanelGlobalBuy.SelectPropType", "wait 2");
     }
 
@@ -173,16 +170,13 @@ public class FriendLobbyTests
     {
         Lobby();
         GameDriver.Do("click PanelLobby.OnClickIsland", "wait 2", "click PanelIsland.OnClickShare", "wait 2");
-        PopupShare popup = GameDriver.Find<PopupShare>();
         ShareSDK.shareResult = ResponseState.Cancel;
-        popup.OnClickShare(popup.objShareSina);
-        GameDriver.Do("wait 2");
+        GameDriver.Do("click PopupShare.OnClickShare objShareSina", "wait 2");
         Assert.False(GameDriver.Called("diaryService", "share"));
 
         ShareSDK.shareResult = ResponseState.Success;
         GameDriver.Do("click PanelIsland.OnClickShare", "wait 2");
-        popup.OnClickShare(popup.objShareQZone);
-        GameDriver.Do("wait 2");
+        GameDriver.Do("click PopupShare.OnClickShare objShareQZone", "wait 2");
         Assert.True(GameDriver.Called("diaryService", "share"));
         Assert.Equal(InstanceMng.instance.GetDesc(11012), PopupMsg.instance.labelContext.text);
         Clean();

@@ -31,11 +31,7 @@ public static class GameDriver
         else InstanceMng.instance.mainState.Logout();
         Do("wait 2");
         // A message box left open by the last run is answered, as a person would.
-        for (int i = 0; i < 5 && Find<MessageBox>() is MessageBox box; i++)
-        {
-            box.OnClickBtn(box.btnOK.gameObject);
-            Do("wait 1");
-        }
+        for (int i = 0; i < 5 && Find<MessageBox>() != null; i++) Do("click MessageBox.OnClickBtn btnOK", "wait 1");
         sSeen = EngineHost.Exceptions.Count;
     }
 
@@ -55,12 +51,7 @@ public static class GameDriver
     }
 
     // Presses the open message box's OK button.
-    public static void Ok()
-    {
-        MessageBox box = Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        Do("wait 2");
-    }
+    public static void Ok() => Do("click MessageBox.OnClickBtn btnOK", "wait 2");
 
     // The text of the open message box (a long one is broken into lines), or null.
     public static string Alert()
@@ -80,6 +71,17 @@ public static class GameDriver
     public static string Desc(int id) => InstanceMng.instance.GetDesc(id);
 
     public static User Me => Module<IUser>().user;
+
+    // A tap on each toggle that is to change, as a person switches tabs (the prefabs' tab groups are not known).
+    public static void Switch(params (UIToggle toggle, bool on)[] toggles)
+    {
+        foreach (var (toggle, on) in toggles.Where(t => t.toggle.value != t.on))
+        {
+            string path = toggle.name;
+            for (Transform t = toggle.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            Do("click " + path);
+        }
+    }
 
     public static void Do(params string[] lines)
     {

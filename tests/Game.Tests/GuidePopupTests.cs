@@ -143,9 +143,7 @@ public class GuidePopupTests
         GameDriver.LogIn("alice");
         GameDriver.Do("click PanelNotice.OnClickBack", "wait 2", "click PanelCheckin.OnClickComplete", "wait 1");
         Assert.Equal(string.Format(Desc(40005), 5), GameDriver.Find<MessageBox>().txtLable.text);
-        MessageBox box = GameDriver.Find<MessageBox>();
-        box.OnClickBtn(box.btnOK.gameObject);
-        GameDriver.Do("wait 1");
+        GameDriver.Do("click MessageBox.OnClickBtn btnOK", "wait 1");
         Assert.True(GameDriver.Called("checkinService", "makeup"));
         PopupGift gift = GameDriver.Find<PopupGift>();
         Assert.True(gift.icons[2].gameObject.activeSelf);

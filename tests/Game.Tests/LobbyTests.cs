@@ -195,9 +195,7 @@ public class LobbyTests
             string[] p = pair.Split(' ');
             GameDriver.Do(p[0].StartsWith("BT_") ? "tap Lobby/" + p[0] : "click PanelLobby.OnClick" + p[0], "wait 1");
             Assert.True(Shows(p[1]), pair);
-            if (p[1].Contains("Recharge")) GameDriver.Do("click " + p[1] + ".OnClickBack");
-            else InstanceMng.instance.uiMng.PopState();
-            GameDriver.Do("wait 1");
+            GameDriver.Do("click " + p[1] + (p[1] == "PanelDecorate" ? ".OnClickFinish" : ".OnClickBack"), "wait 1");
         }
         GameDriver.Do("click PanelLobby.OnClickCheckin", "wait 1");
         Assert.True(Shows("PanelCheckin"));
