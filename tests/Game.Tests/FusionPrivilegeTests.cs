@@ -55,6 +55,7 @@ public class FusionPrivilegeTests
         GameDriver.Do("click PanelFusion.OnClickFusion", "wait 2");
         Assert.True(panel.objProcess.activeSelf);
         Assert.Equal(4800, Me.moneyValue);
+        Assert.Equal(2, GameDriver.Module<IProp>().GetProp(201).count);
         GameDriver.Do("click PanelFusion.OnClickExpedite", "wait 1");
         Assert.Equal(string.Format(Desc(40005), 1), Box);
         Ok();
