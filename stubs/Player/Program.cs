@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Player
 {
 	static readonly Regex sTarget = new Regex(@"^(\w+)(?:#(\d+))?\.(\w+)$");
-	static readonly Regex sObject = new Regex(@"^(\w+)(?:#(\d+))?()$");
+	static readonly Regex sObject = new Regex(@"^(\w+)(?:#(\d+))?$");
 	static readonly Regex sMember = new Regex(@"^(\w+)(?:\[(\d+)\])?$");
 
 	static int Main(string[] args)
@@ -194,7 +194,7 @@ public static class Player
 			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(false))
 				if (c != null && IsA(c.GetType(), cls) && n-- == 0) return c;
 		}
-		throw new ArgumentException("no active instance " + m.Value.Substring(0, m.Groups[3].Length > 0 ? m.Groups[3].Index - 1 : m.Length));
+		throw new ArgumentException("no active instance " + cls + (m.Groups[2].Success ? "#" + m.Groups[2].Value : ""));
 	}
 
 	static bool IsA(System.Type t, string name)

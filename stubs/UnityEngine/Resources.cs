@@ -54,7 +54,8 @@ namespace UnityEngine
 
     // A placeholder carries the game class its name gives; its serialized GameObject/Component fields are
     // filled, before Awake, with blank children of the declared type. A field named pfX or prefabX holds a prefab
-    // placeholder carrying X (a GameObject field) or the declared type (a component field). Fields of a
+    // placeholder: a blank one named X (a GameObject field; it carries X once the game asks for it) or one carrying
+    // the declared type (a component field). Fields of a
     // PanelLogic type are left for the game to set; one typed as a scene's script (<Scene>Main) refers to the scene
     // root carrying it, or stays empty in another scene. In the scene X a field typed T holds X's own variant XT
     // where the game has that subclass of T.
@@ -89,9 +90,11 @@ namespace UnityEngine
         // script is saved with (`prefab` lines), given to each placeholder that carries the script.
         static string[][] sceneFile;
 
-        static string[][] SceneFile() => sceneFile ??= File.Exists(Path.Combine(AppContext.BaseDirectory, "Scenes.txt"))
-            ? File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Scenes.txt")).Select(l => l.Split('\t')).Where(w => w.Length >= 3).ToArray()
-            : new string[0][];
+        static string[][] SceneFile()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Scenes.txt");
+            return sceneFile ??= File.Exists(file) ? File.ReadLines(file).Select(l => l.Split('\t')).Where(w => w.Length >= 3).ToArray() : new string[0][];
+        }
 
         internal static void SceneContent(GameObject root)
         {
