@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
@@ -13,6 +14,7 @@ public class EventDelegate
     string mMethodName;
     GameObject mParam;
 
+    EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
 
     // Prefab-style wiring: a public handler found by name, optionally given a GameObject argument.

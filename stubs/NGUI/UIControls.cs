@@ -74,7 +74,7 @@ public class UIProgressBar : MonoBehaviour
             float v = System.Math.Clamp(value, 0f, 1f);
             if (v == mValue) return;
             mValue = v;
-            EventDelegate.Execute(onChange);
+            if (gameObject.activeInHierarchy) EventDelegate.Execute(onChange);
         }
     }
 

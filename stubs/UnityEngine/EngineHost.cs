@@ -398,25 +398,28 @@ namespace UnityEngine
                 else if (ser && v is Array a && a.Rank == 1)
                 {
                     var b = (Array)a.Clone();
-                    for (int i = 0; i < b.Length; i++)
-                        if (b.GetValue(i) is Object e && map.TryGetValue(e, out var me)) b.SetValue(me, i);
-                        else if (b.GetValue(i) is object p && Placeholder.Inline(p.GetType()))
-                        {
-                            var q = Activator.CreateInstance(p.GetType(), true);
-                            CopyFields(p, q, map);
-                            b.SetValue(q, i);
-                        }
+                    for (int i = 0; i < b.Length; i++) b.SetValue(Element(b.GetValue(i), map), i);
                     v = b;
                 }
                 else if (ser && v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var n = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (var e in l) n.Add(e is Object eo && map.TryGetValue(eo, out var me) ? me : e);
+                    foreach (var e in l) n.Add(Element(e, map));
                     v = n;
                 }
                 else if (v is not null && v is not string && !v.GetType().IsValueType && f.GetValue(d) is not null) continue;
                 f.SetValue(d, v);
             }
+        }
+
+        // An element refers to the copy of a copied object, and one of a [Serializable] class is copied too.
+        static object Element(object e, Dictionary<object, object> map)
+        {
+            if (e is Object eo) return map.TryGetValue(eo, out var me) ? me : e;
+            if (e is null || !Placeholder.Inline(e.GetType())) return e;
+            var q = Activator.CreateInstance(e.GetType(), true);
+            CopyFields(e, q, map);
+            return q;
         }
 
         static (FieldInfo, bool)[] Fields(Type t)

@@ -102,14 +102,33 @@ namespace UnityEngine
                 Set(root.transform.Find(w[1]).gameObject.AddComponent(Types.Find(w[2])), w.Skip(3));
         }
 
+        // A name may be a dotted path to a member of one of the script's parts. A callback list gets the script's
+        // handler of the given name, as a prefab wires it; an object member refers to the script's part the value
+        // names; another takes the value (an enum by name).
         static void Set(Component c, IEnumerable<string> values)
         {
             foreach (var pair in values.Select(p => p.Split('=', 2)))
             {
-                var f = c.GetType().GetField(pair[0]);
-                f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, pair[1])
-                    : Convert.ChangeType(pair[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                var path = pair[0].Split('.');
+                object o = Part(c, path.SkipLast(1));
+                var m = (MemberInfo)o.GetType().GetField(path[^1]) ?? o.GetType().GetProperty(path[^1]);
+                var t = m is FieldInfo fi ? fi.FieldType : ((PropertyInfo)m).PropertyType;
+                if (typeof(System.Collections.IList).IsAssignableFrom(t))
+                    ((System.Collections.IList)Part(o, path.TakeLast(1))).Add(Activator.CreateInstance(t.GetGenericArguments()[0], c, pair[1], null));
+                else
+                {
+                    object v = t.IsEnum ? Enum.Parse(t, pair[1]) : typeof(Object).IsAssignableFrom(t) ? Part(c, pair[1].Split('.'))
+                        : Convert.ChangeType(pair[1], t, System.Globalization.CultureInfo.InvariantCulture);
+                    if (m is FieldInfo f) f.SetValue(o, v); else ((PropertyInfo)m).SetValue(o, v);
+                }
             }
+        }
+
+        static object Part(object o, IEnumerable<string> path)
+        {
+            foreach (var n in path)
+                o = o.GetType().GetField(n) is FieldInfo f ? f.GetValue(o) : o.GetType().GetProperty(n).GetValue(o);
+            return o;
         }
 
         // Arrays of an abstract element type refer, once the placeholder is whole, to the objects of that
@@ -152,7 +171,6 @@ namespace UnityEngine
         internal static void Fill(GameObject g, Component c)
         {
             if (c is null) return;
-            foreach (var w in SceneFile().Where(w => w[0] == "prefab" && w[1] == c.GetType().Name)) Set(c, w.Skip(2));
             for (var k = c.GetType(); k is not null && k.Assembly != typeof(Object).Assembly; k = k.BaseType)
                 foreach (var f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
@@ -178,6 +196,7 @@ namespace UnityEngine
                             : ft == typeof(Transform) ? Child(g, f.Name).transform
                             : Existing(g, c, f.Name, ft) ?? (SceneMain(ft) ? null : Sub(g, c, f.Name, ft)));
                 }
+            foreach (var w in SceneFile().Where(w => w[0] == "prefab" && w[1] == c.GetType().Name)) Set(c, w.Skip(2));
         }
 
         // A scene's main class (the <Scene>Main its root carries) is a scene object, never part of a prefab: a

@@ -19,16 +19,18 @@ public class BoothFriendsTests
         InstanceMng.instance.uiInfo.targetUserId = 0;
     }
 
-    // The booth through the daily report's shortcut, with the prefab's wiring of the jewel tab and of
-    // the sliders, which sit in the detail view and so report only while it shows.
+    // The booth through the daily report's shortcut.
     static void Booth(string account = "alice")
     {
         Lobby(account);
         GameDriver.Do("click PanelLobby.OnClickDaily", "wait 2", "click PanelDaily.OnClickIcon00", "wait 2");
-        PanelBooth b = GameDriver.Find<PanelBooth>();
-        EventDelegate.Add(b.sliderNum.onChange, () => { if (b.objDetail.activeSelf) b.OnNumChange(); });
-        EventDelegate.Add(b.sliderPrice.onChange, () => { if (b.objDetail.activeSelf) b.OnPriceChange(); });
-        EventDelegate.Add(b.toggleJewel.onChange, b.SelectPropType);
+    }
+
+    // The jewel tab of an opened slot's prop list: the toggle, then the handler its prefab wires.
+    static void Jewels()
+    {
+        GameDriver.Switch((GameDriver.Find<PanelBooth>().toggleJewel, true));
+        GameDriver.Do("click PanelBooth.SelectPropType");
     }
 
 
@@ -45,7 +47,13 @@ public class BoothFriendsTests
         Assert.Equal(BoothItem.STATE_NULL, booth.sellItems[0].state);
         Assert.Equal(5120, Me.moneyValue);
 
-        GameDriver.Do("click StallItem.OnClickType", "click BoothPropItem.OnClickSelect", "click PanelBooth.OnClickAdd", "wait 1");
+        GameDriver.Do("click StallItem.OnClickType");
+        Jewels();
+        // The prefab's sliders set the count (1 of 2 rubies) and the price (the base value) as the prop is chosen.
+        GameDriver.Do("click BoothPropItem.OnClickSelect");
+        PanelBooth b = GameDriver.Find<PanelBooth>();
+        Assert.Equal(("1", "100", "prop_ruby"), (b.labelPropNum.text, b.labelPropPrice.text, b.texProp.texIcon.mainTexture.name));
+        GameDriver.Do("click PanelBooth.OnClickAdd", "wait 1");
         Assert.Equal("[4,4,100,1,1,true]", Args("addItem"));
         Assert.Equal(BoothItem.STATE_SELLING, booth.sellItems[0].state);
         Assert.Equal("Ruby", GameDriver.Find<StallItem>().labelName.text);
@@ -108,7 +116,9 @@ public class BoothFriendsTests
     {
         // A buy order pays up front: about 100 coins against 50.
         Booth("poor");
-        GameDriver.Do("click PurchaseItem#1.OnClickType", "click BoothPropItem.OnClickSelect", "click PanelBooth.OnClickAdd", "wait 1");
+        GameDriver.Do("click PurchaseItem#1.OnClickType");
+        Jewels();
+        GameDriver.Do("click BoothPropItem.OnClickSelect", "click PanelBooth.OnClickAdd", "wait 1");
         Assert.NotNull(GameDriver.Find<PopupNoMoney>());
         Assert.False(GameDriver.Called("boothService", "addItem"));
 

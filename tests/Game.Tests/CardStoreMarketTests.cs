@@ -109,7 +109,9 @@ public class CardStoreMarketTests
         Assert.Equal("4500", market.labelMoney.text);
         Assert.Equal(string.Format(InstanceMng.instance.GetDesc(70004), "Sheep"), market.labelEnsure.text);
 
-        Do("click PanelMarket.OnClickEnsureBack", "click SaleItem#2.OnClickBuy", "click PanelMarket.OnClickBuy", "wait 1");
+        Do("click PanelMarket.OnClickEnsureBack", "click SaleItem#2.OnClickBuy");
+        Assert.Equal(("Locked", "Locked"), (market.labelAnimalType.text, market.labelAnimalUnlock.text));
+        Do("click PanelMarket.OnClickBuy", "wait 1");
         Assert.Equal("[3]", Args("unlock"));
         Assert.False(GameDriver.Find<SaleItem>(2).isLock);
         Assert.Equal("110", market.labelDiamond.text);
