@@ -35,8 +35,10 @@ public class ActivityModule : ModuleBase, IActivity
 
 	private void ReplyList(object data, object param)
 	{
-		// A null reply throws at the Sort call.
-		mActivitys = data as List<ActivityAccessItem>;
+		// A null reply keeps the current list.
+		List<ActivityAccessItem> items = data as List<ActivityAccessItem>;
+		if (null != items)
+			mActivitys = items;
 		// Sorts by ascending position; entries with equal positions can end up in any order
 		// because List.Sort is not stable.
 		mActivitys.Sort(delegate(ActivityAccessItem left, ActivityAccessItem right) {
