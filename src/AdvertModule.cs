@@ -103,8 +103,15 @@ public class AdvertModule : ModuleBase, IAdvert
 	/// </summary>
 	private void ReplyExpedite(object data, object param)
 	{
-		// iData is not null-checked, so a reply of another type throws here.
+		// A missing reply or a reply of another type is passed to the callback as a failure.
 		InvokeResult<int> iData = data as InvokeResult<int>;
+		if (null == iData)
+		{
+			LogicCallback failCb = param as LogicCallback;
+			if (null != failCb)
+				failCb(-1);
+			return;
+		}
 		if (0 == iData.statusCode)
 		{
 			mAdvertInfo.adTimeNext = 0;
