@@ -148,6 +148,7 @@ public class AnimalMng : MonoBehaviour {
                 AnimalBrain animalBrain = animalGo.GetComponent<AnimalBrain>();
                 animalBrain.ChangeAnimal(animal);
                 animalBrain.SetIdle(false);
+                animalBrain.SetEnable(mEnable);
                 mAnimals.Add(new AnimalWrapper(animalDef.modelRes, animalBrain));
                 if (mCacheProduce && mCacheAnimalId == animal.id) {
                     // Status code 0 is passed as a successful produce; the cached result is used
