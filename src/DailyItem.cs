@@ -299,7 +299,7 @@ public class DailyItem : MonoBehaviour {
                         }
                     });
                 }
-                else {
+                else if (mData.prop != null) {
                     if (mData.prop.type == 4) {
                         Fragment.gameObject.SetActive(true);
                     }
