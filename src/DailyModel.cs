@@ -78,14 +78,15 @@ public class DailyModule : ModuleBase, IDaily
     }
 
     /// <summary>
-    /// Replaces mDaily with the reply; on a null reply it returns before clearing the reward lists
+    /// Replaces mDaily with a usable reply; on a null reply it returns before clearing the reward lists
     /// or calling back, so the caller's callback never runs.
     /// </summary>
     void ReplyDailyType(object data, object param)
     {
-        mDaily = data as DiaryData;
-        if (mDaily == null)
+        DiaryData reply = data as DiaryData;
+        if (reply == null)
             return;
+        mDaily = reply;
         // Records are read before the rewards are rebuilt, so records and mRecordData always
         // reflect the same reply as the reward lists.
         GetRecord();
@@ -180,6 +181,8 @@ public class DailyModule : ModuleBase, IDaily
     void ReplyDailyTreasure(object data, object param)
     {
         InvokeResult<DiaryChangeData> result = data as InvokeResult<DiaryChangeData>;
+        if (result == null)
+            return;
         if (result.statusCode == 0)
         {
             mDaily.records = result.data.records;
@@ -216,6 +219,8 @@ public class DailyModule : ModuleBase, IDaily
     void ReplyDrawTreasure(object data, object param)
     {
         InvokeResult<DiaryChangeData> result = data as InvokeResult<DiaryChangeData>;
+        if (result == null)
+            return;
         if (result.statusCode == 0)
         {
             mDaily.records = result.data.records;
