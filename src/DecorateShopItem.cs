@@ -112,7 +112,10 @@ public class DecorateShopItem : MonoBehaviour {
             }
             // The row is deleted before the shop list is rebuilt, and the buy button is redrawn
             // last because it reads the recomputed total.
-            LobbyMain.instance.stageMng.SetBuildIcon(mPropData.position, userProp.dropIcon);
+            if (userProp != null)
+            {
+                LobbyMain.instance.stageMng.SetBuildIcon(mPropData.position, userProp.dropIcon);
+            }
             mPanelDecorate.GetDeleteTryList(mData.value);
         }        
         mPanelDecorate.DeleteShopItem(this);
