@@ -88,7 +88,7 @@ public class ForenoticeModule : ModuleBase, IForenotice
     {
         InvokeResult<DropGroupData> result = data as InvokeResult<DropGroupData>;
 
-        if (result.statusCode == 0)
+        if (result != null && result.statusCode == 0)
         {
             User user = GetModule<IUser>().user;
             user.moneyValue = result.data.money;
@@ -102,6 +102,6 @@ public class ForenoticeModule : ModuleBase, IForenotice
         LogicCallback cb = param as LogicCallback;
 
         if (cb != null)
-            cb(result.statusCode);
+            cb(result != null ? result.statusCode : -1);
     }
 }
