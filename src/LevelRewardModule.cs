@@ -82,7 +82,7 @@ public class LevelRewardModule : ModuleBase, ILevelReward
         }
 
         // The first entry's level is taken as the next reward level.
-        mNextLevel = mLevelReward[0].level;
+        mNextLevel = mLevelReward.Count > 0 ? mLevelReward[0].level : 0;
 
         // Cleared before refilling so old rewards do not linger after the list changes.
         mReward01.Clear();
@@ -191,7 +191,7 @@ public class LevelRewardModule : ModuleBase, ILevelReward
             }
             else
             {
-                mNextLevel = mLevelReward[0].level;
+                mNextLevel = mLevelReward.Count > 0 ? mLevelReward[0].level : 0;
 
                 mReward01.Clear();
                 mReward02.Clear();
