@@ -196,6 +196,7 @@ public class LobbyControl : MonoBehaviour
       // A second finger cancels any single-finger press or drag without sending release or click.
       mTouchInfo.pressed = false;
       mTouchInfo.dragStarted = false;
+      mTouchInfo.pressedObj = null;
 
       Touch t0 = Input.GetTouch(0);
       Touch t1 = Input.GetTouch(1);
