@@ -138,7 +138,12 @@ public class NetWrapper:MonoBehaviour {
 
     private void ParseResponse(RequestInfo req, string responseStr) {
         // Unlike JsonRpcClient, malformed or empty replies become ERROR instead of throwing.
-        JsonData response = (JsonData)ParseJson(typeof(JsonData), responseStr);
+        JsonData response;
+        try {
+            response = (JsonData)ParseJson(typeof(JsonData), responseStr);
+        } catch (Exception) {
+            response = null;
+        }
         if (response == null) {
             req.res = ResultType.ERROR;
             return;
