@@ -121,6 +121,8 @@ public class PanelBuyer : PanelLogic
 
     public void SelectBuyProp()
     {
+        if (mResultItems.Count < 3)
+            return;
         BuyResultItem buyResultItem = mResultItems [2];
         buyResultItem.OnClickBuy ();
     }
@@ -485,6 +487,7 @@ public class PanelBuyer : PanelLogic
 
     void ClosePropList()
     {
+        mBuyType = BuyType.BT_NULL;
         if (mPropItems.Count != 0)
         {
             for (int i = 0 ; i < mPropItems.Count ; i++)
