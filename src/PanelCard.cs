@@ -297,6 +297,13 @@ public class PanelCard : PanelLogic
 			mAnimalObj = null;
 		}
 
+		RenderTexture rt = texAnimal.mainTexture as RenderTexture;
+		if (rt != null)
+		{
+			LobbyMain.instance.cameraIdleAnimal.targetTexture = null;
+			rt.Release();
+			Destroy(rt);
+		}
 		texAnimal.mainTexture = null;
 		texProp.mainTexture = null;
 		texReleaseProp.mainTexture = null;

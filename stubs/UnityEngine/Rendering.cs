@@ -17,6 +17,8 @@ namespace UnityEngine
     {
         public int depth;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        // No GPU memory stands behind the stand-in's render texture, so there is nothing to free.
+        public void Release() { }
     }
 
     public class Sprite : Object
