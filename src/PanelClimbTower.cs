@@ -591,9 +591,8 @@ public class PanelClimbTower : PanelLogic
               InstanceMng.instance.GetLogicModule<IClimbTower>().getDiamond), obj =>
               {
                   User mUser = InstanceMng.instance.GetLogicModule<IUser>().user;
-                  // Compares the balance with activity.diamond rather than with the getDiamond
-                  // amount shown in the prompt.
-                  if (mUser.diamondValue >= mClimbTowerData.activity.diamond)
+                  // Compares the balance with the getDiamond amount shown in the prompt.
+                  if (mUser.diamondValue >= InstanceMng.instance.GetLogicModule<IClimbTower>().getDiamond)
                   {
                       InstanceMng.instance.GetLogicModule<IClimbTower>().Submit(mSelectStair.id,
                            this.OnSubmit);
@@ -1123,6 +1122,7 @@ public class PanelClimbTower : PanelLogic
                 else
                 {
                     item = objMarket[i].GetComponent<CTMarketItem>();
+                    item.gameObject.SetActive(true);
                     item.Init(this);
                     item.name = string.Format("CTMarketItem{0:000}", i);
                     mMarketItem.Add(item);
