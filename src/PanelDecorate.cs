@@ -342,11 +342,11 @@ public class PanelDecorate : PanelLogic {
                         if (NoneData[i].id == itemValue[j].value)
                         {
                             mDecrateId.Add(itemValue[j].id);
+                            // Each matched market item gets its own try entry.
+                            DecorateTry noneTry = new DecorateTry();
+                            noneTry.SelectData(itemValue[j]);
+                            GetTryList(itemValue[j].value, noneTry);
                         }
-                        // This runs for every market item, matched or not, and reuses the same
-                        // tryInfo instance each time.
-                        tryInfo.SelectData(itemValue[j]);
-                        GetTryList(itemValue[j].value, tryInfo);
                     }                       
                 }
             }
@@ -394,7 +394,11 @@ public class PanelDecorate : PanelLogic {
             if (SuitData.Count == 0)
             {
                 mDecrateId.Remove(deleteShopData.data.id);
-                mDecratePropId.Clear();
+                List<Prop> NoneData = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
+                for (int i = 0; i < NoneData.Count; i++)
+                {
+                    mDecratePropId.Remove(NoneData[i].id);
+                }
             }
         }
     }
