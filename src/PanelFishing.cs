@@ -931,6 +931,7 @@ public class PanelFishing : PanelLogic
     void ReduceTime()
     {
         List<Buff> buffs = InstanceMng.instance.GetLogicModule<IFishing>().userBuffs;
+        mReduceTime = 0;
         // When there are several reduce-time buffs, the last one in the list decides. Values are
         // in seconds and become milliseconds here. With no buffs at all the reduction is zero.
         if (buffs.Count != 0)
