@@ -84,8 +84,7 @@ public class PanelGuide : PanelLogic
 
     /// <summary>
     /// Hides the pointer, talk bubble and both characters, then fires the stored callback once. The
-    /// field is nulled after the call, so a callback that calls ShowGuide has its new callback
-    /// wiped.
+    /// field is nulled before the call, so a callback that calls ShowGuide keeps its new callback.
     /// </summary>
     public void OnClickGuide()
     {
@@ -96,8 +95,9 @@ public class PanelGuide : PanelLogic
 
         if (mClickCb != null)
         {
-            mClickCb();
+            var cb = mClickCb;
             mClickCb = null;
+            cb();
         }
     }
 
