@@ -521,14 +521,14 @@ public class PanelHatch : PanelLogic
     void Update()
     {
 		// Adds frame time in milliseconds and runs the task cooldowns only once per
-		// DELTA_TIME_THRESHOLD. Exactly three task items are expected here; fewer than three
-		// entries in mItems throws.
+		// DELTA_TIME_THRESHOLD. Every task item in mItems is updated.
 		mDeltaTime += (int)(Time.deltaTime * 1000);
 		if (mDeltaTime > LogicTime.DELTA_TIME_THRESHOLD)
 		{
-			mItems[0].CDTime();
-			mItems[1].CDTime();
-			mItems[2].CDTime();
+			for (int i = 0; i < mItems.Count; i++)
+			{
+				mItems[i].CDTime();
+			}
 			mDeltaTime = 0;
 		}
 
@@ -858,14 +858,17 @@ public class PanelHatch : PanelLogic
 		objDrawSucceed.SetActive (true);
 		objShareBtn.SetActive (!InstanceMng.instance.GetLogicModule<ISystem> ().CheckFunctionHidden (71));
 		labelShareDes.text = GameTool.GetStringByLanguage (mData.activity.name);
-		InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string ppp, object obj, object param) 
+		if(animalDef != null)
 		{
-			Texture tex = obj as Texture;
-			if(tex != null && texCommon != null)
+			InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string ppp, object obj, object param) 
 			{
-				texCommon.mainTexture = tex;
-			}
-		});
+				Texture tex = obj as Texture;
+				if(tex != null && texCommon != null)
+				{
+					texCommon.mainTexture = tex;
+				}
+			});
+		}
 		if(mData.activity.limit == 0)
 		{
 			labelShare.text = InstanceMng.instance.GetDesc(40019);
