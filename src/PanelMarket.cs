@@ -133,7 +133,7 @@ public class PanelMarket : PanelLogic
 		// after a reset.
 		info.marketPos = svItem.transform.localPosition - mInitPos;
 		
-		info.selectMarketType =  toggleAnimal.value ? MarketType.MT_ANIMAL : MarketType.MT_FOOD;
+		info.selectMarketType =  toggleHot.value ? MarketType.MT_HOT : (toggleAnimal.value ? MarketType.MT_ANIMAL : MarketType.MT_FOOD);
 		
 		if(togglePrivilege.value)
 		{

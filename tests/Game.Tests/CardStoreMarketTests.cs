@@ -31,6 +31,11 @@ public class CardStoreMarketTests
 
         Do("click PanelStore.OnClickBack", "wait 1", "click PanelLobby.OnClickMarket", "wait 1", "click PanelMarket.SelectType", "click SaleItem.OnClickCard", "wait 1");
         Assert.Equal("Sheep", GameDriver.Find<PanelCard>().labelName.text);
+        // The card goes back to the tab it was opened from, the hot-sale tab.
+        Do("click PanelCard.OnClickBack", "wait 1", "click PanelMarket.SelectType");
+        Assert.True(GameDriver.Find<PanelMarket>().toggleHot.value);
+        Assert.Equal("Sheep", GameDriver.Find<SaleItem>().labelName.text);
+        Do("click SaleItem.OnClickCard", "wait 1");
         Do("click PanelCard.OnClickShare", "wait 1");
         Assert.NotNull(GameDriver.Find<PopupShare>());
     }
