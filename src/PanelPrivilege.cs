@@ -141,11 +141,11 @@ public class PanelPrivilege : PanelLogic
     {
         for (int i = 0; i < mData.privileges.Count; i++)
         {
-            // With nothing charged, the first tier is the target: the bar is empty, and perks
-            // start at tier one with no "previous" button.
-            if (mData.chargeDiamond == 0)
+            // Below the first tier's target, the first tier is the target: the bar shows the
+            // charge so far, and perks start at tier one with no "previous" button.
+            if (mData.chargeDiamond < mData.privileges[0].targetDiamond)
             {
-                sliderProgress.value = 0.0f;
+                sliderProgress.value = (float)mData.chargeDiamond / (float)mData.privileges[0].targetDiamond;
                 labelProgress.text = string.Format(mData.chargeDiamond + "/" + mData.privileges[0].targetDiamond);
                 long num = mData.privileges[i].targetDiamond - mData.chargeDiamond;
                 labelRechargeDiamond.text = num.ToString();
