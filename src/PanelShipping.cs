@@ -903,12 +903,16 @@ public class PanelShipping : PanelLogic
             }
         }
 
-        // extraProp stays null if no type 1 box exists, which would make the icon loop below fail
-        // on prop.icon.
+        // extraProp stays null if no type 1 box exists, and the icon loop below skips that
+        // entry.
         mProps.Add(extraProp);
         for (int i = 0; i < mProps.Count; ++i)
         {
             Prop prop = mProps[i];
+            if (prop == null)
+            {
+                continue;
+            }
             // The index is copied into a local so each asynchronous callback writes to its own
             // icon slot.
             int index = i;
