@@ -95,6 +95,10 @@ public class PopupMng : MonoBehaviour
                 mCurPopup = null;
             }
         }
+        else if (mCurPopup != null)
+        {
+            mCurPopup.Open();
+        }
     }
 
     public void Clear()
