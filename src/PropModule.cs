@@ -109,10 +109,11 @@ public class PropModule : ModuleBase, IProp
 
     public void UpdateProps(List<UserProp> props)
     {
-        // mDecorateProps is not cleared, so decorations from an earlier load survive a full
-        // refresh while food and general props are replaced.
+        // All three buckets are cleared, so a full refresh replaces food, decoration and
+        // general props.
         mProps.Clear();
         mFoodProps.Clear();
+        mDecorateProps.Clear();
 
         if (props == null)
         {
