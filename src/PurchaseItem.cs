@@ -154,9 +154,9 @@ public class PurchaseItem : MonoBehaviour
 			this.ViewByType(PurchaseItem.ObjectType.OT_BOUGHT);
 			this.labelSellNum.text = "+" + this.mData.count.ToString();
 			// Names are cut to 8 characters, falling back to the dealer id when the name is empty.
-			this.labelName.text = GameTool.GetCutString((!string.IsNullOrEmpty(this.mData.userBaseInfo.name)) ? GameTool.GetStringByLanguage(this.mData.userBaseInfo.name) : this.mData.dealerId.ToString(), 8);
-			// userBaseInfo is dereferenced here before the null check further down.
-			if (string.IsNullOrEmpty(this.mData.userBaseInfo.portrait))
+			this.labelName.text = GameTool.GetCutString((this.mData.userBaseInfo != null && !string.IsNullOrEmpty(this.mData.userBaseInfo.name)) ? GameTool.GetStringByLanguage(this.mData.userBaseInfo.name) : this.mData.dealerId.ToString(), 8);
+			// A missing userBaseInfo falls back to the default portrait.
+			if (this.mData.userBaseInfo == null || string.IsNullOrEmpty(this.mData.userBaseInfo.portrait))
 			{
 				this.objDefault.SetActive(true);
 				this.texSeller.gameObject.SetActive(false);
