@@ -84,7 +84,10 @@ public class RankModule : ModuleBase, IRank
         DateTime now = new DateTime(LogicTime.curTime.dTime.Year, LogicTime.curTime.dTime.Month, LogicTime.curTime.dTime.Day);
         time_t nextDay = new time_t(now.AddDays(1));
 
-        mNextFreshTime = nextDay.AsLong();
+        if (ranks != null)
+        {
+            mNextFreshTime = nextDay.AsLong();
+        }
         
         LogicEmptyCallback cb = param as LogicEmptyCallback;
         if (cb != null)
