@@ -44,6 +44,11 @@ public class ResLoader
 		lock (callbackDict) {
 			callbackDict.Clear();
 		}
+		curReqCount = 0;
+		IsInVoking = false;
+		if (requestQueue.Count > 0 && InstanceMng.instance.coroutineMng) {
+			InstanceMng.instance.coroutineMng.StartCoroutine(GetResThread());
+		}
 	}
 
     /// <summary>
@@ -220,8 +225,7 @@ public class ResLoader
         }
         else
         {
-            // The param passed on is null, so _param arrives as null and the caller's param never
-            // reaches Callback on this path.
+            // The caller's param is passed on, so it arrives as _param and reaches Callback.
             GetRes<Texture>(path, delegate (string ppp, object obj, object _param) {
                 Texture loadTex = obj as Texture;
                 // When the load fails, Callback is not invoked at all.
@@ -230,7 +234,7 @@ public class ResLoader
                     InstanceMng.instance.resMng.CacheUITex(path, loadTex);
                     Callback(path, loadTex, _param);
                 }
-                }, null, md5);
+                }, param, md5);
         }
     }
 
@@ -388,7 +392,6 @@ public class ResLoader
             if (curReqCount < MAX_SYNC_REQ_RES_COUNT)
             {
                 CallBackData data = requestQueue.Dequeue();
-                curReqCount++;
                 if (data.cb != null)
                 {
                     List<CallBackData> list = null;
@@ -400,9 +403,12 @@ public class ResLoader
                         if (callbackDict.ContainsKey(data.path))
                         {
                             list = callbackDict[data.path];
+                            list.Add(data);
+                            continue;
                         }
                         else
                         {
+                            curReqCount++;
                             list = new List<CallBackData>();
                             callbackDict[data.path] = list;
                         }
