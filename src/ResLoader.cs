@@ -131,18 +131,19 @@ public class DownLoader : MonoBehaviour
         {
             foreach (string time_out_res_name in time_out_res)
             {
-                foreach (var data in m_DownloadingTasks[time_out_res_name].DownUserDatas)
+                DownloadTask timed_out_task = m_DownloadingTasks[time_out_res_name];
+                // Clearing the link lets the coroutine see IsTimeOut and skip its own bookkeeping,
+                // so the slot count is decremented only once.
+                timed_out_task.download_link = null;
+                m_CurParallelDownloadNum--;
+                m_DownloadingTasks.Remove(time_out_res_name);
+                foreach (var data in timed_out_task.DownUserDatas)
                 {
                     if (data.callback != null)
                     {
-                        data.callback.Invoke(m_DownloadingTasks[time_out_res_name].ResName, false, data.param);
+                        data.callback.Invoke(timed_out_task.ResName, false, data.param);
                     }
                 }
-                // Clearing the link lets the coroutine see IsTimeOut and skip its own bookkeeping,
-                // so the slot count is decremented only once.
-                m_DownloadingTasks[time_out_res_name].download_link = null;
-                m_CurParallelDownloadNum--;
-                m_DownloadingTasks.Remove(time_out_res_name);
 
             }
             time_out_res.Clear();
