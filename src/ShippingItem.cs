@@ -138,9 +138,10 @@ public class ShippingItem : MonoBehaviourClicker
         }
 
         // Level 0 clears the sign and hides the level label; a later non-zero level sets the text
-        // but never re-activates that label.
+        // and shows that label again.
         if (mData.privilegeLevel != 0)
         {
+            labelPLevel.gameObject.SetActive(true);
             labelPLevel.text = mData.privilegeLevel.ToString();
             spritePSign.spriteName = GameTool.PrivilegeSign(mData.privilegeLevel);
         }
