@@ -259,10 +259,10 @@ public class StallItem : MonoBehaviour
 		else if (this.mData.state == 1)
 		{
 			this.ViewByType(StallItem.ObjectType.OT_SELLED);
-			// userBaseInfo is dereferenced here before the null check further down.
-			this.labelBuyerName.text = GameTool.GetCutString((!string.IsNullOrEmpty(this.mData.userBaseInfo.name)) ? GameTool.GetStringByLanguage(this.mData.userBaseInfo.name) : this.mData.dealerId.ToString(), 8);
+			// Without buyer info the dealer id and the default portrait are shown.
+			this.labelBuyerName.text = GameTool.GetCutString((this.mData.userBaseInfo != null && !string.IsNullOrEmpty(this.mData.userBaseInfo.name)) ? GameTool.GetStringByLanguage(this.mData.userBaseInfo.name) : this.mData.dealerId.ToString(), 8);
 			this.labelMoney.text = this.mData.price.ToString();
-			if (string.IsNullOrEmpty(this.mData.userBaseInfo.portrait))
+			if (this.mData.userBaseInfo == null || string.IsNullOrEmpty(this.mData.userBaseInfo.portrait))
 			{
 				this.objDefault.SetActive(true);
 				this.texBuyer.gameObject.SetActive(false);
