@@ -228,6 +228,9 @@ public class UIUtility : MonoBehaviour
         };
 
         curState = stateStack.Pop();
+        if(curState == lastState){
+            return;
+        }
 
         ShowPanel(DEFAULT_SCREEN, curState, cb);
     }
