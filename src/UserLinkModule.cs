@@ -354,14 +354,18 @@ public class UserLinkModule : ModuleBase, IUserLink {
         mTargetData.privilegeLevel = visitData.userBaseInfo.privilegeLevel;
         mTargetData.decorationIds = visitData.targetDecorationIds;
         // An already-cached link is updated in place and reused so holders of the old reference
-        // see the change; an unknown link is cached as received.
+        // see the change; an unknown friend or recommended link is cached in its map as received.
         if (visitData.userLink != null) {
             UserLink link = null;
             if (mUserLinks.TryGetValue(visitData.userLink.id, out link)) {
                 link.UpdateData(visitData.userLink);
                 mTargetData.userLink = link;
             } else {
-                mUserLinks[visitData.userLink.id] = visitData.userLink;
+                if (visitData.userLink.type == UserLink.TYPE_FRIEND) {
+                    mUserLinks[visitData.userLink.id] = visitData.userLink;
+                } else if (visitData.userLink.type == UserLink.TYPE_RECOMMEND) {
+                    mUserLinkRecommends[visitData.userLink.id] = visitData.userLink;
+                }
                 mTargetData.userLink = visitData.userLink;
             }
         } else {
