@@ -454,7 +454,10 @@ public class DecorateItem : MonoBehaviour
                     propData = userProps[i];
                 }
             }
-            LobbyMain.instance.stageMng.SetBuildIcon(mPropData.position, propData.dropIcon);
+            if (propData != null)
+            {
+                LobbyMain.instance.stageMng.SetBuildIcon(mPropData.position, propData.dropIcon);
+            }
             // Removes the bought item from the trial cart and the panel's id lists so it is not
             // charged a second time at checkout.
             mPanelDecorate.GetDeleteTryList(mData.value);
