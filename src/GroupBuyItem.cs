@@ -432,6 +432,7 @@ public class GroupBuyItem : MonoBehaviour {
     {
         if(mData.winner.privilegeLevel != 0)
         {
+            labelPLevel.gameObject.SetActive(true);
             labelPLevel.text = mData.winner.privilegeLevel.ToString();
         }
         else

@@ -159,12 +159,11 @@ public class MailItem : MonoBehaviour
     {
         if (mData.userBaseInfo.privilegeLevel != 0)
         {
+            labelPLevel.gameObject.SetActive(true);
             labelPLevel.text = mData.userBaseInfo.privilegeLevel.ToString();
         }
         else
         {
-            // The level label is hidden for level 0 but is never shown again here, so a reused
-            // item keeps it hidden for later mails.
             labelPLevel.gameObject.SetActive(false);
         }
 

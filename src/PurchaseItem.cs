@@ -177,12 +177,11 @@ public class PurchaseItem : MonoBehaviour
 			{
 				if (this.mData.userBaseInfo.privilegeLevel != 0)
 				{
+					this.labelPLevel.gameObject.SetActive(true);
 					this.labelPLevel.text = this.mData.userBaseInfo.privilegeLevel.ToString();
 				}
 				else
 				{
-					// The label is only ever hidden, never shown again, so a reused slot keeps it
-					// hidden for a later dealer with a privilege level.
 					this.labelPLevel.gameObject.SetActive(false);
 				}
 				this.spritePSign.spriteName = GameTool.PrivilegeSign(this.mData.userBaseInfo.privilegeLevel);

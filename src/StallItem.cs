@@ -283,6 +283,7 @@ public class StallItem : MonoBehaviour
 			{
 				if (this.mData.userBaseInfo.privilegeLevel != 0)
 				{
+					this.labelPLevel.gameObject.SetActive(true);
 					this.labelPLevel.text = this.mData.userBaseInfo.privilegeLevel.ToString();
 				}
 				else
