@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J15 book, J16 rank, J17 island, J18 code and invitation, J19 settings, J20 chest, J21 mail.
+// Book, rank, island, code and invitation, settings, chest, mail.
 public class BookRankIslandTests
 {
     // Logs in and closes the notice and the check-in, as a player reaching the lobby does.

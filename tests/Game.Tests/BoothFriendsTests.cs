@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J12 booth, J13 advert board, J14 friend booth, J22 activity hub, J23 group buy, J24 friends.
+// Booth, advert board, friend booth, activity hub, group buy, friends.
 public class BoothFriendsTests
 {
     const string Activity = "_UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems";

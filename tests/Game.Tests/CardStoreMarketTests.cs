@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J07 animal card, J08 store, J09 market, J10 quest, J11 mix. A toggle's change handler (a tab) is
+// Animal card, store, market, quest, mix. A toggle's change handler (a tab) is
 // clicked as its prefab wires it; Tab turns a tab on and the previous one off, as the toggle group does.
 public class CardStoreMarketTests
 {

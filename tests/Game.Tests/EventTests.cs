@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J30 restaurant, J31 daily, J32 shipping, J33 level reward, J34 forenotice, J35 climb tower.
+// Restaurant, daily, shipping, level reward, forenotice, climb tower.
 public class EventTests
 {
 

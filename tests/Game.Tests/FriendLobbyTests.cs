@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J25 friend lobby, J26 steal record, J27 collect, J28 global buy, J29 general activity, J45 share.
+// Friend lobby, steal record, collect, global buy, general activity, share.
 public class FriendLobbyTests
 {
     static int sSeen;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J36 achieve, J37 fusion, J38 privilege, J39 hatch, J40 buyer, J41 decorate. The "later" data is
+// Achieve, fusion, privilege, hatch, buyer, decorate. The "later" data is
 // alice some time on: charged 100 diamonds, the buyer back with finds, a fusion done, hatching over.
 public class FusionPrivilegeTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J42 recharge, J43 fishing, J44 guide, J46 level-up, J47 common popups, J48 sound and music.
+// Recharge, fishing, guide, level-up, common popups, sound and music.
 public class GuidePopupTests
 {
     const string Acts = "_UIUtility/uiRoot/CommonScreen/PanelActivity(Clone)/actItems";

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static GameDriver;
 
-// J02 contact form, J03 loading, J04 notice, J05 check-in, J06 lobby, and the README's example script.
+// Contact form, loading, notice, check-in, lobby, and the README's example script.
 public class LobbyTests
 {
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The start chain and J01 log in.
+// The start chain and log-in.
 public class StartTests
 {
     [Fact]
