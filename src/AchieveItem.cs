@@ -192,10 +192,10 @@ public class AchieveItem : MonoBehaviour
         {
             switch (statusCode)
             {
-                case 1108:
+                case StatusCode.ACTIVITY_REWARD_CANOT_DRAW:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(350026));// not level
                     break;
-                case 1107:
+                case StatusCode.ACTIVITY_REWARD_DRAWED:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(350025));// not value
                     break;
             }
@@ -372,7 +372,7 @@ public class AchieveItem : MonoBehaviour
     //Title string -语言
     void GetDescription(int type)
     {
-        if (type == 0)
+        if (type == Achieve.TYPE_ADVART)
         {
             if (mData != null)
             {
@@ -384,7 +384,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350003), mData.achieve.target1);
             }
         }
-        else if (type == 1)
+        else if (type == Achieve.TYPE_BOOTH_GET_MONEY)
         {
             if (mData != null)
             {
@@ -395,7 +395,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350004), mData.achieve.target1);
             }
         }
-        else if (type == 2)
+        else if (type == Achieve.TYPE_BOOTH_COST_MONEY)
         {
             if (mData != null)
             {
@@ -406,7 +406,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350005), mData.achieve.target1);
             }
         }
-        else if (type == 3)
+        else if (type == Achieve.TYPE_CHARGE)
         {
             if (mData != null)
             {
@@ -417,7 +417,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350006), mData.achieve.target1);
             }
         }
-        else if (type == 4)
+        else if (type == Achieve.TYPE_CHECKIN)
         {
             if (mData != null)
             {
@@ -428,7 +428,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350007), mData.achieve.target1);
             }
         }
-        else if (type == 5)
+        else if (type == Achieve.TYPE_CHEST)
         {
             if (mData != null)
             {
@@ -439,7 +439,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350008), mData.achieve.target1);
             }
         }
-        else if (type == 6)
+        else if (type == Achieve.TYPE_DIARY)
         {
             if (mData != null)
             {
@@ -450,7 +450,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350009), mData.achieve.target1);
             }
         }
-        else if (type == 7)
+        else if (type == Achieve.TYPE_DRAW)
         {
             if (mData != null)
             {
@@ -461,7 +461,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350010), mData.achieve.target1);
             }
         }
-        else if (type == 8)
+        else if (type == Achieve.TYPE_FEED)
         {
             if (mData != null)
             {
@@ -472,7 +472,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350011), mData.achieve.target1);
             }
         }
-        else if (type == 9)
+        else if (type == Achieve.TYPE_FREE_ANIMAL)
         {
             if (mData != null)
             {
@@ -483,7 +483,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350012), mData.achieve.target1);
             }
         }
-        else if (type == 10)
+        else if (type == Achieve.TYPE_FRIENDS_COUNT)
         {
             if (mData != null)
             {
@@ -494,7 +494,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350013), mData.achieve.target1);
             }
         }
-        else if (type == 11)
+        else if (type == Achieve.TYPE_INVITE_FRIEND)
         {
             if (mData != null)
             {
@@ -505,7 +505,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350014), mData.achieve.target1);
             }
         }
-        else if (type == 12)
+        else if (type == Achieve.TYPE_MIX_JEWEL)
         {
             if (mData != null)
             {
@@ -516,7 +516,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350015), mData.achieve.target1);
             }
         }
-        else if (type == 13)
+        else if (type == Achieve.TYPE_MIX_CROWN)
         {
             if (mData != null)
             {
@@ -527,7 +527,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350016), mData.achieve.target1);
             }
         }
-        else if (type == 14)
+        else if (type == Achieve.TYPE_MIX_FRAGMEN)
         {
             if (mData != null)
             {
@@ -538,7 +538,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350017), mData.achieve.target1);
             }
         }
-        else if (type == 15)
+        else if (type == Achieve.TYPE_QUEST)
         {
             if (mData != null)
             {
@@ -549,7 +549,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350018), mData.achieve.target1);
             }
         }
-        else if (type == 16)
+        else if (type == Achieve.TYPE_STEAL)
         {
             if (mData != null)
             {
@@ -560,7 +560,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350019), mData.achieve.target1);
             }
         }
-        else if (type == 17)
+        else if (type == Achieve.TYPE_SHIPPING_HELP)
         {
             if (mData != null)
             {
@@ -571,7 +571,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350020), mData.achieve.target1);
             }
         }
-        else if (type == 18)
+        else if (type == Achieve.TYPE_SHIPPING_GET_MONEY)
         {
             if (mData != null)
             {
@@ -582,7 +582,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350021), mData.achieve.target1);
             }
         }
-        else if (type == 19) // 个性化 总和
+        else if (type == Achieve.TYPE_SHIPPING_REPUTATION) // 个性化 总和
         {
             if (mData != null)
             {
@@ -593,7 +593,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350022), mData.achieve.target1);
             }
         }
-        else if (type == 20) // 个性化 最大值
+        else if (type == Achieve.TYPE_RELEASE) // 个性化 最大值
         {
             if (mData != null)
             {
@@ -604,7 +604,7 @@ public class AchieveItem : MonoBehaviour
                 labelDescription.text = string.Format(InstanceMng.instance.GetDesc(350023), mData.achieve.target1);
             }
         }
-        else if (type == 21) // 一键比赛积分
+        else if (type == Achieve.TYPE_USERLINK_DRAW) // 一键比赛积分
         {
             if (mData != null)
             {

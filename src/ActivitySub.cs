@@ -23,14 +23,14 @@ public class ActivitySub
 		this.startTime = item.startTime;
 		this.endTime = item.endTime;
 
-		this.displayData.type = 0;
+		this.displayData.type = DisplayData.TYPE_DEFAULT;
 		this.displayData.value = item.count;
 
 		// The first non-empty reward wins in this order: prop, gift, animal, money, diamond, exp.
 		if (null != item.prop)
 		{
-			if (item.prop.type == 4)
-				displayData.type = 4;
+			if (item.prop.type == Prop.TYPE_FRAGMENT)
+				displayData.type = DisplayData.TYPE_FRAGMENT;
 			displayData.icon = item.prop.icon;
 		}
 		else if (null != item.gift)
@@ -46,17 +46,17 @@ public class ActivitySub
 		}
 		else if (0 != item.money)
 		{
-			displayData.type = 3;
+			displayData.type = DisplayData.TYPE_MONEY;
 			displayData.value = item.money;
 		}
 		else if (0 != item.diamond)
 		{
-			displayData.type = 2;
+			displayData.type = DisplayData.TYPE_DIAMOND;
 			displayData.value = item.diamond;
 		}
 		else if (0 != item.exp)
 		{
-			displayData.type = 1;
+			displayData.type = DisplayData.TYPE_EXP;
 			displayData.value = item.exp;
 		}
 	}

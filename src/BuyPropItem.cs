@@ -53,7 +53,7 @@ public class BuyPropItem : MonoBehaviour
 	public void PropCount()
 	{
 		// Owned count is capped in display at 999+; when nothing is owned it shows 0.
-		this.mPropData = InstanceMng.instance.GetLogicModule<IProp>().GetProp(this.mData.id, -1);
+		this.mPropData = InstanceMng.instance.GetLogicModule<IProp>().GetProp(this.mData.id, Prop.TYPE_ALL);
 		if (this.mPropData != null)
 		{
 			// A returned entry for another id leaves the previous label text.

@@ -97,7 +97,7 @@ public class DecorateModule : ModuleBase, IDecorate
                 for (int i = 0; i < decorateProps.Count; i++)
                 {
                     Prop d = decorateProps[i];
-                    if (d.source == 14)
+                    if (d.source == Prop.SOURCE_SYS)
                         ids[d.position] = d.id;
                 }
                 mDefaultDecorationIds.AddRange(ids);
@@ -139,7 +139,7 @@ public class DecorateModule : ModuleBase, IDecorate
     {
         for (int i = 0; i < SuitProp.decorations.Count; i++)
         {
-            UserProp prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(SuitProp.decorations[i], 8);
+            UserProp prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(SuitProp.decorations[i], Prop.TYPE_DECORATION);
             if (prop != null)
                 mSuitProp.Add(prop);
             else

@@ -20,7 +20,7 @@ public class FishRewardItem : MonoBehaviour
         {
             return;
         }
-        if (mData.type == 6)
+        if (mData.type == DropGroupItem.TYPE_ACTIVITY_FRAGMENT)
         {
             objFragment.SetActive(true);
             // Clear the common icon so a reused item does not show an earlier reward behind the

@@ -177,7 +177,7 @@ public class FoodMng : MonoBehaviour
 
         // Rebuilds the food types from props of category 6 that have stock, sorted by prop id so
         // the cycling order is stable.
-        Dictionary<long, UserProp> propDict = InstanceMng.instance.GetLogicModule<IProp>().GetProps(6);
+        Dictionary<long, UserProp> propDict = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_FOOD);
         foreach (UserProp userProp in propDict.Values)
         {
             if (userProp.count > 0)

@@ -26,7 +26,7 @@ public class FriendAnimalMng : AnimalMng
     protected override StrategyType GetAnimalType()
     {
         TargetData td = InstanceMng.instance.GetLogicModule<IUserLink>().targetData;
-        if (td.userLink != null && td.userLink.target.type != 1 && td.leftStolenCountValue > 0)
+        if (td.userLink != null && td.userLink.target.type != User.TYPE_NPC && td.leftStolenCountValue > 0)
             return StrategyType.ST_FRIEND;
         else
             return StrategyType.ST_STRANGER;

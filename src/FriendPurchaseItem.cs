@@ -52,12 +52,12 @@ public class FriendPurchaseItem : MonoBehaviour
         }
         else if(statusCode == (int)StatusCode.WRONG_ORDERLOCK)
         {
-            PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100008),10);
+            PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100008),PopupMsgBox.DefaultPriority);
             UpdateData();
         }
         else if(statusCode == (int)StatusCode.Booth_NOT_DEALING)
         {
-            PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(100011), 10);
+            PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(100011), PopupMsgBox.DefaultPriority);
             UpdateData();
         }
     }

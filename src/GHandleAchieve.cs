@@ -18,7 +18,7 @@ public class GHandleAchieve : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -45,7 +45,7 @@ public class GHandleAchieve : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelAchieve = UIUtility.GetPanelScript<PanelAchieve>(UIState.ACHIEVE, 3);
+            mPanelAchieve = UIUtility.GetPanelScript<PanelAchieve>(UIState.ACHIEVE, UIUtility.DEFAULT_SCREEN);
             if (mPanelAchieve == null)
                 return false;
 

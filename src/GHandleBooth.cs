@@ -25,7 +25,7 @@ public class GHandleBooth : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -55,7 +55,7 @@ public class GHandleBooth : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelBooth = UIUtility.GetPanelScript<PanelBooth>(UIState.BOOTH, 3);
+            mPanelBooth = UIUtility.GetPanelScript<PanelBooth>(UIState.BOOTH, UIUtility.DEFAULT_SCREEN);
             if (mPanelBooth == null || mPanelBooth.firstStallItem == null)
                 return false;
 

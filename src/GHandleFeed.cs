@@ -58,18 +58,18 @@ public class GHandleFeed : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
             flag += 1;
             // On a first-time run it shows the full guided sequence. Otherwise it only points at
             // the feed button and ends the whole guide.
-            if (User.mainUser.NeedGuide(4L))
+            if (User.mainUser.NeedGuide(User.GUIDE_FEED_AGAIN))
             {
                 PanelGuide.instance.ShowGuide(mPanelLobby.objFeedBtn.transform, PointState.PS_LEFT, User.mainUser.level == 1 ? 170002 : 170049, () => 
                 {
-                    InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(4294967296L);
+                    InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_CLICK_FOOD);
                     mPanelLobby.OnClickFeed();
                     flag += 1;
                 }, NpcShowState.SS_LEI, TalkState.TS_BOTTOM);
@@ -125,7 +125,7 @@ public class GHandleFeed : GuideHandlerBase
 
             PanelGuide.instance.ShowGuide(mPanelLobby.firstFeedItem.transform, PointState.PS_RIGHT, 170003, () => 
             {
-                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(8589934592L);
+                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_SELECT_FOOD);
                 mPanelLobby.SelectFirstFood();
                 flag += 1;
             }, User.mainUser.level == 1 ? NpcShowState.SS_LEI : NpcShowState.SS_NONE, 
@@ -239,7 +239,7 @@ public class GHandleFeed : GuideHandlerBase
 
             flag += 1;
             PanelGuide.instance.ShowGuide(PanelGuide.instance.tfArrowHelper, PointState.PS_RIGHT, 
-                mAnimalBrain.animal.age == 0 ? 170016 : 170014, () => { flag += 1; }, 
+                mAnimalBrain.animal.age == Animal.AGE_CHILD ? 170016 : 170014, () => { flag += 1; }, 
                 NpcShowState.SS_LEI, TalkState.TS_BOTTOM);
         }
         else if (flag == 2)
@@ -259,7 +259,7 @@ public class GHandleFeed : GuideHandlerBase
         {
             // Growth speed-up only makes sense for an animal of age 0 whose next age-up is still
             // in the future. Otherwise the step is skipped.
-            if (mAnimalBrain.animal.age != 0 || mAnimalBrain.animal.ageUpTimeNext - LogicTime.curTime.AsLong() <= 0L)
+            if (mAnimalBrain.animal.age != Animal.AGE_CHILD || mAnimalBrain.animal.ageUpTimeNext - LogicTime.curTime.AsLong() <= 0L)
                 return true;
             
             mPanelLobby.EnterProduce(mAnimalBrain, false);
@@ -294,13 +294,13 @@ public class GHandleFeed : GuideHandlerBase
         if (flag == 0)
         {
             // Skipped if the animal has already grown up since the last step.
-            if (mAnimalBrain.animal.age != 0)
+            if (mAnimalBrain.animal.age != Animal.AGE_CHILD)
                 return true;
 
             flag += 1;
             mPanelLobby.ExpediteGrowUp(mAnimalBrain, () => 
             {
-                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(34359738368L);
+                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_EXPEDITE_GROW);
                 flag += 1;
             });
         }
@@ -353,7 +353,7 @@ public class GHandleFeed : GuideHandlerBase
 
             mPanelLobby.ExpediteProduce(mAnimalBrain, () => 
             {
-                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(68719476736L);
+                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_EXPEDITE_PRODUCE);
 
                 // As in Step5, only level 1 continues. Others leave the produce view and finish.
                 if (User.mainUser.level == 1)
@@ -434,7 +434,7 @@ public class GHandleFeed : GuideHandlerBase
 
             if (mFeedCount >= MAX_FEED_COUNT)
             {
-                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(17179869184L);
+                InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_FEED_FINISH);
                 PanelGuide.instance.ShowDrag(false, OnDragFeed);
                 flag += 1;
             }

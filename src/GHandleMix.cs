@@ -33,7 +33,7 @@ public class GHandleMix : GuideHandlerBase
 		{
 			// The lobby panel may not be ready yet; returning false keeps polling this step on
 			// later frames.
-			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
 			if (mPanelLobby == null)
 				return false;
 
@@ -105,7 +105,7 @@ public class GHandleMix : GuideHandlerBase
 		{
 			// Returning false while the mix panel is absent keeps retrying until the tap in Step1
 			// has opened it.
-			mPanelMix = UIUtility.GetPanelScript<PanelMix>(UIState.MIX, 3);
+			mPanelMix = UIUtility.GetPanelScript<PanelMix>(UIState.MIX, UIUtility.DEFAULT_SCREEN);
 			if (mPanelMix == null)
 				return false;
 
@@ -204,7 +204,7 @@ public class GHandlePropStore : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
 			if (mPanelLobby == null)
 				return false;
 
@@ -234,7 +234,7 @@ public class GHandlePropStore : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, 3);
+			mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, UIUtility.DEFAULT_SCREEN);
 			if (mPanelStore == null)
 				return false;
 
@@ -287,7 +287,7 @@ public class GHandlePropStore : GuideHandlerBase
 		{
 			// The popup is looked up with 2 where the panels use 3; until it exists, false keeps
 			// Step3 polling.
-			mPopupStorageUpgrade = UIUtility.GetPanelScript<PopupStorageUpgrade>(UIState.STORAGE_UPGRADE, 2);
+			mPopupStorageUpgrade = UIUtility.GetPanelScript<PopupStorageUpgrade>(UIState.STORAGE_UPGRADE, UIUtility.ADDITIVE_SCREEN);
 			if (mPopupStorageUpgrade == null)
 				return false;
 
@@ -334,7 +334,7 @@ public class GHandleQuest : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
 			if (mPanelLobby == null)
 				return false;
 
@@ -398,7 +398,7 @@ public class GHandleQuest : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelQuest = UIUtility.GetPanelScript<PanelQuest>(UIState.QUEST, 3);
+			mPanelQuest = UIUtility.GetPanelScript<PanelQuest>(UIState.QUEST, UIUtility.DEFAULT_SCREEN);
 			if (mPanelQuest == null)
 				return false;
 
@@ -506,7 +506,7 @@ public class GHandleShake : GuideHandlerBase
                     return true;
                 }
 
-                PanelLobby mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+                PanelLobby mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
                 if (mPanelLobby == null)
                 {
                     FinishGuide();
@@ -552,7 +552,7 @@ public class GHandleShipping : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
 			if (mPanelLobby == null)
 				return false;
 
@@ -608,7 +608,7 @@ public class GHandleStore : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+			mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
 			if (mPanelLobby == null)
 				return false;
 
@@ -636,7 +636,7 @@ public class GHandleStore : GuideHandlerBase
 	{
 		if (flag == 0)
 		{
-			mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, 3);
+			mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, UIUtility.DEFAULT_SCREEN);
 			if (mPanelStore == null)
 				return false;
 

@@ -290,19 +290,19 @@ public class GroupBuyItem : MonoBehaviour {
             // Re-selects this card so the panel shows the updated list of codes.
             OnClickBtn();
         }
-        else if (statusCode == 2)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == 1101)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(150019), InstanceMng.instance.GetDesc(10001));
         }
-        else if (statusCode == 3)
+        else if (statusCode == ErrorCode.ERR_BUYER_MAX)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(150021), InstanceMng.instance.GetDesc(10001));
         }
-        else if (statusCode == 1102)
+        else if (statusCode == StatusCode.ACTIVITY_GET_TARGET)
         {
             // For 1102, validDiamond decides the notice. 0 and positive values each lock the card.
             // A negative value shows nothing.

@@ -149,7 +149,7 @@ public class HatchModule : ModuleBase, IHatch
     public void GetDiamondRequired(long itemId, LogicEmptyCallback cb)
     {
         RequestInfo rinf = new RequestInfo();
-        rinf.service = "hatchService";
+        rinf.service = SERVICE_NAME;
         rinf.method = "getDiamondRequired";
         rinf.args = new object[] { itemId };
         rinf.type = typeof(int);

@@ -40,20 +40,20 @@ public class MailSub
 
 		// Defaults are type 0 with the mail's count as the value. Prop and animal mails keep these
 		// unless overridden below.
-		displayData.type = 0; 
+		displayData.type = DisplayData.TYPE_DEFAULT; 
 		displayData.value = mail.count;
 
         if (mail.prop != null)
         {
             // Prop type 4 maps to display type 4 and prop type 2 maps to 5. Other prop types stay
             // 0.
-            if (mail.prop.type == 4)
+            if (mail.prop.type == Prop.TYPE_FRAGMENT)
             {
-                displayData.type = 4;
+                displayData.type = DisplayData.TYPE_FRAGMENT;
             }
-            else if (mail.prop.type == 2)
+            else if (mail.prop.type == Prop.TYPE_CROWM)
             {
-                displayData.type = 5;
+                displayData.type = DisplayData.TYPE_CROWN;
             }
             displayData.icon = mail.prop.icon;
         }
@@ -70,17 +70,17 @@ public class MailSub
         }
         else if (mail.money != 0)
         {
-            displayData.type = 3;
+            displayData.type = DisplayData.TYPE_MONEY;
             displayData.value = mail.money;
         }
         else if (mail.diamond != 0)
         {
-            displayData.type = 2;
+            displayData.type = DisplayData.TYPE_DIAMOND;
             displayData.value = mail.diamond;
         }
         else
         {
-            displayData.type = -1;
+            displayData.type = DisplayData.TYPE_NONE;
         }
 
     }

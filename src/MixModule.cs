@@ -85,7 +85,7 @@ public class MixModule : ModuleBase, IMix
     {
         // 3600000 ms is one hour; mDeltaTime starts at 0, so the first call always fetches. The
         // timestamp is set before the request, so a failed fetch still blocks retries for an hour.
-        if ((LogicTime.curTime.AsLong() - mDeltaTime) > 3600000L)
+        if ((LogicTime.curTime.AsLong() - mDeltaTime) > time_t.PER_HOUR)
         {
             mDeltaTime = LogicTime.curTime.AsLong();
             // Animal definitions are checked first; the rule list request goes out only from that

@@ -93,7 +93,7 @@ public class PanelActivity : PanelLogic
 	public void WhiteList()
     {
         User user = InstanceMng.instance.GetLogicModule<IUser>().user;
-        if (user.type == 4)
+        if (user.type == User.TYPE_WHITE)
         {
             objSevenEnter.SetActive(true);
         }

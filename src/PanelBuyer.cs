@@ -668,7 +668,7 @@ public class PanelBuyer : PanelLogic
         for (int i = 0; i < datas.Count; i++)
         {
             // Only hunters of type 1 or 2 are listed.
-            if (datas[i].type == 1 || datas[i].type == 2)
+            if (datas[i].type == Hunter.TYPE_DAY || datas[i].type == Hunter.TYPE_TIME)
             {
                 items.Add(datas[i]);
             }

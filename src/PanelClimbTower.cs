@@ -512,7 +512,7 @@ public class PanelClimbTower : PanelLogic
             }
             else
             {
-                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), 10);
+                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
             }
         }
     }

@@ -25,7 +25,7 @@ public class PanelFirstRecharge : PanelLogic
         // Claimable only when at least one charge is recorded and bit 0 of drawChargeState is
         // clear; the same test drives the button label in UpdateInfo.
         if (mPrivilegeData.chargedSet.Count > 0
-            && (mPrivilegeData.drawChargeState & 1) == 0)
+            && (mPrivilegeData.drawChargeState & PrivilegeData.DRAWCHARGESTATE_DRAWED) == 0)
         {
             InstanceMng.instance
             .GetLogicModule<IPrivilege>().DrawChargeReward(OnDraw);
@@ -45,7 +45,7 @@ public class PanelFirstRecharge : PanelLogic
             OnClickBack();
             // The lobby may not be open; without it there is no button to hide, so the panel is
             // just closed.
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
             {
                 return;
@@ -57,11 +57,11 @@ public class PanelFirstRecharge : PanelLogic
             // Only 1107 and 1308 show a message; any other failure code is ignored silently.
             switch (statusCode)
             {
-                case 1107:
+                case StatusCode.ACTIVITY_REWARD_DRAWED:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
                     break;
 
-                case 1308:
+                case StatusCode.NOT_GET_TARGET:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(370015));
                     break;
             }
@@ -79,7 +79,7 @@ public class PanelFirstRecharge : PanelLogic
                 .GetLogicModule<IPrivilege>().privilegeData;
         // Null check here only; OnClickDraw reads privilegeData without it.
         if (mPrivilegeData != null && mPrivilegeData.chargedSet.Count > 0
-            && (mPrivilegeData.drawChargeState & 1) == 0)
+            && (mPrivilegeData.drawChargeState & PrivilegeData.DRAWCHARGESTATE_DRAWED) == 0)
         {
             labelDraw.text = InstanceMng.instance.GetDesc(200017);
         }

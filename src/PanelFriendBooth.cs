@@ -222,7 +222,7 @@ public class PanelFriendBooth : PanelLogic
     private void UpdateStallList()
     {
         // Type 1 selects sellItems; any other value selects buyItems.
-        List<BoothItem> sellItems = GetItems(1);
+        List<BoothItem> sellItems = GetItems(BoothItem.TYPE_SELL);
         for (int i = 0; i < sellItems.Count; i++)
         {
             FriendStallItem item = null;
@@ -286,7 +286,7 @@ public class PanelFriendBooth : PanelLogic
 
     private void UpdatePurchaseList()
     {
-        List<BoothItem> purchaseItems = GetItems(2);
+        List<BoothItem> purchaseItems = GetItems(BoothItem.TYPE_BUY);
         // Walks the fixed pool of two slots, hiding any slot with no matching buy item.
         for (int i = 0; i < mPurchaseItems.Count; i++)
         {
@@ -308,7 +308,7 @@ public class PanelFriendBooth : PanelLogic
     /// </summary>
     private List<BoothItem> GetItems(int type)
     {
-        Dictionary<int, BoothItem> d = type == 1 ? InstanceMng.instance.GetLogicModule<IBooth>().sellItems
+        Dictionary<int, BoothItem> d = type == BoothItem.TYPE_SELL ? InstanceMng.instance.GetLogicModule<IBooth>().sellItems
                                                  : InstanceMng.instance.GetLogicModule<IBooth>().buyItems;
 
         List<BoothItem> boothItems = new List<BoothItem>();

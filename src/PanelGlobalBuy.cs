@@ -439,39 +439,39 @@ public class PanelGlobalBuy : PanelLogic
         {
             switch (mAnimalDef.source)
             {
-                case 1:
-                case 5:
-                case 6:
+                case AnimalDef.SOURCE_MIX:
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     break;
-                case 0:
-                case 7:
-                case 12:  
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:  
                     InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                     InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     break;
-                case 2:
+                case AnimalDef.SOURCE_ACTIVITY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     break;
-                case 3:
+                case AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case 4:
+                case AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case 8:
-                case 9:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case 10:
+                case AnimalDef.SOURCE_SHIPPING:
                     // Opens the player's own shipping screen and pushes this state, so backing out
                     // returns here.
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case 11:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -493,7 +493,7 @@ public class PanelGlobalBuy : PanelLogic
             }
             else
             {
-                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), 10);
+                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
             }
         }
     }
@@ -568,13 +568,13 @@ public class PanelGlobalBuy : PanelLogic
                 // 300 and 302 both mean storage is full. The storage type is stored before the
                 // diamond-cost request so the storage-full popup knows which storage to offer to
                 // expand.
-                case 300:
-                    InstanceMng.instance.uiInfo.storageType = 0;
-                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, EnterNoCapacity);
+                case StatusCode.STORAGE_ANIMAL_FULL:
+                    InstanceMng.instance.uiInfo.storageType = Storage.TYPE_ANIMAL;
+                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, EnterNoCapacity);
                     break;
-                case 302:
-                    InstanceMng.instance.uiInfo.storageType = 1;
-                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, EnterNoCapacity);
+                case StatusCode.STORAGE_PROP_FULL:
+                    InstanceMng.instance.uiInfo.storageType = Storage.TYPE_PROP;
+                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, EnterNoCapacity);
                     break;
                 case 3:
                     PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(200044), InstanceMng.instance.GetDesc(10001));
@@ -679,7 +679,7 @@ public class PanelGlobalBuy : PanelLogic
                 {
                     PopupMng.Show(UIState.RECHARGE);
                 }
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -703,12 +703,12 @@ public class PanelGlobalBuy : PanelLogic
                 case 3:
                     PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(190013), InstanceMng.instance.GetDesc(10001));
                     break;
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }
                     break;
-                case 1102:
+                case StatusCode.ACTIVITY_GET_TARGET:
                     PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(200034), InstanceMng.instance.GetDesc(10001));
                     break;
             }
@@ -900,7 +900,7 @@ public class PanelGlobalBuy : PanelLogic
     /// </summary>
     void SubmitType(int subType)
     {
-        if (subType==0)
+        if (subType==Activity.SUBTYPE_COMMON)
         {
             objSubProp.SetActive(true);
             objSubShip.SetActive(false);
@@ -908,7 +908,7 @@ public class PanelGlobalBuy : PanelLogic
             PropTex.SetIcon(mGlobalItem.activity.prop.icon, mGlobalItem.activity.prop.type);
             PropTexButton.SetIcon(mGlobalItem.activity.prop.icon, mGlobalItem.activity.prop.type);
         }
-        else if (subType==1||subType==2)
+        else if (subType==Activity.SUBTYPE_QUEST||subType==Activity.SUBTYPE_SHIPPING)
         {
             objSubShip.SetActive(true);
             objSubProp.SetActive(false);
@@ -918,7 +918,7 @@ public class PanelGlobalBuy : PanelLogic
 
     void OldGlobalType(int subType)
     {
-        if (subType == 0)
+        if (subType == Activity.SUBTYPE_COMMON)
         {
             objOldProp.SetActive(true);
             objOldIcon.SetActive(false);
@@ -926,7 +926,7 @@ public class PanelGlobalBuy : PanelLogic
 
             texOldGlobalIcon.SetIcon(mPassItem.activity.prop.icon, mPassItem.activity.prop.type);
         }
-        else if (subType == 1 || subType == 2)
+        else if (subType == Activity.SUBTYPE_QUEST || subType == Activity.SUBTYPE_SHIPPING)
         {
             objOldProp.SetActive(false);
             objOldIcon.SetActive(true); 
@@ -940,7 +940,7 @@ public class PanelGlobalBuy : PanelLogic
 
     void NewGlobalType(int subType)
     {
-        if (subType == 0)
+        if (subType == Activity.SUBTYPE_COMMON)
         {
             objWinProp.SetActive(true);
             texGlobalIcon.SetIcon(mGlobalItem.activity.prop.icon, mGlobalItem.activity.prop.type);
@@ -952,7 +952,7 @@ public class PanelGlobalBuy : PanelLogic
 
             objGlobalIcon.SetActive(false); 
         }
-        else if (subType == 1 || subType == 2)
+        else if (subType == Activity.SUBTYPE_QUEST || subType == Activity.SUBTYPE_SHIPPING)
         {
             objWinProp.SetActive(false);
             objGlobalProp.SetActive(false);
@@ -969,7 +969,7 @@ public class PanelGlobalBuy : PanelLogic
 
     void ActivityState(int subType)
     {
-        if (subType == 0)
+        if (subType == Activity.SUBTYPE_COMMON)
         {
             labelState01.text = InstanceMng.instance.GetDesc(200038);
             labelState02.text = InstanceMng.instance.GetDesc(200039);
@@ -977,7 +977,7 @@ public class PanelGlobalBuy : PanelLogic
             labelState04.text = InstanceMng.instance.GetDesc(200041);
             labelState05.text = InstanceMng.instance.GetDesc(200042);
         }
-        else if (subType == 1)
+        else if (subType == Activity.SUBTYPE_QUEST)
         {
             labelState01.text = InstanceMng.instance.GetDesc(200047);
             labelState02.text = InstanceMng.instance.GetDesc(200048);
@@ -985,7 +985,7 @@ public class PanelGlobalBuy : PanelLogic
             labelState04.text = InstanceMng.instance.GetDesc(200051);
             labelState05.text = string.Empty;
         }
-        else if (subType==2)
+        else if (subType==Activity.SUBTYPE_SHIPPING)
         {
             labelState01.text = InstanceMng.instance.GetDesc(200046);
             labelState02.text = InstanceMng.instance.GetDesc(200048);
@@ -1012,11 +1012,11 @@ public class PanelGlobalBuy : PanelLogic
     /// </summary>
     string GetIcon(int subType)
     {
-        if (subType == 1)
+        if (subType == Activity.SUBTYPE_QUEST)
         {
              iconName ="icon_31";
         }
-        else if (subType == 2)
+        else if (subType == Activity.SUBTYPE_SHIPPING)
         {
             iconName = "icon_42";
         }
@@ -1026,11 +1026,11 @@ public class PanelGlobalBuy : PanelLogic
 
     void EnterIcon(int subType)
     {
-        if (subType == 1)
+        if (subType == Activity.SUBTYPE_QUEST)
         {
             InstanceMng.instance.uiMng.SetState(UIState.QUEST);
         }
-        else if(subType == 2)
+        else if(subType == Activity.SUBTYPE_SHIPPING)
         {
             InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.SHIPPING);

@@ -276,7 +276,7 @@ public class PanelIsland : PanelLogic
     {
         int c = 0;
         // Passing -1 fetches the props from the module; only those whose type matches are counted.
-        Dictionary<long, UserProp> ups = InstanceMng.instance.GetLogicModule<IProp>().GetProps(-1);
+        Dictionary<long, UserProp> ups = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_ALL);
         foreach (UserProp up in ups.Values)
         {
             if (up.prop.type == type)

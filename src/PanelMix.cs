@@ -106,7 +106,7 @@ public class PanelMix : PanelLogic
 
         objPropFrom.SetActive(true);
         objBtn.SetActive(true);
-        bool isHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71);
+        bool isHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);
         if(isHidden)
         {
             objBtnShare.SetActive(false);
@@ -129,7 +129,7 @@ public class PanelMix : PanelLogic
             labelBtn.text = InstanceMng.instance.GetDesc(50002);
             labelDesc.text = InstanceMng.instance.GetDesc(50004);
         }
-        else if (mAnimal.state == 2)
+        else if (mAnimal.state == Animal.STATE_STORE)
         {
             labelBtn.text = InstanceMng.instance.GetDesc(50001);
             labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -161,40 +161,40 @@ public class PanelMix : PanelLogic
             {
                 // Source codes 1, 5 and 6 stay on this screen: the def id is stored in
                 // mixAnimalDefId so CheckAndEnter can pick the tab whose rules output it.
-                case 1:
-                case 5:
-                case 6:
+                case AnimalDef.SOURCE_MIX:
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     objPropFrom.SetActive(false);
                     InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                     CheckAndEnter();
                     break;
-                case 0:
-                case 7:
-                case 12:
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                     InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     break;
-                case 2:
+                case AnimalDef.SOURCE_ACTIVITY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     break;
-                case 3:
+                case AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
                 // Source codes 0, 7 and 12 send the player to the market's creature page,
                 // preselecting this creature def.
-                case 4:
+                case AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case 8:
-                case 9:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case 10:
+                case AnimalDef.SOURCE_SHIPPING:
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case 11:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -203,7 +203,7 @@ public class PanelMix : PanelLogic
         {
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int privilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int increment = GameTool.PrivilegeIncrement(4, privilegeLevel);
+            int increment = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, privilegeLevel);
             // Capacity is the island's base capacity plus the privilege bonus, and unfreezing is
             // allowed only while the grazing count is strictly below it.
             int capacity = island.capacity + increment;
@@ -215,7 +215,7 @@ public class PanelMix : PanelLogic
             else
             {
                 PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), 
-                InstanceMng.instance.GetDesc(50006), 10);
+                InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
             }
         }
     }
@@ -393,7 +393,7 @@ public class PanelMix : PanelLogic
                 PropMixOut output = rule.outputs[j];
                 if (output.animalDefId == animalDefId)
                 {
-                    if (rule.inputs[0].prop.type == 2)
+                    if (rule.inputs[0].prop.type == Prop.TYPE_CROWM)
                     {
                         toggle = toggleCrown;
                     }
@@ -419,7 +419,7 @@ public class PanelMix : PanelLogic
     private void ShowDraw(string name, string icon)
     {
         objDraw.SetActive(true);
-        objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71));
+        objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE));
 
         InstanceMng.instance.resLoader.GetUITex(icon,
             delegate(string ppp, object obj, object param)
@@ -523,7 +523,7 @@ public class PanelMix : PanelLogic
         for (int i = 0; i < mItems.Count; i++)
         {
             MixItem item = mItems[i];
-            if (item.data.id == 37)
+            if (item.data.id == PropMixRule.GUIDE_MIX_ID)
             {
                 guideMixItem = item;
                 svItem.MoveRelative(new Vector3(0, gridItem.cellHeight * i, 0));
@@ -618,7 +618,7 @@ public class PanelMix : PanelLogic
                 for (int i = 0; i < rules.Count; i++)
                 {
                     PropMixRule rule = rules[i];
-                    if (rule.inputs[0].prop.type == 4)
+                    if (rule.inputs[0].prop.type == Prop.TYPE_FRAGMENT)
                     {
                         continue;
                     }
@@ -643,7 +643,7 @@ public class PanelMix : PanelLogic
                 for (int i = 0; i < rules.Count; i++)
                 {
                     PropMixRule rule = rules[i];
-                    if(rule.inputs[0].prop.type == 0)
+                    if(rule.inputs[0].prop.type == Prop.TYPE_JEWEL)
                     {
                         list.Add(rules[i]);
                     }
@@ -653,7 +653,7 @@ public class PanelMix : PanelLogic
                 for (int i = 0; i < rules.Count; i++)
                 {
                     PropMixRule rule = rules[i];
-                    if (rule.inputs[0].prop.type == 2)
+                    if (rule.inputs[0].prop.type == Prop.TYPE_CROWM)
                     {
                         list.Add(rule);
                     }
@@ -666,7 +666,7 @@ public class PanelMix : PanelLogic
                 for (int i = 0; i < rules.Count; i++)
                 {
                     PropMixRule rule = rules[i];
-                    if (rule.inputs[0].prop.type == 4)
+                    if (rule.inputs[0].prop.type == Prop.TYPE_FRAGMENT)
                     {
                         // 'able' is declared in the MT_ABLE case but shares the switch scope, so
                         // it is assigned here before use.

@@ -141,7 +141,7 @@ public class PanelQuest : PanelLogic
         // Button layout: both buttons are shown at -80 and +80, or the share button alone at the
         // centre when function 71 is hidden or the animal needs no action.
         objBtn.SetActive(true);
-        bool ishidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71);
+        bool ishidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);
         if (ishidden)
         {
             objBtnShare.SetActive(false);
@@ -163,7 +163,7 @@ public class PanelQuest : PanelLogic
 
             labelDesc.text = InstanceMng.instance.GetDesc(50004);
         }
-        else if (this.mAnimal.state == 2)
+        else if (this.mAnimal.state == Animal.STATE_STORE)
         {
             this.labelBtn.text = InstanceMng.instance.GetDesc(50001);
 
@@ -214,40 +214,40 @@ public class PanelQuest : PanelLogic
             // the def id, so they can open on that animal. Values not listed do nothing.
             switch (this.mAnimalDef.source)
             {
-                case 1:
-                case 5:
-                case 6:
+                case AnimalDef.SOURCE_MIX:
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     InstanceMng.instance.uiInfo.mixAnimalDefId = this.mAnimalDef.id;
 
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     break;
-                case 0:
-                case 7:
-                case 12:
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     InstanceMng.instance.uiInfo.marketAnimalDefId = this.mAnimalDef.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
 
                     InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     break;
-                case 2:
+                case AnimalDef.SOURCE_ACTIVITY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     break;
-                case 3:
+                case AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case 4:
+                case AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case 8:
-                case 9:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case 10:
+                case AnimalDef.SOURCE_SHIPPING:
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
 
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case 11:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -267,7 +267,7 @@ public class PanelQuest : PanelLogic
 			}
 			else
 			{
-				PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), 10);
+				PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
 			}
         }
     }
@@ -349,7 +349,7 @@ public class PanelQuest : PanelLogic
 
             PlaySubmit();
         }
-		else if (statusCode == 2)
+		else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
 		{
 			PopupMng.Show(UIState.RECHARGE);
 		}
@@ -405,7 +405,7 @@ public class PanelQuest : PanelLogic
             CheckReset();
             CheckLimited();
         }
-		else if (statusCode == 2)
+		else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
 		{
 			PopupMng.Show(UIState.RECHARGE);
 		}
@@ -616,7 +616,7 @@ public class PanelQuest : PanelLogic
                 element.gameObject.SetActive(true);
                 
                 PropHolder holder = userQuest.requiredProps[i];
-                UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(holder.prop.id, -1);
+                UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(holder.prop.id, Prop.TYPE_ALL);
                 int count = userProp == null ? 0 : userProp.count;
                 // The ratio format gets have and need counts, e.g. 3 and 5; it is styled by
                 // whether have >= need, and the same test shows the enough marker.

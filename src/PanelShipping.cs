@@ -300,7 +300,7 @@ public class PanelShipping : PanelLogic
             }
             else
             {
-                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), 10);
+                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);
             }
         }
     }
@@ -449,7 +449,7 @@ public class PanelShipping : PanelLogic
                 {
                     PopupMng.Show(UIState.RECHARGE);
                 }
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -541,7 +541,7 @@ public class PanelShipping : PanelLogic
             {
                 PopupMng.Show(UIState.RECHARGE);
             }
-        }, null, null, null, 10);
+        }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     void OnExpedite(int statusCode)
@@ -573,7 +573,7 @@ public class PanelShipping : PanelLogic
             PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(300013), (obj) =>
             {
                 InstanceMng.instance.GetLogicModule<IShipping>().Sail(OnSail);
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -794,11 +794,11 @@ public class PanelShipping : PanelLogic
                         {
                             // The second number counts whole 30-minute blocks left before
                             // departure. For example, 95 minutes left shows +3.
-                            labelDoubleShipping.text = string.Format("[F069E2]X{0}[-][208341]+{1}[-]", mShippingRecord.rewardReputation, leaveTime / (30 * 60 * 1000));
+                            labelDoubleShipping.text = string.Format("[F069E2]X{0}[-][208341]+{1}[-]", mShippingRecord.rewardReputation, leaveTime / ShippingRecord.REWARD_REPUTATION_TIME);
                         }
                         else
                         {
-                            labelTotalShipping.text = string.Format("[502305]X{0}[-][208341]+{1}[-]", mShippingRecord.rewardReputation, leaveTime / (30 * 60 * 1000));
+                            labelTotalShipping.text = string.Format("[502305]X{0}[-][208341]+{1}[-]", mShippingRecord.rewardReputation, leaveTime / ShippingRecord.REWARD_REPUTATION_TIME);
                         }
 
                         labelLeaveTime.text = TimeSpan.FromSeconds(leaveTime / 1000).ToString();
@@ -892,7 +892,7 @@ public class PanelShipping : PanelLogic
             if (!itemIds.Contains(itemId))
             {
                 itemIds.Add(itemId);
-                if (box.type == 1)
+                if (box.type == ShippingBox.TYPE_SPECIAL)
                 {
                     extraProp = box.prop;
                 }
@@ -974,7 +974,7 @@ public class PanelShipping : PanelLogic
         for (int i = 0; i < boxes.Count; ++i)
         {
             ShippingBox box = boxes[i];
-            if (box.type == 1)
+            if (box.type == ShippingBox.TYPE_SPECIAL)
             {
                 extraBox = box;
             }
