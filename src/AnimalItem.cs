@@ -98,13 +98,13 @@ public class AnimalItem : MonoBehaviourClicker
         // place.
         switch (mData.age)
         {
-            case 0:
+            case Animal.AGE_CHILD:
                 spriteAge.spriteName = "general_bianjiao";
                 break;
-            case 1:
+            case Animal.AGE_YOUTH:
                 spriteAge.spriteName = "general_chengsebianjiao";
                 break;
-            case 2:
+            case Animal.AGE_OLD:
                 spriteAge.spriteName = "general_huangguanbianjiao";
                 break;
         }

@@ -293,7 +293,7 @@ public class BoothModule : ModuleBase, IBooth
             }
             // Only a sell listing (type 1) takes the goods out of the bag. A buy listing leaves
             // the props as they are.
-            if ((int)objs[2] == 1)
+            if ((int)objs[2] == BoothItem.TYPE_SELL)
             { // 出售 道具减少
                 GetModule<IProp>().UseProp((long)objs[3], (int)objs[4]);
             }
@@ -381,7 +381,7 @@ public class BoothModule : ModuleBase, IBooth
                 tmpItem.UpdateData(boothData.boothItem);
             }
         }
-        else if (result.statusCode == 901) // 条目已经不存在
+        else if (result.statusCode == StatusCode.Booth_NOT_DEALING) // 条目已经不存在
         {
             BoothItem item = (BoothItem)objs[1];
             if (item != null)

@@ -73,7 +73,7 @@ public class BuyResultItem : MonoBehaviour
 			this.mPanelBuyer.OnClickBack();
 			InstanceMng.instance.GetLogicModule<IBuyer>().GetNextTime(new LogicEmptyCallback(this.mPanelBuyer.EnterRelax));
 		}
-		else if (statusCode != 1)
+		else if (statusCode != StatusCode.NOT_ENOUGH_MONEY)
 		{
 			if (statusCode == 3)
 			{

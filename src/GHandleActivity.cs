@@ -15,7 +15,7 @@ public class GHandleActivity : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 

@@ -21,7 +21,7 @@ public class GHandleBuyer : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -51,7 +51,7 @@ public class GHandleBuyer : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelBuyer = UIUtility.GetPanelScript<PanelBuyer>(UIState.BUYER, 3);
+            mPanelBuyer = UIUtility.GetPanelScript<PanelBuyer>(UIState.BUYER, UIUtility.DEFAULT_SCREEN);
             if (mPanelBuyer == null)
                 return false;
 

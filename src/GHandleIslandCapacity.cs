@@ -19,7 +19,7 @@ public class GHandleIslandCapacity : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -48,7 +48,7 @@ public class GHandleIslandCapacity : GuideHandlerBase
         if (flag == 0)
         {
             // Waits for the store panel that the previous tap opened.
-            mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, 3);
+            mPanelStore = UIUtility.GetPanelScript<PanelStore>(UIState.STORE, UIUtility.DEFAULT_SCREEN);
             if (mPanelStore == null)
                 return false;
 

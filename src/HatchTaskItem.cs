@@ -48,7 +48,7 @@ public class HatchTaskItem : MonoBehaviour {
             {
                 if(mData.resetTime != 1)
                 {
-                    long cdTime = mCDTime / 1000;
+                    long cdTime = mCDTime / LogicTime.MILLISECOND_IN_SECONDS;
                     labelTaskName.text = string.Format("{0:00}:{1:00}:{2:00}", (cdTime / 3600) % 24, (cdTime % 3600) / 60, cdTime % 60);
                 }
                 else
@@ -142,7 +142,7 @@ public class HatchTaskItem : MonoBehaviour {
         {
             switch (statusCode)
             {
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
             }

@@ -50,7 +50,7 @@ public class MarketModule : ModuleBase, IMarket
         // Refetches at most once per hour (3600000 ms). Within that hour the callback fires at
         // once with cached data. mDeltaTime starts at 0, so the first call always fetches. The
         // timestamp is set before the request is sent.
-        if(LogicTime.curTime.AsLong() - mDeltaTime > 3600000L)
+        if(LogicTime.curTime.AsLong() - mDeltaTime > time_t.PER_HOUR)
         {
             mDeltaTime = LogicTime.curTime.AsLong();
             // Animal definitions are checked first because ReplyList reads animal positions from
@@ -97,7 +97,7 @@ public class MarketModule : ModuleBase, IMarket
         }
         mDecorateList.Sort((x, y) => { return x.saleType.CompareTo(y.saleType); });
 
-        Dictionary<long, UserProp> temp1 = InstanceMng.instance.GetLogicModule<IProp>().GetProps(8);
+        Dictionary<long, UserProp> temp1 = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_DECORATION);
 
         List<UserProp> sortList = new List<UserProp>();
 
@@ -112,7 +112,7 @@ public class MarketModule : ModuleBase, IMarket
 
         for (int i = 0; i < sortList.Count; i++)
         {
-            if (position == sortList[i].prop.position && sortList[i].prop.source != 1 && sortList[i].prop.source != 2)
+            if (position == sortList[i].prop.position && sortList[i].prop.source != Prop.SOURCE_DIAMOND && sortList[i].prop.source != Prop.SOURCE_MONEY)
             {
                 if (i > 0)
                 {

@@ -107,7 +107,7 @@ public class AdvertItem : MonoBehaviour
 
         // Type 1 is drawn as a sell offer with the warm background. Any other type is drawn as a
         // buy offer with the green background.
-        if (mData.boothItem.type == 1)
+        if (mData.boothItem.type == BoothItem.TYPE_SELL)
         {
             objSell.SetActive(true);
             objBuy.SetActive(false);

@@ -98,7 +98,7 @@ public class PanelCard : PanelLogic
 		}
 		else
 		{
-            InstanceMng.instance.uiInfo.storageType = 0;
+            InstanceMng.instance.uiInfo.storageType = Storage.TYPE_ANIMAL;
 			InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(mStorage.type, new LogicEmptyCallback(EnterNoCapacity));
 		}
 	}
@@ -116,11 +116,11 @@ public class PanelCard : PanelLogic
             // depends on which kind of storage is full.
             if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
             {
-                InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, new LogicEmptyCallback(EnterNoCapacity));
+                InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, new LogicEmptyCallback(EnterNoCapacity));
             }
             else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
             {
-                InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, new LogicEmptyCallback(EnterNoCapacity));
+                InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, new LogicEmptyCallback(EnterNoCapacity));
             }
         }
 	}
@@ -143,7 +143,7 @@ public class PanelCard : PanelLogic
 
 	public void OnClickQuicken()
 	{
-		if (mAnimal.age == 0)
+		if (mAnimal.age == Animal.AGE_CHILD)
 		{
 			PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40001), mAnimal.GetExpediteGrowDiamond()), (obj) =>
 			{
@@ -155,7 +155,7 @@ public class PanelCard : PanelLogic
 					PopupMng.Show(UIState.RECHARGE);
 			});
 		}
-		else if (mAnimal.age == 1)
+		else if (mAnimal.age == Animal.AGE_YOUTH)
 		{
 			PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40002), mAnimal.GetExpediteProduceDiamond()), (obj) =>
 			{
@@ -227,7 +227,7 @@ public class PanelCard : PanelLogic
 	{
         objShare.SetActive(false);
         mUser = InstanceMng.instance.GetLogicModule<IUser>().user;
-		mStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(0);
+		mStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(Storage.TYPE_ANIMAL);
 
         //生灵
         labelSleep.text = InstanceMng.instance.GetDesc(40018);
@@ -348,7 +348,7 @@ public class PanelCard : PanelLogic
 
 		// Elapsed time is kept in whole milliseconds; at 60 fps each frame adds about 16, and the
 		// fraction is truncated, so the sum slightly undercounts real time.
-		mDeltaTime += (int)(Time.deltaTime * 1000);
+		mDeltaTime += (int)(Time.deltaTime * LogicTime.MILLISECOND_IN_SECONDS);
 		// Timers and sliders are refreshed only once the summed time passes the threshold, not
 		// every frame, and the sum restarts from zero after each refresh.
 		if (mDeltaTime > LogicTime.DELTA_TIME_THRESHOLD)
@@ -409,7 +409,7 @@ public class PanelCard : PanelLogic
 		// A null animal means the card shows a bare definition, with no owned creature behind it.
 		// That case and age 2 both use the final-stage layout, so mAnimal is never dereferenced on
 		// that path.
-		if (mAnimal == null || mAnimal.age == 2)
+		if (mAnimal == null || mAnimal.age == Animal.AGE_OLD)
 		{
 			objFinal.SetActive(true);
 			objAgeFull.SetActive(true);
@@ -438,7 +438,7 @@ public class PanelCard : PanelLogic
 			if (mAnimal.curCalories > 0)
 			{
 				spriteAgeFore.color = Color.white;
-				labelNextAge.text = InstanceMng.instance.GetDesc(mAnimal.age == 0 ? 40008 : 40009);
+				labelNextAge.text = InstanceMng.instance.GetDesc(mAnimal.age == Animal.AGE_CHILD ? 40008 : 40009);
 				// Milliseconds left until the next age step. Once this drops to the threshold or
 				// below, the countdown and speed-up button are hidden, so the label never shows a
 				// negative time.
@@ -452,7 +452,7 @@ public class PanelCard : PanelLogic
 					sliderAge.value = 1f - (float)time / (float)mAnimalDef.GetAgeDuration(mAnimal.age);
 					// The diamond speed-up for growing is offered only at age 0, which matches
 					// OnClickQuicken, where GrowUpByDiamond is sent only for age 0.
-					objQuickenAge.SetActive(mAnimal.age == 0);
+					objQuickenAge.SetActive(mAnimal.age == Animal.AGE_CHILD);
 				}
 				else
 				{
@@ -469,7 +469,7 @@ public class PanelCard : PanelLogic
 
 			// 产出
 			sliderProduce.value = 1f;
-			if (mAnimal.age == 0)
+			if (mAnimal.age == Animal.AGE_CHILD)
 			{
 				spriteAge.spriteName = "pokedex_bianjiao";
 				spriteNextAge.spriteName = "general_chengsebianjiao";

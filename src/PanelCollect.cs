@@ -226,7 +226,7 @@ public class PanelCollect : PanelLogic
     public void UpdateInfo()
     {
         mItem = InstanceMng.instance.GetLogicModule<ICollect>().activityItem;
-        prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(mItem.prop.id,-1);
+        prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(mItem.prop.id,Prop.TYPE_ALL);
 
         labelStartTime.text = GameTool.DateStringFromInt(mItem.startTime);
         labelEndTime.text = GameTool.DateStringFromInt(mItem.endTime);

@@ -140,7 +140,7 @@ public class PanelFishing : PanelLogic
                 List<DropGroupItem> propMenus = InstanceMng.instance.GetLogicModule<IFishing>().propMenu;
                 // The source panel opens only for type-0 props. The button setup below still runs
                 // for any prop whose animal definition exists.
-                if (propMenus[index].prop.type == 0)
+                if (propMenus[index].prop.type == Prop.TYPE_JEWEL)
                 {
                     objPropFrom.SetActive(true);
                 }
@@ -179,7 +179,7 @@ public class PanelFishing : PanelLogic
                 labelBtn.text = InstanceMng.instance.GetDesc(50002);
                 labelDesc.text = InstanceMng.instance.GetDesc(50004);
             }
-            else if (mAnimal.state == 2)
+            else if (mAnimal.state == Animal.STATE_STORE)
             {
                 labelBtn.text = InstanceMng.instance.GetDesc(50001);
                 labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -536,7 +536,7 @@ public class PanelFishing : PanelLogic
         // Integer division rounds toward zero, so any remainder under one second, including
         // slightly negative ones, gives sec == 0. That zero tick opens the bite window.
         long deltaCD = mFishTime - LogicTime.curTime.AsLong();
-        long sec = deltaCD / 1000;
+        long sec = deltaCD / LogicTime.MILLISECOND_IN_SECONDS;
         labelFishTime.text = string.Format(InstanceMng.instance.GetDesc(410011), (sec % 3600) / 60, sec % 60);
         if (sec == 0)
         {
@@ -544,7 +544,7 @@ public class PanelFishing : PanelLogic
             // whole seconds.
             long more = UnityEngine.Random.Range(3, 11);
             long totleTime = LogicTime.curTime.AsLong();
-            mFinishTime = totleTime + more * 1000;
+            mFinishTime = totleTime + more * LogicTime.MILLISECOND_IN_SECONDS;
             // From here OnClickFish calls GetResult instead of casting again. The second branch
             // also needs mFinishTime, set just above, to be non-zero.
             mCanFish = true;           
@@ -553,7 +553,7 @@ public class PanelFishing : PanelLogic
         {
             btnFish.isEnabled = true;
             long delta = mFinishTime - LogicTime.curTime.AsLong();
-            long seconds = delta / 1000;
+            long seconds = delta / LogicTime.MILLISECOND_IN_SECONDS;
             labelFishTime.text = string.Format(InstanceMng.instance.GetDesc(410012), (seconds % 3600) / 60, seconds % 60);
             // The window has passed. If mCanFish is still true, the player never collected, so the
             // miss message shows and the state resets. mFishTime = 0 stops Update from calling
@@ -709,7 +709,7 @@ public class PanelFishing : PanelLogic
                 {
                     PopupMng.Show(UIState.RECHARGE);
                 }
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -768,7 +768,7 @@ public class PanelFishing : PanelLogic
                 InstanceMng.instance.uiMng.PopState();
             }, null);
         }
-        else if (statusCode == 1107)
+        else if (statusCode == StatusCode.ACTIVITY_REWARD_DRAWED)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
         }
@@ -808,7 +808,7 @@ public class PanelFishing : PanelLogic
                 InstanceMng.instance.uiMng.PopState();
             }, null);
         }
-        else if (statuscode == 1107)
+        else if (statuscode == StatusCode.ACTIVITY_REWARD_DRAWED)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
         }
@@ -940,7 +940,7 @@ public class PanelFishing : PanelLogic
             {
                 if (buffs[i].type == Buff.TYPE_SHIPPING_TIME_SHORTED)
                 {
-                    mReduceTime = buffs[i].value*1000;                    
+                    mReduceTime = buffs[i].value*LogicTime.MILLISECOND_IN_SECONDS;                    
                 }
             }
         }

@@ -94,7 +94,7 @@ public class PanelGroupBuy : PanelLogic {
     {
         // mDeltaTime accumulates whole milliseconds, truncated each frame. Items are ticked once
         // it exceeds LogicTime.DELTA_TIME_THRESHOLD, not every frame.
-        mDeltaTime += (int)(Time.deltaTime * 1000);
+        mDeltaTime += (int)(Time.deltaTime * LogicTime.MILLISECOND_IN_SECONDS);
         if (mDeltaTime > LogicTime.DELTA_TIME_THRESHOLD)
         {
             for (int i = 0; i < mItems.Count; i++)

@@ -166,7 +166,7 @@ public class PanelLogin : PanelLogic
         }
         else
         {
-            PopupMsgBox.Alert("", "您未安装QQ", 10);
+            PopupMsgBox.Alert("", "您未安装QQ", PopupMsgBox.DefaultPriority);
         }
 
     }
@@ -179,7 +179,7 @@ public class PanelLogin : PanelLogic
         }
         else
         {
-            PopupMsgBox.Alert("", "您未安装微信", 10);
+            PopupMsgBox.Alert("", "您未安装微信", PopupMsgBox.DefaultPriority);
         }
 
     }

@@ -184,11 +184,11 @@ public class PrivilegeRewardItem : MonoBehaviour
             mPanelPrivilege.ShowGift(InstanceMng.instance.GetLogicModule<IPrivilege>().GetRewards(mData.level));
             mPanelPrivilege.objDrawGift.SetActive(true);
         }
-        else if (statusCode == 1107)
+        else if (statusCode == StatusCode.ACTIVITY_REWARD_DRAWED)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(350025));
         }
-        else if (statusCode == 1308)
+        else if (statusCode == StatusCode.NOT_GET_TARGET)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(370015));
         }

@@ -77,15 +77,15 @@ public class PurchaseItem : MonoBehaviour
 	{
 		// An empty slot opens a new purchase; bought or failed slots are collected through Draw; a
 		// pending slot opens the advert prompt only if it has no ad yet.
-		if (this.mData.state == 2)
+		if (this.mData.state == BoothItem.STATE_NULL)
 		{
 			this.mPanelBooth.ShowPurchase(this);
 		}
-		else if (this.mData.state == 4 || this.mData.state == 5)
+		else if (this.mData.state == BoothItem.STATE_BOUGHT || this.mData.state == BoothItem.STATE_TIMEOUT)
 		{
 			InstanceMng.instance.GetLogicModule<IBooth>().Draw(this.mData, new LogicCallback(this.OnFinsh));
 		}
-		else if (this.mData.state == 3 && !InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(this.mData.id))
+		else if (this.mData.state == BoothItem.STATE_BUYING && !InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(this.mData.id))
 		{
 			this.mPanelBooth.ShowPurchaseAdvert(this);
 		}
@@ -122,13 +122,13 @@ public class PurchaseItem : MonoBehaviour
 
 	public void UpdateData()
 	{
-		if (this.mData.state == 3 || this.mData.state == 5)
+		if (this.mData.state == BoothItem.STATE_BUYING || this.mData.state == BoothItem.STATE_TIMEOUT)
 		{
 			// Only states 3 and 5 reach here, so anything but 3 is shown as the failed layout.
-			this.ViewByType(((this.mData.state != 3) ? PurchaseItem.ObjectType.OT_FAIL : PurchaseItem.ObjectType.OT_BUYING));
+			this.ViewByType(((this.mData.state != BoothItem.STATE_BUYING) ? PurchaseItem.ObjectType.OT_FAIL : PurchaseItem.ObjectType.OT_BUYING));
 			this.labelPropNum.text = string.Format("X{0}", this.mData.count);
 			this.texProp.SetIcon(this.mData.prop.icon, this.mData.prop.type);
-			if (this.mData.state == 3)
+			if (this.mData.state == BoothItem.STATE_BUYING)
 			{
 				this.labelPrice.text = this.mData.price.ToString();
 				// Integer division: how many times the asking price exceeds the item's base value,
@@ -149,7 +149,7 @@ public class PurchaseItem : MonoBehaviour
 				this.texProp.color = Color.gray;
 			}
 		}
-		else if (this.mData.state == 4)
+		else if (this.mData.state == BoothItem.STATE_BOUGHT)
 		{
 			this.ViewByType(PurchaseItem.ObjectType.OT_BOUGHT);
 			this.labelSellNum.text = "+" + this.mData.count.ToString();
@@ -193,7 +193,7 @@ public class PurchaseItem : MonoBehaviour
 			}
 			this.texSell.SetIcon(this.mData.prop.icon, this.mData.prop.type);
 		}
-		else if (this.mData.state == 2)
+		else if (this.mData.state == BoothItem.STATE_NULL)
 		{
 			this.ViewByType(PurchaseItem.ObjectType.OT_EMETY);
 		}
