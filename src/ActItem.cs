@@ -21,8 +21,8 @@ public class ActItem : MonoBehaviourClicker
             return;
         }
         // title 1 marks the tile hot, 2 upcoming; upcoming tiles ignore taps.
-        objHot.SetActive(mData.title == 1);
-        objUpcoming.SetActive(mData.title == 2);
+        objHot.SetActive(mData.title == ActivityAccessItem.TITLE_HOT);
+        objUpcoming.SetActive(mData.title == ActivityAccessItem.TITLE_UPCOMING);
         // The texture loads asynchronously; the callback checks texAct because the tile may be
         // gone by then, and md5 is passed with the picture name.
         InstanceMng.instance.resLoader.GetUITex(mData.pic, delegate(string ppp, System.Object obj, object param)
@@ -41,37 +41,37 @@ public class ActItem : MonoBehaviourClicker
     /// </summary>
     protected override void OnClick_Lock()
     {
-        if (mData.title == 2) return;
+        if (mData.title == ActivityAccessItem.TITLE_UPCOMING) return;
 
         // Recorded before the state change so the opened screen can read which event started it.
         InstanceMng.instance.uiInfo.activityType = mData.type;
         switch (mData.type)
         {
-            case 1:
+            case ActivityAccessItem.TYPE_GROUPBUY:
                 InstanceMng.instance.uiMng.SetState(UIState.GROUP_BUY);
                 break;
-            case 2:
+            case ActivityAccessItem.TYPE_CHECKIN:
                 InstanceMng.instance.uiMng.SetState(UIState.CHECKIN);
                 break;
-            case 3:
+            case ActivityAccessItem.TYPE_QUEST:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.QUEST);
                 break;
-            case 4:
+            case ActivityAccessItem.TYPE_MARKET:
                 InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                 break;
-            case 6:
+            case ActivityAccessItem.TYPE_PROPMIX:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                 break;
-            case 5:
+            case ActivityAccessItem.TYPE_CHEST:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                 break;
-            case 7:
+            case ActivityAccessItem.TYPE_INFO:
                 InstanceMng.instance.uiMng.SetState(UIState.ISLAND);
                 break;
-            case 9:
+            case ActivityAccessItem.TYPE_COLLECT:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.COLLECT);
                 break;
-            case 10:
+            case ActivityAccessItem.TYPE_GLOBALBUY:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.GLOBAL_BUY);
                 break;
             case 11://领取体验鱼活动
@@ -85,36 +85,36 @@ public class ActItem : MonoBehaviourClicker
                 // Types 11 to 18 share one general screen, which tells them apart by activityType.
                 InstanceMng.instance.uiMng.SetState(UIState.GENERAL_ACTIVITY);
                 break;
-            case 19://日常任务
+            case ActivityAccessItem.TYPE_DAILY://日常任务
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.DAILY);
                 break;
-            case 20: //快餐店
+            case ActivityAccessItem.TYPE_RESTAURANT: //快餐店
                 InstanceMng.instance.uiMng.SetState(UIState.RESTAURANT);
                 break;
-            case 21://活动预告
+            case ActivityAccessItem.TYPE_FORENOTICE://活动预告
                 InstanceMng.instance.uiMng.SetState(UIState.FORENOTICE);
                 break;
-            case 22://冲分达人
+            case ActivityAccessItem.TYPE_CLIMBTOWER://冲分达人
                 InstanceMng.instance.uiMng.SetState(UIState.CLIMBTOWER);
                 break;
-            case 23://联动活动
+            case ActivityAccessItem.TYPE_FUSION://联动活动
                 InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.FUSION);
                 break;
-            case 24://观赏模式
+            case ActivityAccessItem.TYPE_SHIPPING://观赏模式
                 // The watched user is the player, set before the viewing screen opens.
                 InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.SHIPPING);
                 break;
-            case 25:
+            case ActivityAccessItem.TYPE_BUYER:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BUYER);
                 break;
-            case 26: //孵化活动
+            case ActivityAccessItem.TYPE_HATCH: //孵化活动
                 InstanceMng.instance.uiMng.SetState(UIState.HATCH);
                 break;
-            case 27: //海庭典册
+            case ActivityAccessItem.TYPE_BOOK: //海庭典册
                 InstanceMng.instance.uiMng.SetState(UIState.BOOK);
                 break;
-            case 28:
+            case ActivityAccessItem.TYPE_FISHING:
                 InstanceMng.instance.uiMng.SetState(UIState.FISHING);
                 break;
         }

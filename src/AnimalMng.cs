@@ -165,7 +165,7 @@ public class AnimalMng : MonoBehaviour {
                 (ppp, obj, param) => {
                     GameObject animalGo = obj as GameObject;
                     if (animalGo != null) {
-                        if (!user.NeedGuide(1L)) {
+                        if (!user.NeedGuide(User.GUIDE_FEED)) {
                             animalGo.transform.position = new Vector3(UnityEngine.Random.Range(sRect.xMin, sRect.xMax), UnityEngine.Random.Range(sRect.yMin, sRect.yMax), 0.0f);
                         }
                         AnimalBrain animalBrain = animalGo.GetComponent<AnimalBrain>();

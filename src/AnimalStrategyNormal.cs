@@ -266,15 +266,15 @@ public class AnimalStrategyNormal : AnimalStrategyBase
             // current state; code 2 opens the recharge screen instead.
             switch (statusCode)
             {
-                case 706:
+                case StatusCode.USER_LINK_STEAL_FULL:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
                     break;
 
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
 
-                case 208:
+                case StatusCode.ANIMAL_PRODUCE_STARVING:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
                     UpdateState();
                     break;
@@ -314,15 +314,15 @@ public class AnimalStrategyNormal : AnimalStrategyBase
         {
             switch (statusCode)
             {
-                case 706:
+                case StatusCode.USER_LINK_STEAL_FULL:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
                     break;
 
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
 
-                case 208:
+                case StatusCode.ANIMAL_PRODUCE_STARVING:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
                     UpdateState();
                     break;
@@ -343,7 +343,7 @@ public class AnimalStrategyNormal : AnimalStrategyBase
     private void UpdateProduceExp()
     {
         int privilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-        int increment = GameTool.PrivilegeIncrement(3, privilegeLevel);
+        int increment = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_EXP, privilegeLevel);
 
         if (increment == 0)
         {
@@ -631,17 +631,17 @@ public class AnimalStrategyNormal : AnimalStrategyBase
     {
         switch (mAnimal.age)
         {
-            case 0:
+            case Animal.AGE_CHILD:
                 mAnimalBrain.skeAnm.transform.localScale = new Vector3(0.65f, 0.65f, 1);
                 SetSkin("child");
                 break;
 
-            case 1:
+            case Animal.AGE_YOUTH:
                 mAnimalBrain.skeAnm.transform.localScale = Vector3.one;
                 SetSkin("youth");
                 break;
 
-            case 2:
+            case Animal.AGE_OLD:
                 mAnimalBrain.skeAnm.transform.localScale = Vector3.one;
                 SetSkin("old");
                 break;

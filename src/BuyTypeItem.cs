@@ -57,7 +57,7 @@ public class BuyTypeItem : MonoBehaviour
 			this.mPanelBuyer.objRest.SetActive(false);
 			InstanceMng.instance.GetLogicModule<IBuyer>().ListProps(new LogicEmptyCallback(this.mPanelBuyer.EnterFind));
 			break;
-		case 2:
+		case StatusCode.NOT_ENOUGH_DIAMOND:
 			InstanceMng.instance.uiInfo.UserChannel();
 			PopupMng.Show(UIState.RECHARGE);
 			break;
@@ -69,11 +69,11 @@ public class BuyTypeItem : MonoBehaviour
 	/// </summary>
 	public void GetType(int type)
 	{
-		if (type == 1)
+		if (type == Hunter.TYPE_DAY)
 		{
 			this.labelEmployType.text = string.Format(InstanceMng.instance.GetDesc(380002), this.mData.value);
 		}
-		else if (type == 2)
+		else if (type == Hunter.TYPE_TIME)
 		{
 			this.labelEmployType.text = string.Format(InstanceMng.instance.GetDesc(380007), this.mData.value);
 		}

@@ -57,7 +57,7 @@ public class DailyItem : MonoBehaviour {
         // Type 106 is the only kind claimed from here, so it gets the submit button; every other
         // type gets the go-to button. objFinish starts hidden either way and is shown only once
         // progress reaches the target.
-        if (mData.type == 106) {
+        if (mData.type == ActivityItem.TYPE_SUBMIT) {
             objFinish.SetActive(false);
             btnSubmit.gameObject.SetActive(true);
             btnConduct.gameObject.SetActive(false);
@@ -143,22 +143,22 @@ public class DailyItem : MonoBehaviour {
         } else {
             // Codes not listed here are ignored without any message.
             switch (statusCode) {
-                case 1:
+                case StatusCode.NOT_ENOUGH_MONEY:
                     PopupMng.Show(UIState.NO_MONEY);
                     break;
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     InstanceMng.instance.uiInfo.UserChannel();
                     PopupMng.Show(UIState.RECHARGE);
                     break;
-                case 4:
+                case StatusCode.NOT_ENOUGH_PROP:
                     PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(100011));
                     break;
-                case 200:
+                case StatusCode.ANIMAL_NO_ANIMAL:
                     PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(280009));
                     break;
                 // After this code the alert is shown and the daily data is fetched again, so the
                 // panel redraws from the server's state.
-                case 1101:
+                case StatusCode.ACTIVITY_NO_ITEM:
                     PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(280030));
                     InstanceMng.instance.GetLogicModule<IDaily>().Get(mPanelDaily.UpdateInfo);
                     break;
@@ -195,22 +195,22 @@ public class DailyItem : MonoBehaviour {
     /// the description nor the icon.
     /// </summary>
     private String GetIcon(int type) {
-        if (mData.type == 110) {
+        if (mData.type == ActivityItem.TYPE_ADD_FRIEND) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280013);
             iconName = "icon_22";
         }
-        else if (type == 111) {
+        else if (type == ActivityItem.TYPE_BOOTH_DEAL) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280021);
             iconName = "icon_32";
         }
-        else if (type == 101) {
+        else if (type == ActivityItem.TYPE_BUY) {
             // The first two cases are a generic purchase with no target animal or prop. The third
             // case shows the item's own name and its texture instead.
-            if (mData.limit == 211 && mData.animalDefId == 0) {
+            if (mData.limit == ActivityItem.DETAIL_TYPE_MARKET_ANIMAL && mData.animalDefId == 0) {
                 labelDescribe.text = InstanceMng.instance.GetDesc(280062);
                 iconName = "icon_18";
             }
-            else if (mData.limit== 210&&mData.prop==null) {
+            else if (mData.limit== ActivityItem.DETAIL_TYPE_MARKET_PROP&&mData.prop==null) {
                 labelDescribe.text = InstanceMng.instance.GetDesc(280063);
                 iconName = "icon_18";
             }
@@ -234,7 +234,7 @@ public class DailyItem : MonoBehaviour {
                     // Prop type 4 gets the Fragment overlay. The overlay is only hidden again in
                     // branches that show a prop, so animal rows keep whatever state the last prop
                     // row left.
-                    if (mData.prop.type==4) {
+                    if (mData.prop.type==Prop.TYPE_FRAGMENT) {
                         Fragment.gameObject.SetActive(true);
                     }
                     else {
@@ -251,41 +251,41 @@ public class DailyItem : MonoBehaviour {
                 
             }
         }
-        else if (mData.type == 117) {
+        else if (mData.type == ActivityItem.TYPE_CHECKIN_COUNT) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280018);
             iconName = "icon_27";
         }
-        else if (type == 104) {
-            if (mData.limit == 207) {
+        else if (type == ActivityItem.TYPE_CHEST) {
+            if (mData.limit == ActivityItem.DETAIL_TYPE_CHEST_ONE) {
                 labelDescribe.text = InstanceMng.instance.GetDesc(280035);
             }
-            else if (mData.limit == 208) {
+            else if (mData.limit == ActivityItem.DETAIL_TYPE_CHEST_REPEAT) {
                 labelDescribe.text = InstanceMng.instance.GetDesc(280036);
             }
-            else if (mData.limit == 206) {
+            else if (mData.limit == ActivityItem.DETAIL_TYPE_CHEST_ENTER) {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280048),mData.target);
             }
             iconName = "icon_34";
         }
-        else if (mData.type == 116) {
+        else if (mData.type == ActivityItem.TYPE_COST_DIAMOND) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280017), mData.target);
             iconName = "general_06";
         }
-        else if (mData.type == 112) {
+        else if (mData.type == ActivityItem.TYPE_EXP_UPGRADE) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280014);
             iconName = "general_01";
         }
-        else if (type == 103) {
+        else if (type == ActivityItem.TYPE_FEED) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280034);
             iconName = "icon_10";
         }
-        else if (type == 102) {
-            if (mData.limit == 203)
+        else if (type == ActivityItem.TYPE_GET) {
+            if (mData.limit == ActivityItem.DETAIL_TYPE_MONEY)
             {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280040), mData.target);
                 iconName = "general_05";
             }
-            else if (mData.limit == 205) {
+            else if (mData.limit == ActivityItem.DETAIL_TYPE_DIAMOND) {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280041), mData.target);
                 iconName = "general_06";
             } else {
@@ -300,7 +300,7 @@ public class DailyItem : MonoBehaviour {
                     });
                 }
                 else if (mData.prop != null) {
-                    if (mData.prop.type == 4) {
+                    if (mData.prop.type == Prop.TYPE_FRAGMENT) {
                         Fragment.gameObject.SetActive(true);
                     }
                     else {
@@ -316,19 +316,19 @@ public class DailyItem : MonoBehaviour {
                 }
             }
         }
-        else if (mData.type == 113) {
+        else if (mData.type == ActivityItem.TYPE_HAVE_ANIMAL) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280015), mData.target);
             iconName = "general_fangyangkongjian";
         }
-        else if (mData.type == 114) {
+        else if (mData.type == ActivityItem.TYPE_LOGIN_COUNT) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280016);
             iconName = "pet_diary_icon";
         }
-        else if (type == 105) {
+        else if (type == ActivityItem.TYPE_MONEY) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280037), mData.target);
             iconName = "general_05";
         }
-        else if (type == 108) {
+        else if (type == ActivityItem.TYPE_PROP_MIX) {
             if (mData.limit == 0 && mData.animalDefId == 0 && mData.prop == null) {
 				labelDescribe.text = InstanceMng.instance.GetDesc (280064);
 				iconName = "icon_15";
@@ -353,11 +353,11 @@ public class DailyItem : MonoBehaviour {
 				}
 			}
         }
-        else if (mData.type == 119) {
+        else if (mData.type == ActivityItem.TYPE_STORAGE_UPGRADE) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280020);
             iconName = "general_fangyangkongjian";
         }
-        else if (mData.type == 106) {
+        else if (mData.type == ActivityItem.TYPE_SUBMIT) {
             if (mData.animalDefId == 0 && mData.prop == null) {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280038), mData.target);
                 iconName = "general_05";
@@ -372,7 +372,7 @@ public class DailyItem : MonoBehaviour {
                         }
                     });
                 } else {
-                    if (mData.prop.type == 4) {
+                    if (mData.prop.type == Prop.TYPE_FRAGMENT) {
                         Fragment.gameObject.SetActive(true);
                     }
                     else {
@@ -388,15 +388,15 @@ public class DailyItem : MonoBehaviour {
                 }
             }
         }
-        else if (mData.type == 115) {
+        else if (mData.type == ActivityItem.TYPE_VISIT_FRIEND) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280012);
             iconName = "icon_22";
         }
-        else if (mData.type == 109) {
+        else if (mData.type == ActivityItem.TYPE_VISIT_NPC) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280011);
             iconName = "icon_22";
         }
-        else if (mData.type == 118) {
+        else if (mData.type == ActivityItem.TYPE_RELEASE_ANIMAL) {
             var animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.animalDefId);
             if (mData.animalDefId != 0) {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280019), GameTool.GetStringByLanguage(animalDef.name));
@@ -409,7 +409,7 @@ public class DailyItem : MonoBehaviour {
             } else {
                 // Type 118 uses the Crowm overlay for prop type 2 instead of Fragment, and Crowm
                 // is only ever reset here.
-                if (mData.prop.type == 2) {
+                if (mData.prop.type == Prop.TYPE_CROWM) {
                     Crowm.gameObject.SetActive(true);
                 }
                 else {
@@ -424,7 +424,7 @@ public class DailyItem : MonoBehaviour {
                 });
             }
         }
-        else if (mData.type == 107) {
+        else if (mData.type == ActivityItem.TYPE_ACTIVITY) {
             // For types 107 and 132 the limit picks which screen the task points to. The same
             // limit values choose the destination in EnterIcon, so both places must be kept in
             // step.
@@ -461,55 +461,55 @@ public class DailyItem : MonoBehaviour {
                 iconName = "icon_26";
             }
         }
-        else if (mData.type == 120) {
+        else if (mData.type == ActivityItem.TYPE_USER_QUEST) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280042), mData.target);
             iconName = "icon_31";
         }
-        else if (mData.type == 121) {
+        else if (mData.type == ActivityItem.TYPE_SHARE) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280049), mData.target);
             iconName = "icon_37";
         }
-        else if (mData.type == 127) {
+        else if (mData.type == ActivityItem.TYPE_SHIPPING_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280057), mData.target);
             iconName = "icon_42";
         }
-        else if (mData.type == 129) {
+        else if (mData.type == ActivityItem.TYPE_SHIPPING_SAIL) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280050), mData.target);
             iconName = "icon_42";
         }
-        else if (mData.type == 122) {
+        else if (mData.type == ActivityItem.TYPE_BOOTH_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280051), mData.target);
             iconName = "icon_32";
         }
-        else if (mData.type == 126) {
+        else if (mData.type == ActivityItem.TYPE_USER_QUEST_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280052), mData.target);
             iconName = "icon_31";
         }
-        else if (mData.type == 123) {
+        else if (mData.type == ActivityItem.TYPE_ADVERT_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280053), mData.target);
             iconName = "icon_33";
         }
-        else if (mData.type == 125) {
+        else if (mData.type == ActivityItem.TYPE_PROP_MIX_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280054), mData.target);
             iconName = "icon_15";
         }
-        else if (mData.type == 124) {
+        else if (mData.type == ActivityItem.TYPE_CATEGORY_ENTER) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280055), mData.target);
             iconName = "icon_17";
         }
-        else if (mData.type == 128) {
+        else if (mData.type == ActivityItem.TYPE_USER_LINK_REWARD) {
             labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280056), mData.target);
             iconName = "general_jihuohezi";
         }
-        else if (mData.type == 130) {
+        else if (mData.type == ActivityItem.TYPE_FUSION_ENTER) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280059);
             iconName = "icon_44";
         }
-        else if (mData.type == 131) {
+        else if (mData.type == ActivityItem.TYPE_FUSION_FUSE) {
             labelDescribe.text = InstanceMng.instance.GetDesc(280060);
             iconName = "icon_44";
         }
-        else if (mData.type == 132) {
+        else if (mData.type == ActivityItem.TYPE_ACTIVITY_ENTER) {
             if (mData.limit == 20) {
                 labelDescribe.text = String.Format(InstanceMng.instance.GetDesc(280061), GameTool.GetStringByLanguage(mData.name));
                 iconName = "icon_38";
@@ -548,24 +548,24 @@ public class DailyItem : MonoBehaviour {
     /// </summary>
     void EnterIcon(int type) {
         // 前往好友界面
-        if (type == 110) {
+        if (type == ActivityItem.TYPE_ADD_FRIEND) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY_FRIENDS);
         }
-        else if (type == 111) {
+        else if (type == ActivityItem.TYPE_BOOTH_DEAL) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOTH);
         }
             // 前往购买界面
-        else if (type == 101) {
-            if (mData.limit == 211 && mData.animalDefId == 0) {
+        else if (type == ActivityItem.TYPE_BUY) {
+            if (mData.limit == ActivityItem.DETAIL_TYPE_MARKET_ANIMAL && mData.animalDefId == 0) {
                 InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
-            } else if (mData.limit == 210 && mData.prop == null) {
+            } else if (mData.limit == ActivityItem.DETAIL_TYPE_MARKET_PROP && mData.prop == null) {
                 InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_FOOD;
             } else if (mData.animalDefId != 0) {
                 var animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.animalDefId);
                 InstanceMng.instance.uiInfo.marketAnimalDefId = animalDef.id;
                 InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
             } else {
-                if (mData.prop.type == 6) {
+                if (mData.prop.type == Prop.TYPE_FOOD) {
                     InstanceMng.instance.uiInfo.marketFoodId = mData.prop.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_FOOD;
                 }
@@ -576,24 +576,24 @@ public class DailyItem : MonoBehaviour {
             } InstanceMng.instance.uiMng.SetState(UIState.MARKET);
         }
             // 前往签到界面
-        else if (type == 117) {
+        else if (type == ActivityItem.TYPE_CHECKIN_COUNT) {
             InstanceMng.instance.uiMng.SetState(UIState.CHECKIN);
         }
             // 前往宝箱界面
-        else if (type == 104) {
+        else if (type == ActivityItem.TYPE_CHEST) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
         }
-        else if (type == 116) {
+        else if (type == ActivityItem.TYPE_COST_DIAMOND) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
             // 返回上一界面
-        else if (type == 112) {
+        else if (type == ActivityItem.TYPE_EXP_UPGRADE) {
             InstanceMng.instance.uiMng.PopState();
         }
-        else if (type == 103) {
+        else if (type == ActivityItem.TYPE_FEED) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
-        else if (type == 102) {
+        else if (type == ActivityItem.TYPE_GET) {
             if (mData.animalDefId == 0 && mData.prop == null) {
                 InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
             } else {
@@ -612,10 +612,10 @@ public class DailyItem : MonoBehaviour {
                         InstanceMng.instance.uiInfo.marketAnimalDefId = mData.prop.animalDefId;
                         InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.MARKET);
-                    }else if(animal.state == 2) {
+                    }else if(animal.state == Animal.STATE_STORE) {
                         InstanceMng.instance.uiInfo.selectStoreType = StoreType.ST_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.STORE);
-                    } else if (animal.state == 1) {
+                    } else if (animal.state == Animal.STATE_FEEDING) {
                         InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
                     }
                     
@@ -623,17 +623,17 @@ public class DailyItem : MonoBehaviour {
             }
         }
             // 前往商店界面
-        else if (type == 113) {
+        else if (type == ActivityItem.TYPE_HAVE_ANIMAL) {
             InstanceMng.instance.uiMng.SetState(UIState.STORE);
         }
-        else if (type == 114) {
+        else if (type == ActivityItem.TYPE_LOGIN_COUNT) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
             // 返回上一界面
-        else if (type == 105) {
+        else if (type == ActivityItem.TYPE_MONEY) {
             InstanceMng.instance.uiMng.PopState();
         }
-        else if (type == 108) {
+        else if (type == ActivityItem.TYPE_PROP_MIX) {
             // A type 108 item with only a prop set matches neither case and does nothing.
             if (mData.limit == 0 && mData.animalDefId == 0 && mData.prop == null) {
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
@@ -644,28 +644,28 @@ public class DailyItem : MonoBehaviour {
             }
         }
             // 前往商店界面
-        else if (type == 119) {
+        else if (type == ActivityItem.TYPE_STORAGE_UPGRADE) {
             InstanceMng.instance.uiMng.SetState(UIState.STORE);
         }
-        else if (type == 106) {
+        else if (type == ActivityItem.TYPE_SUBMIT) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
             // 前往好友界面
-        else if (type == 115) {
+        else if (type == ActivityItem.TYPE_VISIT_FRIEND) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY_FRIENDS);
         }
             // 前往好友界面
-        else if (type == 109) {
+        else if (type == ActivityItem.TYPE_VISIT_NPC) {
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY_FRIENDS);
         }
             // 前往商店界面
-        else if (type == 118) {
+        else if (type == ActivityItem.TYPE_RELEASE_ANIMAL) {
             InstanceMng.instance.uiMng.SetState(UIState.STORE);
         }
-        else if (type == 120) {
+        else if (type == ActivityItem.TYPE_USER_QUEST) {
             InstanceMng.instance.uiMng.SetState(UIState.QUEST);
         }
-        else if (type == 107 || type == 132) {
+        else if (type == ActivityItem.TYPE_ACTIVITY || type == ActivityItem.TYPE_ACTIVITY_ENTER) {
             if (mData.limit == 0) {
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
             }
@@ -688,39 +688,39 @@ public class DailyItem : MonoBehaviour {
             }
         }
             // 前往个人岛屿
-        else if (type == 121) {
+        else if (type == ActivityItem.TYPE_SHARE) {
             InstanceMng.instance.uiMng.SetState(UIState.ISLAND);
         }
             // 前往发货
-        else if (type == 127 || type == 129) {
+        else if (type == ActivityItem.TYPE_SHIPPING_ENTER || type == ActivityItem.TYPE_SHIPPING_SAIL) {
             // The shipping screen is opened for the main user's own id.
             InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.SHIPPING);
         }
             // 前往货摊
-        else if (type == 122) {
+        else if (type == ActivityItem.TYPE_BOOTH_ENTER) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOTH);
         }
-        else if (type == 126) {
+        else if (type == ActivityItem.TYPE_USER_QUEST_ENTER) {
             InstanceMng.instance.uiMng.SetState(UIState.QUEST);
         }
             // 前往广告牌
-        else if (type == 123) {
+        else if (type == ActivityItem.TYPE_ADVERT_ENTER) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ADVERT);
         }
             // 前往制药
-        else if (type == 125) {
+        else if (type == ActivityItem.TYPE_PROP_MIX_ENTER) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
         }
             // 前往图鉴
-        else if (type == 124) {
+        else if (type == ActivityItem.TYPE_CATEGORY_ENTER) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
         }
-        else if (type == 128) {
+        else if (type == ActivityItem.TYPE_USER_LINK_REWARD) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.LOBBY_FRIENDS);
         }
 
-        else if (type == 130 || type == 131) {
+        else if (type == ActivityItem.TYPE_FUSION_ENTER || type == ActivityItem.TYPE_FUSION_FUSE) {
             InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
         }
     }

@@ -36,9 +36,9 @@ public class DisplayData
             switch (type)
             {
                 case TYPE_FRAGMENT:
-                    return 4;
+                    return Prop.TYPE_FRAGMENT;
                 case TYPE_CROWN:
-                    return 2;
+                    return Prop.TYPE_CROWM;
                 default:
                     return -1;
             }

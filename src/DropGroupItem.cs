@@ -36,14 +36,14 @@ public class DropGroupItem
 
 		// Default display is type 0 showing the count; money, diamond, exp and fragment below show
 		// value instead.
-		this.displayData.type = 0;
+		this.displayData.type = DisplayData.TYPE_DEFAULT;
 		this.displayData.value = item.count;
 
 		if (DropGroupItem.TYPE_PROP == item.type)
 		{
 			// A prop of type 4 gets display type 4, the same as an activity fragment.
-			if (item.prop.type == 4)
-				displayData.type = 4;
+			if (item.prop.type == Prop.TYPE_FRAGMENT)
+				displayData.type = DisplayData.TYPE_FRAGMENT;
 			displayData.icon = item.prop.icon;
 		}
 		else if (DropGroupItem.TYPE_ANIMAL == item.type)
@@ -54,23 +54,23 @@ public class DropGroupItem
 		}
 		else if (DropGroupItem.TYPE_MONEY == item.type)
 		{
-			displayData.type = 3;
+			displayData.type = DisplayData.TYPE_MONEY;
 			// value is long and is cut to int for display.
 			displayData.value = (int)item.value;
 		}
 		else if (DropGroupItem.TYPE_DIAMOND == item.type)
 		{
-			displayData.type = 2;
+			displayData.type = DisplayData.TYPE_DIAMOND;
 			displayData.value = (int)item.value;
 		}
 		else if (DropGroupItem.TYPE_EXP == item.type)
 		{
-			displayData.type = 1;
+			displayData.type = DisplayData.TYPE_EXP;
 			displayData.value = (int)item.value;
 		}
 		else if (DropGroupItem.TYPE_ACTIVITY_FRAGMENT == item.type)
 		{
-			displayData.type = 4;
+			displayData.type = DisplayData.TYPE_FRAGMENT;
 			displayData.value = (int)item.value;
 		}
 	}

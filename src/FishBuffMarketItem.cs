@@ -130,7 +130,7 @@ public class FishBuffMarketItem : MonoBehaviour
                 {
                     PopupMng.Show(UIState.RECHARGE);
                 }
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     private void OnBuy(int statusCode)
@@ -147,7 +147,7 @@ public class FishBuffMarketItem : MonoBehaviour
             switch (statusCode)
             {
                 // Code 2 opens the recharge shop; other failure codes show nothing.
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
             }

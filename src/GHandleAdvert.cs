@@ -18,7 +18,7 @@ public class GHandleAdvert : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -48,7 +48,7 @@ public class GHandleAdvert : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelAdvert = UIUtility.GetPanelScript<PanelAdvert>(UIState.ADVERT, 3);
+            mPanelAdvert = UIUtility.GetPanelScript<PanelAdvert>(UIState.ADVERT, UIUtility.DEFAULT_SCREEN);
             if (mPanelAdvert == null)
                 return false;
 

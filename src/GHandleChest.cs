@@ -17,7 +17,7 @@ public class GHandleChest : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -47,7 +47,7 @@ public class GHandleChest : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelChest = UIUtility.GetPanelScript<PanelChest>(UIState.CHEST, 3);
+            mPanelChest = UIUtility.GetPanelScript<PanelChest>(UIState.CHEST, UIUtility.DEFAULT_SCREEN);
             if (mPanelChest == null)
                 return false;
 

@@ -18,7 +18,7 @@ public class GHandleLevelReward : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -30,7 +30,7 @@ public class GHandleLevelReward : GuideHandlerBase
             {
                 mPanelLobby.OnClickLevelReward();
                 flag += 1;
-            }, NpcShowState.SS_NONE, User.mainUser.NeedGuide(524288L) ? TalkState.TS_TOP : TalkState.TS_NONE);
+            }, NpcShowState.SS_NONE, User.mainUser.NeedGuide(User.GUIDE_LEVELREWARD) ? TalkState.TS_TOP : TalkState.TS_NONE);
         }
         else if (flag == 2)
         {
@@ -48,7 +48,7 @@ public class GHandleLevelReward : GuideHandlerBase
         if (flag == 0)
         {
             // Waits for the level-reward panel to exist before pointing at its draw button.
-            mPanelLevelReward = UIUtility.GetPanelScript<PanelLevelReward>(UIState.LEVEL_REWAD, 3);
+            mPanelLevelReward = UIUtility.GetPanelScript<PanelLevelReward>(UIState.LEVEL_REWAD, UIUtility.DEFAULT_SCREEN);
             if (mPanelLevelReward == null)
                 return false;
 

@@ -46,7 +46,7 @@ public class GeneralActivityItem : MonoBehaviour
 
         // Type 13 measures the player's level against the target; other types use the progress
         // value stored in the event data.
-        if (InstanceMng.instance.uiInfo.activityType == 13)
+        if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_LEVEL)
         {
             if (user.levelValue >= mData.target)
             {
@@ -112,7 +112,7 @@ public class GeneralActivityItem : MonoBehaviour
                 ShowGrant();
                 ButBuy.isEnabled = false;
                 break;
-            case 2:
+            case StatusCode.NOT_ENOUGH_DIAMOND:
                 PopupMng.Show(UIState.RECHARGE);
                 break;
             // Status 3 gets the same event-expired message as the time check above.
@@ -147,11 +147,11 @@ public class GeneralActivityItem : MonoBehaviour
         // Bit "step" of drawState marks this row as already claimed, e.g. step 2 tests mask 4.
         if ((mActivityData.drawState & (1 << data.step)) == (1 << data.step))
         {
-            if (InstanceMng.instance.uiInfo.activityType >= 11 && InstanceMng.instance.uiInfo.activityType <= 16)
+            if (InstanceMng.instance.uiInfo.activityType >= ActivityAccessItem.TYPE_GETMONEY && InstanceMng.instance.uiInfo.activityType <= ActivityAccessItem.TYPE_FIRSTCHARGE)
             {
                 ShowGrant();
             }
-            else if (InstanceMng.instance.uiInfo.activityType >= 17 && InstanceMng.instance.uiInfo.activityType <= 18)
+            else if (InstanceMng.instance.uiInfo.activityType >= ActivityAccessItem.TYPE_PURCHASE && InstanceMng.instance.uiInfo.activityType <= ActivityAccessItem.TYPE_INVESTMENT)
             {
                 // For purchase types a claimed row also cannot be bought again.
                 ShowGrant();
@@ -166,20 +166,20 @@ public class GeneralActivityItem : MonoBehaviour
     {
         // Types 11 and 13-15 show only progress, 12 and 16 add a recharge button, and 17-18 are
         // purchases whose bar is always full.
-        if (InstanceMng.instance.uiInfo.activityType == 11 || (InstanceMng.instance.uiInfo.activityType >= 13 && InstanceMng.instance.uiInfo.activityType <= 15))
+        if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_GETMONEY || (InstanceMng.instance.uiInfo.activityType >= ActivityAccessItem.TYPE_LEVEL && InstanceMng.instance.uiInfo.activityType <= ActivityAccessItem.TYPE_EXPENDMONEY))
         {
             objButBuy.SetActive(false);
             objCharge.SetActive(false);
             UpdateProgress();
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 12 || InstanceMng.instance.uiInfo.activityType == 16)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_CHARGE || InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_FIRSTCHARGE)
         {
             objCharge.SetActive(true);
             objButBuy.SetActive(false);
             labelCharge.text = InstanceMng.instance.GetDesc(260013);
             UpdateProgress();
         }
-        else if (InstanceMng.instance.uiInfo.activityType >= 17 && InstanceMng.instance.uiInfo.activityType <= 18)
+        else if (InstanceMng.instance.uiInfo.activityType >= ActivityAccessItem.TYPE_PURCHASE && InstanceMng.instance.uiInfo.activityType <= ActivityAccessItem.TYPE_INVESTMENT)
         {
             objButBuy.SetActive(true);
             objCharge.SetActive(false);
@@ -243,35 +243,35 @@ public class GeneralActivityItem : MonoBehaviour
     //活动的文字描述
     public void ActivityDescribe()
     {
-        if (InstanceMng.instance.uiInfo.activityType == 11)
+        if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_GETMONEY)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260005), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 12)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_CHARGE)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260006), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 13)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_LEVEL)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260007), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 14)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_EXPENDDIAMOND)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260008), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 15)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_EXPENDMONEY)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260009), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 16)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_FIRSTCHARGE)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260010), mData.target);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 17)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_PURCHASE)
         {
             labelDescribe.text = InstanceMng.instance.GetDesc(260011);
         }
-        else if (InstanceMng.instance.uiInfo.activityType == 18)
+        else if (InstanceMng.instance.uiInfo.activityType == ActivityAccessItem.TYPE_INVESTMENT)
         {
             // Type 18 shows the limit, not the target, in its text.
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(260012), mData.limit);

@@ -346,7 +346,7 @@ public class PanelBook : PanelLogic
         mCategoryIndex = InstanceMng.instance.uiInfo.categoryIndex;
         UpdateList();
         // Guide bit 1024 drives the book tutorial the first time the panel opens.
-        if (User.mainUser.NeedGuide(1024L))
+        if (User.mainUser.NeedGuide(User.GUIDE_BOOK))
         {
             GuideHandlerBase.CreateHandler(GuideHandleEntry.Book, GuideEndType.NONE, 0);
         }
@@ -508,7 +508,7 @@ public class PanelBook : PanelLogic
     {
         objDraw.SetActive(true);
         // Function 71 hides sharing. The draw button is then centred alone.
-        bool share_hidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71);
+        bool share_hidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);
         if (share_hidden)
         {
             objBtnShare.SetActive(false);

@@ -155,7 +155,7 @@ public class CheckinItem : MonoBehaviour
                     {
                         // Only items of type 2 are treated as check-in bonuses; target is the
                         // 1-based day number.
-                        if (mPrivilegeData.privileges[i].items[j].type == 2)
+                        if (mPrivilegeData.privileges[i].items[j].type == PrivilegeItem.TYPE_CHECKIN)
                         {
                             if (index == mPrivilegeData.privileges[i].items[j].target)
                             {

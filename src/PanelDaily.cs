@@ -187,7 +187,7 @@ public class PanelDaily : PanelLogic
     {
         // When function 71 is hidden, the share button is removed and the draw and return buttons
         // move to the centre. Otherwise they shift left to make room for share.
-        if (InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71))
+        if (InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE))
         {
             BtnShare.gameObject.SetActive(false);
             BtnReturn.transform.localPosition = Vector3.zero;
@@ -301,8 +301,8 @@ public class PanelDaily : PanelLogic
                 RefreshProgress();
                 PopupMsg.Show(InstanceMng.instance.GetDesc(280010));
                 break;
-            case 1101:
-                PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(280030), 10);
+            case StatusCode.ACTIVITY_NO_ITEM:
+                PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(280030), PopupMsgBox.DefaultPriority);
                 InstanceMng.instance.GetLogicModule<IDaily>().Get(UpdateInfo);
                 break;
         }
@@ -731,41 +731,41 @@ public class PanelDaily : PanelLogic
     {
         switch (limit)
         {
-            case 8:
+            case ActivityItem.TYPE_ACCESS_ACTIVITY:
                 iconName = "icon_26";
                 break;
-            case 5:
+            case ActivityItem.TYPE_ACCESS_ADVERT:
                 iconName = "icon_33";
                 break;
-            case 2:
+            case ActivityItem.TYPE_ACCESS_BOOTH:
                 iconName = "icon_32";
                 break;
-            case 7:
+            case ActivityItem.TYPE_ACCESS_CATEGORY:
                 iconName = "icon_17";
                 break;
-            case 3:
+            case ActivityItem.TYPE_ACCESS_CHEST:
                 iconName = "icon_34";
                 break;
-            case 10:
+            case ActivityItem.TYPE_ACCESS_ISLAND_INFO:
                 iconName = "icon_09";
                 break;
-            case 4:
+            case ActivityItem.TYPE_ACCESS_MARKET:
                 iconName = "icon_18";
                 break;
-            case 6:
+            case ActivityItem.TYPE_ACCESS_PROP_MIX:
                 iconName = "icon_15";
                 break;
-            case 1:
+            case ActivityItem.TYPE_ACCESS_RANK:
                 iconName = "icon_25";
                 break;
-            case 12:
-            case 11:
+            case ActivityItem.TYPE_ACCESS_STORAGE_ANIMAL:
+            case ActivityItem.TYPE_ACCESS_STORAGE_PROP:
                 iconName = "general_fangyangkongjian";
                 break;
-            case 9:
+            case ActivityItem.TYPE_ACCESS_USER_QUEST:
                 iconName = "icon_31";
                 break;
-            case 13:
+            case ActivityItem.TYPE_ACCESS_FUSION:
                 iconName = "icon_44";
                 break;
         }
@@ -780,41 +780,41 @@ public class PanelDaily : PanelLogic
     {
         switch (limit)
         {
-            case 8:
+            case ActivityItem.TYPE_ACCESS_ACTIVITY:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                 break;
-            case 5:
+            case ActivityItem.TYPE_ACCESS_ADVERT:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ADVERT);
                 break;
-            case 2:
+            case ActivityItem.TYPE_ACCESS_BOOTH:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOTH);
                 break;
-            case 7:
+            case ActivityItem.TYPE_ACCESS_CATEGORY:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                 break;
-            case 3:
+            case ActivityItem.TYPE_ACCESS_CHEST:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                 break;
-            case 10:
+            case ActivityItem.TYPE_ACCESS_ISLAND_INFO:
                 InstanceMng.instance.uiMng.SetState(UIState.ISLAND);
                 break;
-            case 4:
+            case ActivityItem.TYPE_ACCESS_MARKET:
                 InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                 break;
-            case 6:
+            case ActivityItem.TYPE_ACCESS_PROP_MIX:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                 break;
-            case 1:
+            case ActivityItem.TYPE_ACCESS_RANK:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.RANK);
                 break;
-            case 12:
-            case 11:
+            case ActivityItem.TYPE_ACCESS_STORAGE_ANIMAL:
+            case ActivityItem.TYPE_ACCESS_STORAGE_PROP:
                 InstanceMng.instance.uiMng.SetState(UIState.STORE);
                 break;
-            case 9:
+            case ActivityItem.TYPE_ACCESS_USER_QUEST:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.QUEST);
                 break;
-            case 13:
+            case ActivityItem.TYPE_ACCESS_FUSION:
                 InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                 break;
         }

@@ -68,11 +68,11 @@ public class PanelFusion : PanelLogic
     private FusionState mState;
     private FusionData mFusionData;
     private int mOutIndex;
-    private int mPropType = -10;
+    private int mPropType = Prop.TYPE_NULL;
     private int mLevelIndex = -1;
     private List<FusionPropItem> mItems = new List<FusionPropItem>();
     private int mSelectPropIndex = -1;
-    private int mSelectPropType = -10;
+    private int mSelectPropType = Prop.TYPE_NULL;
     private long[] mSelectProps = new long[3];
 
     // 用于在控制Update帧率 表达时间信息
@@ -176,7 +176,7 @@ public class PanelFusion : PanelLogic
                 state = FusionState.FS_PROCESS;
                 break;
             // Status 1 from the create call is treated as not enough money.
-            case 1:
+            case StatusCode.NOT_ENOUGH_MONEY:
                 PopupMng.Show(UIState.NO_MONEY);
                 break;
         }
@@ -201,7 +201,7 @@ public class PanelFusion : PanelLogic
             {
                 PopupMng.Show(UIState.RECHARGE);
             }
-        }, null, null, null, 10);
+        }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     void OnExpedite(int statusCode)
@@ -213,7 +213,7 @@ public class PanelFusion : PanelLogic
                 CheckResult();
                 break;
             // Status 2 from the expedite call is treated as not enough diamonds.
-            case 2:
+            case StatusCode.NOT_ENOUGH_DIAMOND:
                 PopupMng.Show(UIState.RECHARGE);
                 break;
         }
@@ -237,7 +237,7 @@ public class PanelFusion : PanelLogic
         objSelectProp.SetActive(false);
         // Resetting the backing fields (not the properties) skips UpdateProp now and makes the
         // next EnterSelectProp count as a change.
-        mPropType = -10;
+        mPropType = Prop.TYPE_NULL;
         mLevelIndex = -1;
     }
 
@@ -245,11 +245,11 @@ public class PanelFusion : PanelLogic
     {
         if (toggleJewel.value)
         {
-            propType = 0;
+            propType = Prop.TYPE_JEWEL;
         }
         else if (toggleCrown.value)
         {
-            propType = 2;
+            propType = Prop.TYPE_CROWM;
         }
     }
 
@@ -297,7 +297,7 @@ public class PanelFusion : PanelLogic
             }
         }
 
-        return userProp.count - count * (userProp.prop.type == 0 ? mFusionData.count : mFusionData.countC);
+        return userProp.count - count * (userProp.prop.type == Prop.TYPE_JEWEL ? mFusionData.count : mFusionData.countC);
     }
 
     /// <summary>
@@ -309,7 +309,7 @@ public class PanelFusion : PanelLogic
         OnClickCloseProp();
         FusionProp prop = fusionProps[mSelectPropIndex];
         prop.texProp.SetIcon(item.data.prop.icon, item.data.prop.type);
-        prop.labelProp.text = string.Format("X{0}", item.data.prop.type == 0 ? mFusionData.count : mFusionData.countC);
+        prop.labelProp.text = string.Format("X{0}", item.data.prop.type == Prop.TYPE_JEWEL ? mFusionData.count : mFusionData.countC);
         mSelectProps[mSelectPropIndex] = item.data.prop.id;
         // Remembers the last chosen type so later slots are limited to it (see EnterSelectProp).
         mSelectPropType = item.data.prop.type;
@@ -432,7 +432,7 @@ public class PanelFusion : PanelLogic
     {
         UpdateStatic();
         // Record state 0 means idle; any other value is shown as a running process.
-        state = mFusionData.record.state == 0 ? FusionState.FS_EMPTY : FusionState.FS_PROCESS;
+        state = mFusionData.record.state == FusionRecord.STATE_NULL ? FusionState.FS_EMPTY : FusionState.FS_PROCESS;
         CheckResult();
     }
 
@@ -487,7 +487,7 @@ public class PanelFusion : PanelLogic
             prop.objOther.SetActive(true);
         }
         // -10 marks that no item type is chosen yet, so both type tabs open again.
-        mSelectPropType = -10;
+        mSelectPropType = Prop.TYPE_NULL;
         mSelectProps[0] = 0L;
         mSelectProps[1] = 0L;
         mSelectProps[2] = 0L;
@@ -521,7 +521,7 @@ public class PanelFusion : PanelLogic
             {
                 Prop data = mFusionData.record.props[i];
                 prop.texProp.SetIcon(data.icon, data.type);
-                prop.labelProp.text = string.Format("X{0}", data.type == 0 ? mFusionData.count : mFusionData.countC);
+                prop.labelProp.text = string.Format("X{0}", data.type == Prop.TYPE_JEWEL ? mFusionData.count : mFusionData.countC);
             }
         }
 
@@ -568,14 +568,14 @@ public class PanelFusion : PanelLogic
     void EnterSelectProp()
     {
         objSelectProp.SetActive(true);
-        if (mSelectPropType == 2)
+        if (mSelectPropType == Prop.TYPE_CROWM)
         {
             // If the toggle is already on, setting it would fire no change, so the property is set
             // directly; otherwise setting the toggle is relied on to call back into
             // SelectPropType.
             if (toggleCrown.value)
             {
-                propType = 2;
+                propType = Prop.TYPE_CROWM;
             }
             else
             {
@@ -588,14 +588,14 @@ public class PanelFusion : PanelLogic
         {
             if (toggleJewel.value)
             {
-                propType = 0;
+                propType = Prop.TYPE_JEWEL;
             }
             else
             {
                 toggleJewel.value = true;
             }
             colliderJewel.enabled = true;
-            colliderCrown.enabled = mSelectPropType == -10;
+            colliderCrown.enabled = mSelectPropType == Prop.TYPE_NULL;
         }
 
         if (toggleLevels[0].value)
@@ -655,7 +655,7 @@ public class PanelFusion : PanelLogic
         int minLevel = mLevelIndex == 0 ? 1 : mFusionData.levels[mLevelIndex - 1] + 1;
         int maxLevel = mFusionData.levels[mLevelIndex];
         List<UserProp> props = new List<UserProp>();
-        Dictionary<long, UserProp> userProps = InstanceMng.instance.GetLogicModule<IProp>().GetProps(-1);
+        Dictionary<long, UserProp> userProps = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_ALL);
         foreach (UserProp userProp in userProps.Values)
         {
             if (userProp.count > 0 && userProp.prop.type == mPropType && userProp.prop.level >= minLevel &&
@@ -703,7 +703,7 @@ public class PanelFusion : PanelLogic
 
         objDraw.SetActive(true);
         // The share button is hidden when function 71 is turned off.
-        objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(71));
+        objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE));
         InstanceMng.instance.resLoader.GetUITex(name, delegate (string ppp, object obj, object param)
         {
             Texture tex = obj as Texture;

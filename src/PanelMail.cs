@@ -66,7 +66,7 @@ public class MailItem : MonoBehaviour
             labelInform.text = InstanceMng.instance.GetDesc(90011);
             // A display type of -1 marks a mail without a drawable reward, so the draw marker
             // stays hidden even when contain is set.
-            if (mData.displayData.type == -1)
+            if (mData.displayData.type == DisplayData.TYPE_NONE)
             {
                 objDraw.SetActive(false);
             }
@@ -182,7 +182,7 @@ public class MailItem : MonoBehaviour
         }
         else if (statusCode == (int)StatusCode.USER_MAX_FRIEND || statusCode == (int)StatusCode.USER_LINK_TARGET_FULL || statusCode == (int)StatusCode.USER_LINK_FRIENDED)
         {
-            PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), 10);
+            PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), PopupMsgBox.DefaultPriority);
             mPanelMail.UpdateList();
         }
         else if (statusCode == (int)StatusCode.MAIL_NO_THIS_MAIL)
@@ -262,7 +262,7 @@ public class PanelMail : PanelLogic
         btnDraw.isEnabled = mData.contain;
         texDraw.gameObject.SetActive(mData.contain);
 
-        if (mData.displayData.type == -1)
+        if (mData.displayData.type == DisplayData.TYPE_NONE)
         {
             spriteDrawProp.gameObject.SetActive(false);
         }
@@ -319,14 +319,14 @@ public class PanelMail : PanelLogic
             {
                 if (ls[i].animalDefId != 0)
                 {
-                    InstanceMng.instance.uiInfo.storageType = 0;
-                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, EnterNoCapacity);
+                    InstanceMng.instance.uiInfo.storageType = Storage.TYPE_ANIMAL;
+                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, EnterNoCapacity);
                     return;
                 }
                 else
                 {
-                    InstanceMng.instance.uiInfo.storageType = 1;
-                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, EnterNoCapacity);
+                    InstanceMng.instance.uiInfo.storageType = Storage.TYPE_PROP;
+                    InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, EnterNoCapacity);
                     return;
                 }
             }
@@ -375,19 +375,19 @@ public class PanelMail : PanelLogic
         }
         else if (statusCode == (int)StatusCode.USER_LINK_FRIENDED)
         {
-            PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), 10);
+            PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), PopupMsgBox.DefaultPriority);
             UpdateList();
             OnClickClose();
         }
         else if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
         {
-            InstanceMng.instance.uiInfo.storageType = 0;
-            InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(0, EnterNoCapacity);
+            InstanceMng.instance.uiInfo.storageType = Storage.TYPE_ANIMAL;
+            InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, EnterNoCapacity);
         }
         else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
         {
-            InstanceMng.instance.uiInfo.storageType = 1;
-            InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(1, EnterNoCapacity);
+            InstanceMng.instance.uiInfo.storageType = Storage.TYPE_PROP;
+            InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, EnterNoCapacity);
         }
     }
     void OnFinish()

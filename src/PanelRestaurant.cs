@@ -296,37 +296,37 @@ public class PanelRestaurant : PanelLogic
             // The animal's source value picks which screen to open. Values not listed do nothing.
             switch (mAnimalDef.source)
             {
-                case 1: 
-                case 5:
-                case 6:            
+                case AnimalDef.SOURCE_MIX: 
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:            
                     InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     break;
-                case 0:
-                case 7:
-                case 12:
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                     InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                     InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     break;
-                case 2:
+                case AnimalDef.SOURCE_ACTIVITY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     break;
-                case 3:
+                case AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case 4:
+                case AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case 8:
-                case 9:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case 10:
+                case AnimalDef.SOURCE_SHIPPING:
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case 11:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -338,7 +338,7 @@ public class PanelRestaurant : PanelLogic
             // Pasture capacity is the island base plus a privilege-level bonus. An unfreeze is
             // requested only while the current graze count is below that total; otherwise an alert
             // is shown.
-            int cpacity = GameTool.PrivilegeIncrement(4, level);
+            int cpacity = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
             int usedCaityCount = island.capacity + cpacity;
             if (island.grazeCountVaule < usedCaityCount)
             {
@@ -346,7 +346,7 @@ public class PanelRestaurant : PanelLogic
             }
             else
             {
-                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), 10);               
+                PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004), InstanceMng.instance.GetDesc(50006), PopupMsgBox.DefaultPriority);               
             }
         }
     }
@@ -516,7 +516,7 @@ public class PanelRestaurant : PanelLogic
             labelBtn.text = InstanceMng.instance.GetDesc(50002);
             labelDesc.text = InstanceMng.instance.GetDesc(50004);
         }
-        else if (mAnimal.state == 2)
+        else if (mAnimal.state == Animal.STATE_STORE)
         {
             labelBtn.text = InstanceMng.instance.GetDesc(50001);
             labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -995,7 +995,7 @@ public class PanelRestaurant : PanelLogic
         List<DropGroupItem> dgiItems = mMenuData.menu.items;
         for (int i = 0; i < dgiItems.Count; i++)
         {
-            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(dgiItems[i].prop.id, -1);
+            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(dgiItems[i].prop.id, Prop.TYPE_ALL);
             if (i == 0)
             {
                 propProIcon01.SetIcon(dgiItems[i].prop.icon, -1);
@@ -1116,7 +1116,7 @@ public class PanelRestaurant : PanelLogic
         List<DropGroupItem> dgiItems = mMenuData.menu.items;
         for (int i = 0; i < dgiItems.Count; i++)
         {
-            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(dgiItems[i].prop.id, -1);
+            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(dgiItems[i].prop.id, Prop.TYPE_ALL);
             if (userProp == null)
             {
                 return false;

@@ -86,7 +86,7 @@ public class PanelStore : PanelLogic
     /// -10 matches no filter value used by SelectPropType (-1 to 7), so the first assignment
     /// through propType always triggers a list rebuild.
     /// </summary>
-    int mPropType = -10;
+    int mPropType = Prop.TYPE_NULL;
     int propType
     {
         set
@@ -169,7 +169,7 @@ public class PanelStore : PanelLogic
         else
         {
             PopupMsgBox.Alert(InstanceMng.instance.GetDesc(10004)
-                , InstanceMng.instance.GetDesc(102), 10);
+                , InstanceMng.instance.GetDesc(102), PopupMsgBox.DefaultPriority);
         }
     }
 
@@ -179,7 +179,7 @@ public class PanelStore : PanelLogic
         int privilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
         // The bonus can be 0, in which case the plain island capacity is used and no "+n" label is
         // shown.
-        mIncrement = GameTool.PrivilegeIncrement(4, privilegeLevel);
+        mIncrement = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, privilegeLevel);
 
         if (mIncrement == 0)
         {
@@ -210,7 +210,7 @@ public class PanelStore : PanelLogic
             , (obj) =>
             {
                 InstanceMng.instance.GetLogicModule<IAnimal>().Release(mSelectAnimal.data.id, OnRelease);
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     private void OnRelease(int statusCode)
@@ -310,8 +310,8 @@ public class PanelStore : PanelLogic
         mIsland = InstanceMng.instance.GetLogicModule<IIsland>().island;
         mUser = InstanceMng.instance.GetLogicModule<IUser>().user;
 
-        mAnimalStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(0);
-        mPropStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(1);
+        mAnimalStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(Storage.TYPE_ANIMAL);
+        mPropStorage = InstanceMng.instance.GetLogicModule<IStorage>().GetStorage(Storage.TYPE_PROP);
 
         mAnimalStorage.CapacityChangeEvent += OnAnimalStorageChange;
         mPropStorage.CapacityChangeEvent += OnPropStorageChange;
@@ -691,7 +691,7 @@ public class PanelStore : PanelLogic
 
         // Resetting to -10 forces SelectAll to rebuild the prop list even when the same filter was
         // last used, because the setter skips equal values.
-        mPropType = -10;
+        mPropType = Prop.TYPE_NULL;
         StartCoroutine(SelectAll());
     }
 
@@ -703,7 +703,7 @@ public class PanelStore : PanelLogic
 
         if (toggleAll.value)
         {
-            propType = -1;
+            propType = Prop.TYPE_ALL;
         }
         else
         {
@@ -715,36 +715,36 @@ public class PanelStore : PanelLogic
     {
         if (toggleAll.value)
         {
-            propType = -1;
+            propType = Prop.TYPE_ALL;
         }
         else if (toggleJewel.value)
         {
-            propType = 0;
+            propType = Prop.TYPE_JEWEL;
         }
         else if (toggleSJewel.value)
         {
-            propType = 1;
+            propType = Prop.TYPE_SJEWEL;
         }
         else if (toggleCrown.value)
         {
-            propType = 2;
+            propType = Prop.TYPE_CROWM;
         }
         else if (togglePetEgg.value)
         {
-            propType = 3;
+            propType = Prop.TYPE_PETEGG;
         }
         else if (toggleFragment.value)
         {
-            propType = 4;
+            propType = Prop.TYPE_FRAGMENT;
         }
         else if (toggleMaterial.value)
         {
-            propType = 5;
+            propType = Prop.TYPE_MATIERAIL;
         }
         else if (toggleOthers.value)
         {
             // The "others" filter maps to type 7; no toggle maps to 6.
-            propType = 7;
+            propType = Prop.TYPE_OTHERS;
         }
     }
 
@@ -786,7 +786,7 @@ public class PanelStore : PanelLogic
     List<UserProp> GetPropList(int type)
     {
         List<UserProp> propList = new List<UserProp>();
-        var props = InstanceMng.instance.GetLogicModule<IProp>().GetProps(-1);
+        var props = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_ALL);
 
         foreach (var pair in props)
         {
@@ -795,7 +795,7 @@ public class PanelStore : PanelLogic
             // Props with a zero count are left out; type -1 keeps every kind.
             if (up.count > 0)
             {
-                if (type == -1 || up.prop.type == type)
+                if (type == Prop.TYPE_ALL || up.prop.type == type)
                 {
                     propList.Add(up);
                 }

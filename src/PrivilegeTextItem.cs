@@ -29,51 +29,51 @@ public class PrivilegeTextItem : MonoBehaviour {
     /// </summary>
     void GetDescribe(int type) 
     {
-        if (type == 0)
+        if (type == PrivilegeItem.TYPE_ADVERT)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370005), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 1)
+        else if (type == PrivilegeItem.TYPE_BOOTH)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370006), mPanelPrivilege.TextCount, mData.increment);
         }        
-        else if (type == 2)
+        else if (type == PrivilegeItem.TYPE_CHECKIN)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370007), mPanelPrivilege.TextCount, mData.target, mData.increment);
         }
-        else if (type == 3)
+        else if (type == PrivilegeItem.TYPE_EXP)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370008), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 4)
+        else if (type == PrivilegeItem.TYPE_ISLAND_FREE_ROOM)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370009), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 7)
+        else if (type == PrivilegeItem.TYPE_PORTRAIT)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370010), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 5)
+        else if (type == PrivilegeItem.TYPE_PRODUCE)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370011), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 8)
+        else if (type == PrivilegeItem.TYPE_STEAL)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370012), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 6)
+        else if (type == PrivilegeItem.TYPE_USERLINK)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370013), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 9)
+        else if (type == PrivilegeItem.TYPE_MARKET)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370017), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 10)
+        else if (type == PrivilegeItem.TYPE_USERLINKS)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370018), mPanelPrivilege.TextCount, mData.increment);
         }
-        else if (type == 11)
+        else if (type == PrivilegeItem.TYPE_INCLUDEALL)
         {
             labelDescribe.text = string.Format(InstanceMng.instance.GetDesc(370019), mPanelPrivilege.TextCount);
         }

@@ -89,7 +89,7 @@ public class QuestItem : MonoBehaviourClicker
         for (int i = 0; i < this.mData.requiredProps.Count; i++)
         {
             PropHolder holder = this.data.requiredProps[i];
-            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(holder.prop.id, -1);
+            UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(holder.prop.id, Prop.TYPE_ALL);
             int count = userProp == null ? 0 : userProp.count;
             if (count < holder.count)
             {

@@ -91,15 +91,15 @@ public class StallItem : MonoBehaviour
 		// it has no ad yet.
 		if (this.mType == StallAddType.SAT_NONE)
 		{
-			if (this.mData.state == 2)
+			if (this.mData.state == BoothItem.STATE_NULL)
 			{
 				this.mPanelBooth.ShowStall(this);
 			}
-			else if (this.mData.state == 1)
+			else if (this.mData.state == BoothItem.STATE_SELLED)
 			{
 				InstanceMng.instance.GetLogicModule<IBooth>().Draw(this.mData, new LogicCallback(this.OnDraw));
 			}
-			else if (this.mData.state == 0 && !InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(this.mData.id))
+			else if (this.mData.state == BoothItem.STATE_SELLING && !InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(this.mData.id))
 			{
 				this.mPanelBooth.ShowAdvert(this);
 			}
@@ -112,7 +112,7 @@ public class StallItem : MonoBehaviour
 			PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005), cfg.diamond), delegate(object obj)
 			{
 				InstanceMng.instance.GetLogicModule<IBooth>().Open(new LogicCallback(this.OnOpen));
-			}, null, null, null, 10);
+			}, null, null, null, PopupMsgBox.DefaultPriority);
 		}
 		else if (this.mType == StallAddType.SAT_FRIEND)
 		{
@@ -143,11 +143,11 @@ public class StallItem : MonoBehaviour
 		case 0:
 			this.mPanelBooth.UpdateStallList(false);
 			break;
-		case 2:
+		case StatusCode.NOT_ENOUGH_DIAMOND:
 			PopupMng.Show(UIState.RECHARGE);
 			break;
 		default:
-			if (statusCode == 903)
+			if (statusCode == StatusCode.BOOTH_FULL)
 			{
 				PopupMsg.Show(InstanceMng.instance.GetDesc(100027));
 			}
@@ -211,7 +211,7 @@ public class StallItem : MonoBehaviour
 				{
 					this.labelPrivilege.text = InstanceMng.instance.GetDesc(100029);
 				}
-				else if (GameTool.PrivilegeIncrement(1, privilegeData.privileges[i].level) != 0)
+				else if (GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_BOOTH, privilegeData.privileges[i].level) != 0)
 				{
 					int level = privilegeData.privileges[i].level;
 					this.labelPrivilege.text = string.Format(InstanceMng.instance.GetDesc(100028), level);
@@ -237,7 +237,7 @@ public class StallItem : MonoBehaviour
 	{
 		// Real data always turns the slot back into a normal slot, overriding an earlier SetType.
 		this.mType = StallAddType.SAT_NONE;
-		if (this.mData.state == 0)
+		if (this.mData.state == BoothItem.STATE_SELLING)
 		{
 			this.ViewByType(StallItem.ObjectType.OT_SELLING);
 			this.labelName.text = GameTool.GetStringByLanguage(this.mData.prop.name);
@@ -256,7 +256,7 @@ public class StallItem : MonoBehaviour
 			}
 			this.texProp.SetIcon(this.mData.prop.icon, this.mData.prop.type);
 		}
-		else if (this.mData.state == 1)
+		else if (this.mData.state == BoothItem.STATE_SELLED)
 		{
 			this.ViewByType(StallItem.ObjectType.OT_SELLED);
 			// Without buyer info the dealer id and the default portrait are shown.
@@ -298,7 +298,7 @@ public class StallItem : MonoBehaviour
 				this.labelPLevel.gameObject.SetActive(false);
 			}
 		}
-		else if (this.mData.state == 2)
+		else if (this.mData.state == BoothItem.STATE_NULL)
 		{
 			this.ViewByType(StallItem.ObjectType.OT_EMETY);
 		}
