@@ -52,7 +52,7 @@ public class AdvertModule : ModuleBase, IAdvert
     {
 		// Throttles list requests to one per 60000 time units, which is a minute if curTime is in
 		// milliseconds. Calls inside that window reuse the cached list and still run the callback.
-		if (LogicTime.curTime.AsLong() - mDeltaTime > 60000)
+		if (LogicTime.curTime.AsLong() - mDeltaTime > time_t.PER_MINUTE)
 		{
 			// The stamp is set before the request is sent, so a failed request still blocks
 			// another for the same window.

@@ -155,7 +155,7 @@ public class AnimalCategoryModule : ModuleBase, IAnimalCategory
 
 			AnimalCategory category = objParam[1] as AnimalCategory;
 			int lightType = (int)objParam[2];
-			if (0 == lightType)
+			if (SimpleData.TYPE_LIGHT_DRAW_FIRST == lightType)
 				category.firstDrawed = true;
 			else
 				category.secondDrawed = true;

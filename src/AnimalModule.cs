@@ -66,7 +66,7 @@ public class AnimalModule : ModuleBase, IAnimal
                     // Calories left are recomputed from the last feed time, counting whole seconds
                     // only. Example: calories 500, fed 12,500 ms ago at caloriesPerSec 2 gives 500
                     // - 12*2 = 476. Unlike Update, this can go below zero here.
-                    animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / 1000) * animal.animalDef.caloriesPerSec);
+                    animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / LogicTime.MILLISECOND_IN_SECONDS) * animal.animalDef.caloriesPerSec);
                 }
             }
             else
@@ -105,9 +105,9 @@ public class AnimalModule : ModuleBase, IAnimal
             animal.animalDef = mAnimalDefs[animal.animalDefId];
             // State 1 means normal; every other state value is filed with the frozen animals,
             // whose calories are not recomputed.
-            if (animal.state == 1)
+            if (animal.state == Animal.STATE_FEEDING)
             { // 正常状态动物
-                animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / 1000) * animal.animalDef.caloriesPerSec);
+                animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / LogicTime.MILLISECOND_IN_SECONDS) * animal.animalDef.caloriesPerSec);
                 mAnimals[animal.id] = animal;
             }
             else
@@ -181,7 +181,7 @@ public class AnimalModule : ModuleBase, IAnimal
 
         // The incoming state picks the cache. An animal whose state changed is not moved out of
         // the other cache, so it can end up in both.
-        Dictionary<long, Animal> cache = (animal.state == 1) ? mAnimals : mFreezeAnimals;
+        Dictionary<long, Animal> cache = (animal.state == Animal.STATE_FEEDING) ? mAnimals : mFreezeAnimals;
         Animal oldAnimal = null;
         if (cache.TryGetValue(animal.id, out oldAnimal))
         {
@@ -209,7 +209,7 @@ public class AnimalModule : ModuleBase, IAnimal
         for (int i = 0; i < newAnimals.Count; i++)
         {
             var animal = newAnimals[i];
-            Dictionary<long, Animal> cache = (animal.state == 1) ? mAnimals : mFreezeAnimals;
+            Dictionary<long, Animal> cache = (animal.state == Animal.STATE_FEEDING) ? mAnimals : mFreezeAnimals;
             Animal oldAnimal = null;
             if (cache.TryGetValue(animal.id, out oldAnimal))
             {
@@ -413,7 +413,7 @@ public class AnimalModule : ModuleBase, IAnimal
             animal.produceTimeNext = userData.produceTimeNext;
             // Age 2 is the final age; producing there uses up the charge, so the animal has to
             // recharge before producing again.
-            if (animal.age == 2)
+            if (animal.age == Animal.AGE_OLD)
             {// 充能状态
                 animal.produceState = false;
             }
@@ -425,7 +425,7 @@ public class AnimalModule : ModuleBase, IAnimal
             for (int i = 0; i < userData.userProps.Count; i++)
             {
                 Prop prop = userData.userProps[i].prop;
-                if (prop.type == 5)
+                if (prop.type == Prop.TYPE_MATIERAIL)
                 {
                     itemIcon = prop.icon;
                     break;
@@ -446,7 +446,7 @@ public class AnimalModule : ModuleBase, IAnimal
                 {
                 // The server reports that no steals are left, so the local count is set to zero to
                 // match.
-                case 706: // 次数不够 刷新
+                case StatusCode.USER_LINK_STEAL_FULL: // 次数不够 刷新
                     targetData.leftStolenCountValue = 0;
                     break;
                 default:
@@ -458,15 +458,15 @@ public class AnimalModule : ModuleBase, IAnimal
                 switch (result.statusCode)
                 {
                 // Status 3 still carries user data; only the next produce time is taken from it.
-                case 3:
+                case StatusCode.NOT_TIME:
                     UserData userData = result.data;
                     animal.produceTimeNext = userData.produceTimeNext;
                     break;
-                case 208:
+                case StatusCode.ANIMAL_PRODUCE_STARVING:
                     animal.calories = 0; // 动物已经饿了
                     animal.curCalories = 0;
                     break;
-                case 209: // 充能值不够
+                case StatusCode.ANIMAL_PRODUCE_NOT_PROPDUCE_STATE: // 充能值不够
                     animal.produceState = false;
                     break;
                 default:
@@ -685,7 +685,7 @@ public class AnimalModule : ModuleBase, IAnimal
             {
                 // State 2 marks the frozen state. The entry is added to the frozen cache before it
                 // is removed from the normal cache, so at no point is it missing from both.
-                tmpAnimal.state = 2;
+                tmpAnimal.state = Animal.STATE_STORE;
                 mFreezeAnimals[animalId] = tmpAnimal;
                 mAnimals.Remove(animalId);
             }
@@ -795,7 +795,7 @@ public class AnimalModule : ModuleBase, IAnimal
                     continue;
                 }
                 // 计算生命值
-                animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / 1000) * animal.animalDef.caloriesPerSec);
+                animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / LogicTime.MILLISECOND_IN_SECONDS) * animal.animalDef.caloriesPerSec);
                 if (animal.curCalories < 0)
                 {
                     animal.curCalories = 0;
@@ -803,7 +803,7 @@ public class AnimalModule : ModuleBase, IAnimal
 
                 // Growth is requested only for animals that are not at the final age, whose age-up
                 // time has passed, and that still have calories.
-                if (animal.age != 2 && curTime > animal.ageUpTimeNext && animal.curCalories > 0)
+                if (animal.age != Animal.AGE_OLD && curTime > animal.ageUpTimeNext && animal.curCalories > 0)
                 { // 开始长大
                     GrowUp(animal);
                 }
@@ -820,7 +820,7 @@ public class AnimalModule : ModuleBase, IAnimal
                 // Other players' animals never trigger growth; only their calories are recomputed.
                 if (animal.curCalories > 0)
                 {
-                    animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / 1000) * animal.animalDef.caloriesPerSec);
+                    animal.curCalories = animal.calories - (int)(((curTime - animal.feedTime) / LogicTime.MILLISECOND_IN_SECONDS) * animal.animalDef.caloriesPerSec);
                     if (animal.curCalories < 0)
                     {
                         animal.curCalories = 0;

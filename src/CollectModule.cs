@@ -57,7 +57,7 @@ public class CollectModule : ModuleBase, ICollect
             user.levelValue = hd.data.level;
             // The prop is looked up by the id of the gathered activity item. The count is written
             // only when the player already owns that prop.
-            UserProp prop = GetModule<IProp>().GetProp(mActivityItem.prop.id, -1);
+            UserProp prop = GetModule<IProp>().GetProp(mActivityItem.prop.id, Prop.TYPE_ALL);
             if (prop != null)
             {
                 // The count is the server's absolute total, not the amount gathered this time.

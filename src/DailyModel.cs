@@ -154,7 +154,7 @@ public class DailyModule : ModuleBase, IDaily
         // dictionary.
         for (int i = 0; i < mDaily.records.Count; i++)
         {
-            if (mDaily.records[i].type == 19)
+            if (mDaily.records[i].type == ActivityRecord.TYPE_RECORD)
                 mRecordData = mDaily.records[i];
             else
                 mRecords[mDaily.records[i].activityItemId] = mDaily.records[i];

@@ -283,7 +283,7 @@ public class DecorateItem : MonoBehaviour
             }
         }        
         // Category 8 is used here to look up an owned decoration prop.
-        mDecorateProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(mPropData.id, 8);
+        mDecorateProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(mPropData.id, Prop.TYPE_DECORATION);
         if (mDecorateProp != null)
         {
             objUseBtn.SetActive(true);
@@ -294,13 +294,13 @@ public class DecorateItem : MonoBehaviour
         else
         {
             //data.saleType 0游戏币，1钻石
-            if(mData.saleType ==1)
+            if(mData.saleType ==MarketItem.SALETYPE_DIAMOND)
             {
                 objTryBtn.SetActive(true);
                 labelPrice.text = diamond.ToString();
                 spriteMoney.spriteName = "general_06";
             }
-            else if(mData.saleType ==0)
+            else if(mData.saleType ==MarketItem.SALETYPE_MONEY)
             {
                 objTryBtn.SetActive(false);
                 labelPrice.text = money.ToString();
@@ -325,7 +325,7 @@ public class DecorateItem : MonoBehaviour
         
         foreach(DecorateTry ID in mTryData.Values)
         {
-            if (mData.value == ID.value || mData.saleType == 0)
+            if (mData.value == ID.value || mData.saleType == MarketItem.SALETYPE_MONEY)
             {
                 objTryBtn.SetActive(false);
                 return;
@@ -407,7 +407,7 @@ public class DecorateItem : MonoBehaviour
         if (mData.type == 2)
         {
             //hint 点击购买钻石打开钻石提示
-            if (mData.saleType == 1)
+            if (mData.saleType == MarketItem.SALETYPE_DIAMOND)
             {
                 PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005), mPropData.diamond), (obj) =>
                 {
@@ -421,7 +421,7 @@ public class DecorateItem : MonoBehaviour
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }
-                }, null, null, null, 10);
+                }, null, null, null, PopupMsgBox.DefaultPriority);
             }
             else
             {
@@ -467,13 +467,13 @@ public class DecorateItem : MonoBehaviour
         {
             switch (statusCode)
             {
-                case 600:
+                case StatusCode.MARKET_BUY_TOO_MANY:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(400009));
                     break;
-                case 1:
+                case StatusCode.NOT_ENOUGH_MONEY:
                     PopupMng.Show(UIState.NO_MONEY);
                     break;
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
             }

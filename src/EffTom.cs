@@ -60,14 +60,14 @@ public class EffTom : MonoBehaviour
     Show(true);
     switch (mState)
     {
-      case 0:
-      case 3:
+      case MainPanelData.STATE_NULL:
+      case MainPanelData.STATE_CD:
         mSkeAnm.state.SetAnimation(0, "lengque", true);
         break;
-      case 1:
+      case MainPanelData.STATE_READY:
         mSkeAnm.state.SetAnimation(0, "idle", true);
         break;
-      case 2:
+      case MainPanelData.STATE_BACK:
         UIInfo uiInfo = InstanceMng.instance.uiInfo;
         if (!uiInfo.tomLeave)
         {

@@ -54,7 +54,7 @@ public class FishFoodMarketItem : MonoBehaviour
                 {
                     PopupMng.Show(UIState.RECHARGE);
                 }
-            }, null, null, null, 10);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     private void OnBuy(int statusCode)
@@ -69,7 +69,7 @@ public class FishFoodMarketItem : MonoBehaviour
         {
             switch (statusCode)
             {
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
             }

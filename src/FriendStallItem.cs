@@ -63,7 +63,7 @@ public class FriendStallItem : MonoBehaviour
         }
         else if(statusCode == (int)StatusCode.WRONG_ORDERLOCK)
         {
-            PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100007),10);
+            PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100007),PopupMsgBox.DefaultPriority);
             UpdateData();
         }
         else if(statusCode == (int)StatusCode.NOT_ENOUGH_MONEY)

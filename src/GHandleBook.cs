@@ -17,7 +17,7 @@ public class GHandleBook : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelBook = UIUtility.GetPanelScript<PanelBook>(UIState.BOOK, 3);
+            mPanelBook = UIUtility.GetPanelScript<PanelBook>(UIState.BOOK, UIUtility.DEFAULT_SCREEN);
             if (mPanelBook == null)
                 return false;
 

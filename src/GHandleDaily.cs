@@ -22,7 +22,7 @@ public class GHandleDaily : GuideHandlerBase
         {
             // Keeps returning false until the lobby panel script exists, so the guide is not shown
             // and flag stays 0.
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -52,7 +52,7 @@ public class GHandleDaily : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelDaily = UIUtility.GetPanelScript<PanelDaily>(UIState.DAILY, 3);
+            mPanelDaily = UIUtility.GetPanelScript<PanelDaily>(UIState.DAILY, UIUtility.DEFAULT_SCREEN);
             if (mPanelDaily == null)
                 return false;
 

@@ -29,7 +29,7 @@ public class GHandleMarket : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, 3);
+            mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
             if (mPanelLobby == null)
                 return false;
 
@@ -60,7 +60,7 @@ public class GHandleMarket : GuideHandlerBase
     {
         if (flag == 0)
         {
-            mPanelMarket = UIUtility.GetPanelScript<PanelMarket>(UIState.MARKET, 3);
+            mPanelMarket = UIUtility.GetPanelScript<PanelMarket>(UIState.MARKET, UIUtility.DEFAULT_SCREEN);
             if (mPanelMarket == null)
                 return false;
 

@@ -144,9 +144,9 @@ public class GrazeItem :MonoBehaviour{
     {
         switch (mData.age)
         {
-            case 0: spriteAge.spriteName = "general_bianjiao"; break;
-            case 1: spriteAge.spriteName = "general_chengsebianjiao"; break;
-            case 2: spriteAge.spriteName = "general_huangguanbianjiao"; break;
+            case Animal.AGE_CHILD: spriteAge.spriteName = "general_bianjiao"; break;
+            case Animal.AGE_YOUTH: spriteAge.spriteName = "general_chengsebianjiao"; break;
+            case Animal.AGE_OLD: spriteAge.spriteName = "general_huangguanbianjiao"; break;
         }
 
         // objFull is reset first and only re-enabled when production time has passed.

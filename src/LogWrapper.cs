@@ -20,6 +20,6 @@ public class LogWrapper
     public static void LogErrorTest(string info)
     {
         // Shows the error text to the player in a pop-up.
-        PopupMsgBox.Alert("错误", info, 10);
+        PopupMsgBox.Alert("错误", info, PopupMsgBox.DefaultPriority);
     }
 }

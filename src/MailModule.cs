@@ -121,7 +121,7 @@ public class MailModule : ModuleBase, IMail
 
             this.GetModule<ISystem>().ForceRefresh();
         }
-        else if (result.statusCode == 802)
+        else if (result.statusCode == StatusCode.MAIL_OUT_TIME)
         {
             // Status 802 also removes the mail locally. The callback still receives 802 and a
             // hasGift of false.

@@ -76,7 +76,7 @@ public class PanelBooth : PanelLogic
     List<StallItem> mItems = new List<StallItem>();
     List<PurchaseItem> mPurchaseItems = new List<PurchaseItem>();
     List<BoothPropItem> mPropItems = new List<BoothPropItem>();
-    int mPropType = -10;
+    int mPropType = Prop.TYPE_NULL;
     int mDeltaTime = 0;
 
     User mUser;
@@ -156,7 +156,7 @@ public class PanelBooth : PanelLogic
 
         mSelectStall = null;
         mSelectPurchase = null;
-        mPropType = -10;
+        mPropType = Prop.TYPE_NULL;
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class PanelBooth : PanelLogic
         {
             // The fifth argument is 1 for a sell listing and 2 for a buy request, the same codes
             // GetItems uses.
-            InstanceMng.instance.GetLogicModule<IBooth>().AddItem(mSelectStall.data.id, mSelectProp.data.id, mPropPrice, mPropNum, 1, toggleAd.value && LogicTime.curTime.AsLong() > mAdInfo.adTimeNext, OnAddItem);
+            InstanceMng.instance.GetLogicModule<IBooth>().AddItem(mSelectStall.data.id, mSelectProp.data.id, mPropPrice, mPropNum, BoothItem.TYPE_SELL, toggleAd.value && LogicTime.curTime.AsLong() > mAdInfo.adTimeNext, OnAddItem);
         }
         else
         {
@@ -177,7 +177,7 @@ public class PanelBooth : PanelLogic
             // request is sent.
             if (mUser.moneyValue < mPropPrice) PopupMng.Show(UIState.NO_MONEY);
             else
-                InstanceMng.instance.GetLogicModule<IBooth>().AddItem(mSelectPurchase.data.id, mSelectProp.data.id, mPropPrice, mPropNum, 2, toggleAd.value && LogicTime.curTime.AsLong() > mAdInfo.adTimeNext, OnAddItem);
+                InstanceMng.instance.GetLogicModule<IBooth>().AddItem(mSelectPurchase.data.id, mSelectProp.data.id, mPropPrice, mPropNum, BoothItem.TYPE_BUY, toggleAd.value && LogicTime.curTime.AsLong() > mAdInfo.adTimeNext, OnAddItem);
         }
     }
 
@@ -201,7 +201,7 @@ public class PanelBooth : PanelLogic
         PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005), mAdInfo.adDiamond), (obj) =>
         {
             InstanceMng.instance.GetLogicModule<IAdvert>().Expedite(OnExpedite);
-        }, null, null, null, 10);
+        }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     /// <summary>
@@ -216,7 +216,7 @@ public class PanelBooth : PanelLogic
                 UpdateAd();
                 UpdateAdTime();
                 break;
-            case 2:
+            case StatusCode.NOT_ENOUGH_DIAMOND:
                 PopupMng.Show(UIState.RECHARGE);
                 break;
         }
@@ -241,7 +241,7 @@ public class PanelBooth : PanelLogic
                 }
                 OnClickClose();
                 break;
-            case 1:
+            case StatusCode.NOT_ENOUGH_MONEY:
                 PopupMng.Show(UIState.NO_MONEY);
                 break;
         }
@@ -430,7 +430,7 @@ public class PanelBooth : PanelLogic
     /// </summary>
     public void UpdateStallList(bool reset = true)
     {
-        List<BoothItem> items = GetItems(1);
+        List<BoothItem> items = GetItems(BoothItem.TYPE_SELL);
         for (int i = 0; i < items.Count + 3; ++i)
         {
             StallItem script = null;
@@ -485,7 +485,7 @@ public class PanelBooth : PanelLogic
     /// </summary>
     void UpdatePurchaseList()
     {
-        List<BoothItem> items = GetItems(2);
+        List<BoothItem> items = GetItems(BoothItem.TYPE_BUY);
         for (int i = 0; i < mPurchaseItems.Count; ++i)
         {
             if (i < items.Count)
@@ -507,7 +507,7 @@ public class PanelBooth : PanelLogic
     /// </summary>
     List<BoothItem> GetItems(int type)
     {
-        Dictionary<int, BoothItem> dict = type == 1 ? InstanceMng.instance.GetLogicModule<IBooth>().sellItems : InstanceMng.instance.GetLogicModule<IBooth>().buyItems;
+        Dictionary<int, BoothItem> dict = type == BoothItem.TYPE_SELL ? InstanceMng.instance.GetLogicModule<IBooth>().sellItems : InstanceMng.instance.GetLogicModule<IBooth>().buyItems;
         List<BoothItem> list = new List<BoothItem>();
         foreach (BoothItem item in dict.Values)
         {
@@ -577,7 +577,7 @@ public class PanelBooth : PanelLogic
         // callback.
         if (toggleJewel.value)
         {
-            propType = 0;
+            propType = Prop.TYPE_JEWEL;
         }
         else
         {
@@ -594,7 +594,7 @@ public class PanelBooth : PanelLogic
     {
         if (mSelectStall != null || mSelectPurchase != null)
         {
-            mAdvertTime += (int)(Time.deltaTime * 1000);
+            mAdvertTime += (int)(Time.deltaTime * LogicTime.MILLISECOND_IN_SECONDS);
             if (mAdvertTime > LogicTime.DELTA_TIME_THRESHOLD)
             {
                 UpdateAdTime();
@@ -603,7 +603,7 @@ public class PanelBooth : PanelLogic
         }
         // The detail panel's ad state is live only while a prop is selected.
         if (mSelectProp == null) return;
-        mDeltaTime += (int)(Time.deltaTime * 1000);
+        mDeltaTime += (int)(Time.deltaTime * LogicTime.MILLISECOND_IN_SECONDS);
         if (mDeltaTime > LogicTime.DELTA_TIME_THRESHOLD) 
         {
             UpdateAd();
@@ -639,17 +639,17 @@ public class PanelBooth : PanelLogic
         // Types 0 and 5 show the producing animal, or nothing if it has no definition, and type 2
         // shows a fixed line. Type 4 has no subtitle and moves the name right. Any other type
         // leaves the label unchanged.
-        if (prop.prop.type == 0 || prop.prop.type == 5)
+        if (prop.prop.type == Prop.TYPE_JEWEL || prop.prop.type == Prop.TYPE_MATIERAIL)
         {
             labelProduceAnimal.text = animalDef != null ? string.Format(InstanceMng.instance.GetDesc(100006), GameTool.GetStringByLanguage(animalDef.name)) : string.Empty;
             labelPropName.transform.localPosition = new Vector3(-2, 260, 0);
         }
-        else if (prop.prop.type == 2)
+        else if (prop.prop.type == Prop.TYPE_CROWM)
         {
             labelProduceAnimal.text = InstanceMng.instance.GetDesc(100026);
             labelPropName.transform.localPosition = new Vector3(-2, 260, 0);
         }
-        else if (prop.prop.type == 4)
+        else if (prop.prop.type == Prop.TYPE_FRAGMENT)
         {
             labelProduceAnimal.text = string.Empty;
             labelPropName.transform.localPosition = new Vector3(100, 260, 0);
@@ -781,20 +781,20 @@ public class PanelBooth : PanelLogic
     {
         if (toggleJewel.value)
         {
-            propType = 0;
+            propType = Prop.TYPE_JEWEL;
 
         }
         else if (toggleCrown.value)
         {
-            propType = 2;
+            propType = Prop.TYPE_CROWM;
         }
         else if (toggleFragment.value)
         {
-            propType = 4;
+            propType = Prop.TYPE_FRAGMENT;
         }
         else if (toggleMaterial.value)
         {
-            propType = 5;
+            propType = Prop.TYPE_MATIERAIL;
         }
     }
 
@@ -839,7 +839,7 @@ public class PanelBooth : PanelLogic
     List<UserProp> GetPropList(int type)
     {
         List<UserProp> list = new List<UserProp>();
-        Dictionary<long, UserProp> propDict = InstanceMng.instance.GetLogicModule<IProp>().GetProps(-1);
+        Dictionary<long, UserProp> propDict = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_ALL);
         foreach (UserProp prop in propDict.Values)
         {
             if (prop.count > 0 && prop.prop.type == type)

@@ -126,7 +126,7 @@ public class PanelChest : PanelLogic
             // least one item.
             ShowOut(displayDatas[0]);
         }
-        else if (statusCode == 2)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
@@ -151,7 +151,7 @@ public class PanelChest : PanelLogic
         {
             ShowTenOut(displayDatas);
         }
-        else if (statusCode == 2)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }

@@ -186,10 +186,10 @@ public class PanelDecorate : PanelLogic {
         {
             switch (statusCode)
             {
-                case 600:
+                case StatusCode.MARKET_BUY_TOO_MANY:
                     PopupMsg.Show(InstanceMng.instance.GetDesc(400009));
                     break;
-                case 2:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     PopupMng.Show(UIState.RECHARGE);
                     break;
             }

@@ -111,7 +111,7 @@ public class PanelHatch : PanelLogic
 				var item = mSelectItem.data;
 				List<DropGroupItem> list = InstanceMng.instance.GetLogicModule<IHatch>().GetProps(item.step);
 				// Type 0 rewards open the source panel for that animal; other types close it.
-				if(list[i].prop.type == 0)
+				if(list[i].prop.type == Prop.TYPE_JEWEL)
 				{
 					objPropFrom.SetActive(true);
 				}else
@@ -133,7 +133,7 @@ public class PanelHatch : PanelLogic
 			objBtn.SetActive (true);
 			// When function 71 is hidden, the share button is removed and the main button is
 			// centred; otherwise the two sit side by side at -80 and 80.
-			bool b = InstanceMng.instance.GetLogicModule<ISystem> ().CheckFunctionHidden (71);
+			bool b = InstanceMng.instance.GetLogicModule<ISystem> ().CheckFunctionHidden (ServerConfig.FUNCTION_SHARE);
 			if(b)
 			{
 				objBtnShare.SetActive (false);
@@ -151,7 +151,7 @@ public class PanelHatch : PanelLogic
 			{
 				labelBtn.text = InstanceMng.instance.GetDesc(50002);
 				labelDesc.text = InstanceMng.instance.GetDesc(50004);
-			}else if(mAnimal.state == 2)
+			}else if(mAnimal.state == Animal.STATE_STORE)
 			{
 				labelBtn.text = InstanceMng.instance.GetDesc(50001);
 				labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -181,37 +181,37 @@ public class PanelHatch : PanelLogic
 		{
 			switch(mAnimalDef.source)
 			{
-			case 1:
-			case 5:
-			case 6:
+			case AnimalDef.SOURCE_MIX:
+			case AnimalDef.SOURCE_MIX_JEWEL:
+			case AnimalDef.SOURCE_MIX_LIMIT:
 				InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
 				break;
-			case 0:
-			case 7:
-            case 12:
+			case AnimalDef.SOURCE_MARKET:
+			case AnimalDef.SOURCE_MARKET_DIAMOND:
+            case AnimalDef.SOURCE_DIAMOND_TWO:
 				InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
 				InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
 				InstanceMng.instance.uiMng.SetState(UIState.MARKET);
 				break;
-			case 2:
+			case AnimalDef.SOURCE_ACTIVITY:
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
 				break;
-			case 3:
+			case AnimalDef.SOURCE_CHEST:
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
 				break;
-			case 4:
+			case AnimalDef.SOURCE_CATEGORY:
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
 				break;
-			case 8:
-			case 9:
+			case AnimalDef.SOURCE_FUSION:
+			case AnimalDef.SOURCE_FUSION_LIMIT:
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
 				break;
-			case 10:
+			case AnimalDef.SOURCE_SHIPPING:
 				InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
 				InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
 				break;
-			case 11:
+			case AnimalDef.SOURCE_INVITATION:
 				InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
 				break;
 			}
@@ -344,17 +344,17 @@ public class PanelHatch : PanelLogic
 			switch (statusCode)
 			{
 			// 1101 closes this screen after the alert; the other codes only show a message.
-			case 1101:
+			case StatusCode.ACTIVITY_NO_ITEM:
 				PopupMsgBox.Alert(null,InstanceMng.instance.GetDesc(340032),InstanceMng.instance.GetDesc(10001),
 				                  delegate(object obj)
 				                 {
 				                 	InstanceMng.instance.uiMng.PopState();
 				                 });
 				break;
-			case 1107:
+			case StatusCode.ACTIVITY_REWARD_DRAWED:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(350025)); 
 				break;
-			case 1308:
+			case StatusCode.NOT_GET_TARGET:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(370015)); 
 				break;
 
@@ -376,17 +376,17 @@ public class PanelHatch : PanelLogic
 		{
 			switch (statusCode)
 			{
-			case 1101:
+			case StatusCode.ACTIVITY_NO_ITEM:
 				PopupMsgBox.Alert(null,InstanceMng.instance.GetDesc(340032),InstanceMng.instance.GetDesc(10001),
 				                  delegate(object obj)
 				                  {
 					InstanceMng.instance.uiMng.PopState();
 				});
 				break;
-			case 1107:
+			case StatusCode.ACTIVITY_REWARD_DRAWED:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(350025)); 
 				break;
-			case 1308:
+			case StatusCode.NOT_GET_TARGET:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(370015)); 
 				break;
 				
@@ -409,17 +409,17 @@ public class PanelHatch : PanelLogic
 		{
 			switch (statusCode)
 			{
-			case 1101:
+			case StatusCode.ACTIVITY_NO_ITEM:
 				PopupMsgBox.Alert(null,InstanceMng.instance.GetDesc(340032),InstanceMng.instance.GetDesc(10001),
 				                  delegate(object obj)
 				                  {
 					InstanceMng.instance.uiMng.PopState();
 				});
 				break;
-			case 1107:
+			case StatusCode.ACTIVITY_REWARD_DRAWED:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(350025)); 
 				break;
-			case 1308:
+			case StatusCode.NOT_GET_TARGET:
 				PopupMsg.Show(InstanceMng.instance.GetDesc(370015)); 
 				break;
 				
@@ -493,7 +493,7 @@ public class PanelHatch : PanelLogic
         {
 			switch (statusCode)
 			{
-			case 1101:
+			case StatusCode.ACTIVITY_NO_ITEM:
 				PopupMsgBox.Alert(null,InstanceMng.instance.GetDesc(340032),InstanceMng.instance.GetDesc(10001),
 				                  delegate(object obj)
 				                  {
@@ -503,7 +503,7 @@ public class PanelHatch : PanelLogic
 			case 3:
 					PopupMsg.Show(InstanceMng.instance.GetDesc(380013)); 
 					break;
-			case 2:
+			case StatusCode.NOT_ENOUGH_DIAMOND:
 					PopupMng.Show (UIState.RECHARGE); 
 					break;
 
@@ -522,7 +522,7 @@ public class PanelHatch : PanelLogic
     {
 		// Adds frame time in milliseconds and runs the task cooldowns only once per
 		// DELTA_TIME_THRESHOLD. Every task item in mItems is updated.
-		mDeltaTime += (int)(Time.deltaTime * 1000);
+		mDeltaTime += (int)(Time.deltaTime * LogicTime.MILLISECOND_IN_SECONDS);
 		if (mDeltaTime > LogicTime.DELTA_TIME_THRESHOLD)
 		{
 			for (int i = 0; i < mItems.Count; i++)
@@ -538,7 +538,7 @@ public class PanelHatch : PanelLogic
         {
             long time = LogicTime.curTime.AsLong();
             long count = mShowTime - time;
-            long sss = count / 1000;
+            long sss = count / LogicTime.MILLISECOND_IN_SECONDS;
 
             if(sss <= 0)
             {
@@ -674,14 +674,14 @@ public class PanelHatch : PanelLogic
 					});
 				}else
 				{
-					if(mAchieveItem[i].rewardProp.type == 4)
+					if(mAchieveItem[i].rewardProp.type == Prop.TYPE_FRAGMENT)
 					{
 						Fragment.gameObject.SetActive(true);
 					}else
 					{
 						Fragment.gameObject.SetActive(false);
 					}
-					if(mAchieveItem[i].rewardProp.type == 2)
+					if(mAchieveItem[i].rewardProp.type == Prop.TYPE_CROWM)
 					{
 						Crowm.gameObject.SetActive(true);
 					}else
@@ -826,7 +826,7 @@ public class PanelHatch : PanelLogic
 	/// </summary>
 	public void ShowType(int type, int count1, int userCount1,int count2 = 0,int userCount2 = 0)
 	{
-		if(type == 6)
+		if(type == Prop.TYPE_FOOD)
 		{
 			if(count1 > userCount1 || count2 > userCount2)
 			{
@@ -856,7 +856,7 @@ public class PanelHatch : PanelLogic
 	private void DrawSucceed()
 	{
 		objDrawSucceed.SetActive (true);
-		objShareBtn.SetActive (!InstanceMng.instance.GetLogicModule<ISystem> ().CheckFunctionHidden (71));
+		objShareBtn.SetActive (!InstanceMng.instance.GetLogicModule<ISystem> ().CheckFunctionHidden (ServerConfig.FUNCTION_SHARE));
 		labelShareDes.text = GameTool.GetStringByLanguage (mData.activity.name);
 		if(animalDef != null)
 		{
@@ -885,7 +885,7 @@ public class PanelHatch : PanelLogic
 
         for (int i = 0; i < items.Count; i++)
         {
-            if (items[i].type == 0)
+            if (items[i].type == HatchData.HATCH_TASK)
             {
                 list.Add(items[i]);
             }

@@ -455,7 +455,7 @@ public class PanelLobby : PanelLogic
         CheckQuest();
 
         //首冲
-        objBtnFirstRecharge.SetActive((InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeData.drawChargeState & 1) == 0);
+        objBtnFirstRecharge.SetActive((InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeData.drawChargeState & PrivilegeData.DRAWCHARGESTATE_DRAWED) == 0);
     }
 
     private void CheckQuest()
@@ -648,7 +648,7 @@ public class PanelLobby : PanelLogic
         spriteAgeFore.color = Color.gray;
         spriteProduceFore.color = Color.gray;
         // Age 2 is shown as full grown with no speed-up; the null check repeats the guard above.
-        if (mAnimal == null || mAnimal.age == 2)
+        if (mAnimal == null || mAnimal.age == Animal.AGE_OLD)
         {
             labelAge.text = InstanceMng.instance.GetDesc(40017);
             objProduce.SetActive(false);
@@ -664,7 +664,7 @@ public class PanelLobby : PanelLogic
         else
         {
             objAgeFull.SetActive(false);
-            if (mAnimal.age == 0)
+            if (mAnimal.age == Animal.AGE_CHILD)
             {
                 labelAge.text = InstanceMng.instance.GetDesc(40015);
                 objProduce.SetActive(false);
@@ -677,7 +677,7 @@ public class PanelLobby : PanelLogic
                 if (mAnimal.curCalories > 0)
                 {
                     spriteAgeFore.color = Color.white;
-                    labelNextAge.text = InstanceMng.instance.GetDesc(mAnimal.age == 0 ? 40008 : 40009);
+                    labelNextAge.text = InstanceMng.instance.GetDesc(mAnimal.age == Animal.AGE_CHILD ? 40008 : 40009);
                     var leftTime = mAnimal.ageUpTimeNext - LogicTime.curTime.AsLong();
                     // Times at or under the threshold count as done, which keeps a near-zero
                     // countdown off screen.
@@ -688,7 +688,7 @@ public class PanelLobby : PanelLogic
                         // Progress is the elapsed share of this age's duration: 30 left of 120
                         // gives 0.75.
                         sliderAge.value = 1 - ((float)leftTime / (float)mAnimal.animalDef.GetAgeDuration(mAnimal.age));
-                        objQuicken.SetActive(mAnimal.age == 0);
+                        objQuicken.SetActive(mAnimal.age == Animal.AGE_CHILD);
                     }
                     else
                     {
@@ -745,7 +745,7 @@ public class PanelLobby : PanelLogic
 
     public void OnClickExpediteProduce()
     {
-        if (mAnimal.age == 0)
+        if (mAnimal.age == Animal.AGE_CHILD)
         {
             PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40001), mAnimal.GetExpediteGrowDiamond()), obj =>
             {
@@ -761,7 +761,7 @@ public class PanelLobby : PanelLogic
                 }
             });
         }
-        else if (mAnimal.age == 1)
+        else if (mAnimal.age == Animal.AGE_YOUTH)
         {
             PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40002), mAnimal.GetExpediteProduceDiamond()), obj =>
             {
@@ -784,7 +784,7 @@ public class PanelLobby : PanelLogic
             // reject for lack of diamonds.
             UpdateAnimal();
         }
-        else if (statusCode == 2)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
@@ -843,7 +843,7 @@ public class PanelLobby : PanelLogic
     {
         var level = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
         // The increment is also kept for the capacity bar in OnOpen.
-        increment = GameTool.PrivilegeIncrement(4, level);
+        increment = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
         if (increment == 0)
         {
             labelStorePrivilege.gameObject.SetActive(false);
@@ -873,14 +873,14 @@ public class PanelLobby : PanelLogic
         LobbyMain.instance.stageEffMng.effTom.state = data.hunterState;
         switch (data.hunterState)
         {
-            case 0:
-            case 3:
+            case MainPanelData.STATE_NULL:
+            case MainPanelData.STATE_CD:
                 LobbyMain.instance.stageMng.SetTomBack(false);
                 break;
-            case 1:
+            case MainPanelData.STATE_READY:
                 LobbyMain.instance.stageMng.SetTomBack(false);
                 break;
-            case 2:
+            case MainPanelData.STATE_BACK:
                 // Hunter state 2 with tomLeave set plays the return effect once and marks Tom back
                 // only when it finishes.
                 if (info.tomLeave)

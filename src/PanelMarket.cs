@@ -205,7 +205,7 @@ public class PanelMarket : PanelLogic
 		MarketItem marketItem = mSelectItem.data;
 		if (mSelectItem.isLock)
 		{
-			if (marketItem.category == 0)
+			if (marketItem.category == MarketItem.CATEGORY_COMMON)
 			{
 				if (marketItem.requiredDiamond <= mUser.diamondValue)
 				{
@@ -216,7 +216,7 @@ public class PanelMarket : PanelLogic
 					PopupMng.Show(UIState.RECHARGE);
 				}
 			}
-			else if(marketItem.category == 1)
+			else if(marketItem.category == MarketItem.CATEGORY_PRIVILEGE)
 			{
 				InstanceMng.instance.uiMng.SetState(UIState.PRIVILEGE);
 			}
@@ -228,7 +228,7 @@ public class PanelMarket : PanelLogic
 				
 				// For grain the counter counts cans, and each can is 50 units, so the request
 				// sends mNum*50. Example: 3 cans sends 150.
-				if(  marketItem.type == 1 &&  marketItem.prop.type==(int)Prop.TYPE_FOOD ){//mNum是罐数 再乘以50
+				if(  marketItem.type == MarketItem.TYPE_PROP &&  marketItem.prop.type==(int)Prop.TYPE_FOOD ){//mNum是罐数 再乘以50
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum*50, OnBuy);
 				}else{//普通购买数量
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum, OnBuy);
@@ -236,11 +236,11 @@ public class PanelMarket : PanelLogic
 			}
 			else
 			{
-				if (marketItem.saleType == 0)
+				if (marketItem.saleType == MarketItem.SALETYPE_MONEY)
 				{
 					EnterNoMoney();
 				}
-				else if (marketItem.saleType == 1)
+				else if (marketItem.saleType == MarketItem.SALETYPE_DIAMOND)
 				{
 					PopupMng.Show(UIState.RECHARGE);
 				}				
@@ -260,7 +260,7 @@ public class PanelMarket : PanelLogic
 			OnClickPopupBack();
 			mSelectItem.UpdateSaleType();
 			break;
-		case 2:
+		case StatusCode.NOT_ENOUGH_DIAMOND:
 			EnterNoMoney();
 			break;
 		}
@@ -278,8 +278,8 @@ public class PanelMarket : PanelLogic
 			OnCapacityChange(mIsland.grazeCountVaule, (int)mIsland.capacityVaule);
 			EnterSure();
 			break;
-		case 2:
-		case 1:
+		case StatusCode.NOT_ENOUGH_DIAMOND:
+		case StatusCode.NOT_ENOUGH_MONEY:
 			EnterNoMoney();
 			break;
 		}
@@ -717,7 +717,7 @@ public class PanelMarket : PanelLogic
 			{
 				// Only animal items (type 0) sold in the normal category 0; entries without a
 				// definition or outside the level range are left out.
-				if (item.type == 0 && item.category == 0)
+				if (item.type == MarketItem.TYPE_ANIMAL && item.category == MarketItem.CATEGORY_COMMON)
 				{
 					AnimalDef def = iAnimal.GetAnimalDef(item.animalDefId);
 					if (def != null && def.level >= minLevel && def.level <= maxLevel)
@@ -731,7 +731,7 @@ public class PanelMarket : PanelLogic
 			foreach (MarketItem item in items.Values)
 			{
 				// Only grain props in category 0 are listed under food.
-				if (item.type == 1 && item.prop.type == (int)Prop.TYPE_FOOD && item.category == 0)
+				if (item.type == MarketItem.TYPE_PROP && item.prop.type == (int)Prop.TYPE_FOOD && item.category == MarketItem.CATEGORY_COMMON)
 				{
 					result.Add(item);
 				}
@@ -740,7 +740,7 @@ public class PanelMarket : PanelLogic
 		case MarketType.MT_PRIVILEGE:
 			foreach (MarketItem item in items.Values)
 			{
-				if (item.category == 1)
+				if (item.category == MarketItem.CATEGORY_PRIVILEGE)
 				{
 					result.Add(item);
 				}
@@ -819,7 +819,7 @@ public class PanelMarket : PanelLogic
 	{		
 		MarketItem item = mSelectItem.data;
 
-		if (item.type == 0)
+		if (item.type == MarketItem.TYPE_ANIMAL)
 		{
 			objBuyAnimal.SetActive(true);
 			objPLevel.SetActive(false);
@@ -830,7 +830,7 @@ public class PanelMarket : PanelLogic
 			labelAge.text = string.Format(InstanceMng.instance.GetDesc(70008), Mathf.CeilToInt((animalDef.durationChild + animalDef.durationYouth) / 60000.0f));
 			labelProduce.text = string.Format(InstanceMng.instance.GetDesc(70009), Mathf.CeilToInt(animalDef.produceDuration / 60000.0f));
 			labelProduceExp.text = string.Format("X{0}", animalDef.produceExpYouth);
-			if (item.saleType == 0)
+			if (item.saleType == MarketItem.SALETYPE_MONEY)
 			{
 				mPrice = animalDef.saleMoney;
 				mUserOwn = mUser.moneyValue;
@@ -839,7 +839,7 @@ public class PanelMarket : PanelLogic
 				mEnough = mUserOwn >= mPrice;
 				spriteAnimalPrice.spriteName = "general_05";
 			}
-			else if (item.saleType == 1)
+			else if (item.saleType == MarketItem.SALETYPE_DIAMOND)
 			{
 				mPrice = animalDef.saleDiamond;
 				mUserOwn = mUser.diamondValue;
@@ -855,13 +855,13 @@ public class PanelMarket : PanelLogic
 				objAnimalLock.SetActive(true);
 				objAnimalUnlock.SetActive(false);
 				
-				if(item.category == 0)
+				if(item.category == MarketItem.CATEGORY_COMMON)
 				{
 					labelAnimalType.text = InstanceMng.instance.GetDesc(70007);
 					labelAnimalPriceTotal.text = item.requiredDiamond.ToString();
 					labelAnimalUnlock.text = string.Format(InstanceMng.instance.GetDesc(70007), item.requiredLevel);
 				}
-				else if(item.category == 1)
+				else if(item.category == MarketItem.CATEGORY_PRIVILEGE)
 				{
 					labelAnimalType.text = InstanceMng.instance.GetDesc(70007);
 					int privilegeLevel = mSelectItem.data.requiredLevel;
@@ -875,7 +875,7 @@ public class PanelMarket : PanelLogic
 				objAnimalLock.SetActive(false);
 				objAnimalUnlock.SetActive(true);
 				labelAnimalType.text = InstanceMng.instance.GetDesc(70006);
-				if (item.saleType == 0)
+				if (item.saleType == MarketItem.SALETYPE_MONEY)
 				{
 					spriteAnimalPriceTotal.spriteName = "general_05";
 				}
@@ -901,7 +901,7 @@ public class PanelMarket : PanelLogic
 			}, null, string.Empty);		
 
 		}
-		else if (item.type == 1)
+		else if (item.type == MarketItem.TYPE_PROP)
 		{
 			Prop prop = item.prop;
 			if (prop.type ==(int)Prop.TYPE_FOOD
@@ -947,14 +947,14 @@ public class PanelMarket : PanelLogic
 				}
 				labelFoodName.text = GameTool.GetStringByLanguage(prop.name);
 								
-				if (item.saleType == 0)
+				if (item.saleType == MarketItem.SALETYPE_MONEY)
 				{
 					mPrice = prop.price;
 					mUserOwn = mUser.moneyValue;
 					mEnough = mUserOwn >= mPrice;
 					spriteFoodPrice.spriteName = "general_05";
 				}
-				else if (item.saleType == 1)
+				else if (item.saleType == MarketItem.SALETYPE_DIAMOND)
 				{
 					mPrice = prop.diamond;
 					mUserOwn = mUser.diamondValue;
@@ -970,13 +970,13 @@ public class PanelMarket : PanelLogic
 				{
 					objFoodLock.SetActive(true);
 					objFoodUnlock.SetActive(false);
-					if (item.category == 0)
+					if (item.category == MarketItem.CATEGORY_COMMON)
 					{				
 						labelFoodType.text = InstanceMng.instance.GetDesc(70007);
 						labelFoodPriceTotal.text = item.requiredDiamond.ToString();
 						labelFoodUnlock.text = string.Format(InstanceMng.instance.GetDesc(70007), item.requiredLevel);
 					}
-					else if(item.category == 1)
+					else if(item.category == MarketItem.CATEGORY_PRIVILEGE)
 					{
 						labelFoodType.text = InstanceMng.instance.GetDesc(70007);
 						int privilegeLevel = item.requiredLevel;
@@ -990,7 +990,7 @@ public class PanelMarket : PanelLogic
 					objFoodLock.SetActive(false);
 					objFoodUnlock.SetActive(true);
 					labelFoodType.text = InstanceMng.instance.GetDesc(70006);
-					if (item.saleType == 0)
+					if (item.saleType == MarketItem.SALETYPE_MONEY)
 					{
 						spriteFoodPriceTotal.spriteName = "general_05";
 					}
@@ -1053,7 +1053,7 @@ public class PanelMarket : PanelLogic
 			objEnsure.SetActive(true);
 			objPLevel.SetActive(false);
 			MarketItem item = mSelectItem.data;
-			if (item.type == 0 && item.category == 0)
+			if (item.type == MarketItem.TYPE_ANIMAL && item.category == MarketItem.CATEGORY_COMMON)
 			{
 				AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(item.animalDefId);
 				labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70004), GameTool.GetStringByLanguage(animalDef.name));
@@ -1067,7 +1067,7 @@ public class PanelMarket : PanelLogic
 					}
 				}, null, string.Empty);	
 			}
-			else if (item.type == 1 && item.category == 0)
+			else if (item.type == MarketItem.TYPE_PROP && item.category == MarketItem.CATEGORY_COMMON)
 			{
 				Prop prop = item.prop;
 				if (prop.type ==(int)Prop.TYPE_FOOD )
@@ -1082,9 +1082,9 @@ public class PanelMarket : PanelLogic
 					}, null, string.Empty);	
 				}
 			}
-			else if (item.category == 1)
+			else if (item.category == MarketItem.CATEGORY_PRIVILEGE)
 			{
-				if (item.type == 0)
+				if (item.type == MarketItem.TYPE_ANIMAL)
 				{
 					AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(item.animalDefId);
 					labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70004), GameTool.GetStringByLanguage(animalDef.name));
@@ -1098,7 +1098,7 @@ public class PanelMarket : PanelLogic
 						}
 					}, null, string.Empty);	
 				}
-				else if (item.type == 1)
+				else if (item.type == MarketItem.TYPE_PROP)
 				{
 					Prop prop = item.prop;
 					if (prop.type == (int)Prop.TYPE_MATIERAIL 

@@ -55,7 +55,7 @@ public class PopupStorageUpgrade : PanelLogic
         		break;
 
             //DIAMOND_INSUFFICIENT
-            case 2:
+            case StatusCode.NOT_ENOUGH_DIAMOND:
                 OnClickBack();
                 PopupMng.Show(UIState.RECHARGE); 
                 break;
@@ -130,7 +130,7 @@ public class PopupStorageUpgrade : PanelLogic
 			{
 				label.gameObject.SetActive(true);
 				PropHolder propHolder = this.mStorage.requiredProps[i];
-				UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(propHolder.prop.id, -1);
+				UserProp userProp = InstanceMng.instance.GetLogicModule<IProp>().GetProp(propHolder.prop.id, Prop.TYPE_ALL);
 				// A prop the user does not own counts as 0. RatioString picks the format depending
 				// on whether the owned count meets the required count.
 				int finalCount = (userProp == null) ? 0 : userProp.count;

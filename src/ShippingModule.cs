@@ -225,7 +225,7 @@ public class ShippingModule : ModuleBase,IShipping
                 break;
             // Status 1307 still marks the box completed locally, and the code is passed on to the
             // callback.
-            case 1307:
+            case StatusCode.SHIPPING_COMPLETED:
                 targetBox.completed = true;
                 break;
         }
@@ -307,7 +307,7 @@ public class ShippingModule : ModuleBase,IShipping
                 targetBox.helping = true;
                 break;
             // Status 1305 is treated like success and marks the box as helping.
-            case 1305:
+            case StatusCode.SHIPPING_HELPING:
                 targetBox.helping = true;
                 break;
         }
@@ -351,7 +351,7 @@ public class ShippingModule : ModuleBase,IShipping
     /// </summary>
     public void ListMarket(LogicEmptyCallback cb)
     {
-        if ((LogicTime.curTime.AsLong() - mDeltaMarketTime) > 3600000)
+        if ((LogicTime.curTime.AsLong() - mDeltaMarketTime) > time_t.PER_HOUR)
         {
             // The timestamp is set before the reply arrives, so a failed request still suppresses
             // retries for an hour.

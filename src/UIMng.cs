@@ -69,33 +69,33 @@ public class UIMng
     /// </summary>
     static int FuncData(UIState state){
         if(state == UIState.CHEST)
-            return 7;
+            return FunctionLevelData.TYPE_CHEST;
         if(state == UIState.ADVERT)
-            return 3;
+            return FunctionLevelData.TYPE_ADVERT;
         if(state == UIState.BOOTH)
-            return 5;
+            return FunctionLevelData.TYPE_BOOTH;
         if(state == UIState.FRIEND_BOOTH)
-            return 5;
+            return FunctionLevelData.TYPE_BOOTH;
         if(state == UIState.MIX)
-            return 12;
+            return FunctionLevelData.TYPE_MIX;
         if(state == UIState.BOOK)
-            return 13;
+            return FunctionLevelData.TYPE_BOOK;
         if(state == UIState.RANK)
-            return 8;
+            return FunctionLevelData.TYPE_RANK;
         if(state == UIState.QUEST)
-            return 4;
+            return FunctionLevelData.TYPE_QUEST;
         if(state == UIState.ACTIVITY)
-            return 15;
+            return FunctionLevelData.TYPE_ACTIVITY;
         if(state == UIState.DAILY)
-            return 16;
+            return FunctionLevelData.TYPE_DAILY;
         if(state == UIState.SHIPPING)
-            return 6;
+            return FunctionLevelData.TYPE_SHIPPING;
         if(state == UIState.FUSION)
-            return 17;
+            return FunctionLevelData.TYPE_FUSION;
         if(state == UIState.BUYER)
-            return 18;
+            return FunctionLevelData.TYPE_BUYER;
         if(state == UIState.DECORATE)
-            return 19;
+            return FunctionLevelData.TYPE_DECORATE;
         return 0;  
     }
 

@@ -226,10 +226,10 @@ public class UserLinkModule : ModuleBase, IUserLink {
             GetModule<IMail>().DeleteMail(mailId);
         }else {
             // These non-OK codes also delete the mail, as does OK; any other failure keeps it.
-            if (statusCode == 800 ||
-                statusCode == 802 ||
-                statusCode == 703 ||
-                statusCode == 704){
+            if (statusCode == StatusCode.MAIL_NO_THIS_MAIL ||
+                statusCode == StatusCode.MAIL_OUT_TIME ||
+                statusCode == StatusCode.USER_LINK_TARGET_FULL ||
+                statusCode == StatusCode.USER_LINK_FRIENDED){
                 GetModule<IMail>().DeleteMail(mailId);
             }
         }
