@@ -208,7 +208,7 @@ public class AchieveItem : MonoBehaviour
     void LabelStagePosition()
     {
         // Title width in pixels, so the stage label sits at -348 + width and follows title length.
-        float a = labelTitle.width;
+        float titleWidth = labelTitle.width;
         if (mData != null)
         {
             if (mData.drawState == 1)
@@ -227,8 +227,8 @@ public class AchieveItem : MonoBehaviour
                 labelStage3.gameObject.SetActive(false);
             }
         }
-        labelStage2.transform.localPosition = new Vector3(-348 + a, 42, 0);
-        labelStage3.transform.localPosition = new Vector3(-348 + a, 42, 0);
+        labelStage2.transform.localPosition = new Vector3(-348 + titleWidth, 42, 0);
+        labelStage3.transform.localPosition = new Vector3(-348 + titleWidth, 42, 0);
     }
     /// <summary>
     /// Shows the diamond amount for the next tier and records its index in step.

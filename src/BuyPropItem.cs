@@ -40,7 +40,7 @@ public class BuyPropItem : MonoBehaviour
 		}
 		this.PropCount();
 		// The icon loads asynchronously; a failed load keeps whatever texture was there before.
-		InstanceMng.instance.resLoader.GetUITex(this.mData.icon, delegate(string ppp, object obj, object param)
+		InstanceMng.instance.resLoader.GetUITex(this.mData.icon, delegate(string path, object obj, object param)
 		{
 			Texture texture = obj as Texture;
 			if (texture != null)

@@ -110,7 +110,7 @@ public class DecorateModule : ModuleBase, IDecorate
     /// Returns the shared mDecorateProp list, which is cleared on every call, so callers must copy
     /// it if they keep it. An id listed twice is added twice.
     /// </summary>
-    public List<Prop> GetDecorateProp(List<long> mDecoratePropId)
+    public List<Prop> GetDecorateProp(List<long> decoratePropIds)
     {
         mDecorateProp.Clear();
         // Also caches the prop definitions in mDecorateDatas, which SuitProp uses to look up
@@ -118,9 +118,9 @@ public class DecorateModule : ModuleBase, IDecorate
         mDecorateDatas = InstanceMng.instance.GetLogicModule<IProp>().decorateDefs;
         for (int i = 0; i < mDecorateDatas.Count; i++)
         {
-            for (int j = 0; j < mDecoratePropId.Count; j++)
+            for (int j = 0; j < decoratePropIds.Count; j++)
             {
-                if (mDecorateDatas[i].id == mDecoratePropId[j])
+                if (mDecorateDatas[i].id == decoratePropIds[j])
                 {
                     mDecorateProp.Add(mDecorateDatas[i]);                    
                 }
@@ -135,18 +135,18 @@ public class DecorateModule : ModuleBase, IDecorate
     /// Unowned parts are only found if GetDecorateProp has run before, since mDecorateDatas starts
     /// empty.
     /// </summary>
-    public void SuitProp(DecorationSuit SuitProp)
+    public void SuitProp(DecorationSuit suit)
     {
-        for (int i = 0; i < SuitProp.decorations.Count; i++)
+        for (int i = 0; i < suit.decorations.Count; i++)
         {
-            UserProp prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(SuitProp.decorations[i], Prop.TYPE_DECORATION);
+            UserProp prop = InstanceMng.instance.GetLogicModule<IProp>().GetProp(suit.decorations[i], Prop.TYPE_DECORATION);
             if (prop != null)
                 mSuitProp.Add(prop);
             else
             {
                 for (int j = 0; j < mDecorateDatas.Count; j++)
                 { 
-                    if(SuitProp.decorations[i] == mDecorateDatas[j].id)                      
+                    if(suit.decorations[i] == mDecorateDatas[j].id)                      
                         mNoneProp.Add(mDecorateDatas[j]);
                 }
             }
@@ -168,9 +168,9 @@ public class DecorateModule : ModuleBase, IDecorate
     void ReplySuits(object data, object param)
     {
         mDecorateSuits = data as List<DecorationSuit>;
-        LogicEmptyCallback temp = param as LogicEmptyCallback;
-        if (temp != null)
-            temp();
+        LogicEmptyCallback cb = param as LogicEmptyCallback;
+        if (cb != null)
+            cb();
     }
 
     public void Decorate(List<long> userDecorateIds, List<long> decorationIds, LogicCallback cb)

@@ -28,7 +28,7 @@ public class FishRewardItem : MonoBehaviour
             texIcon.SetCommonIcon(null);
             ClimbTowerData actData = InstanceMng.instance.GetLogicModule<IFishing>().fishingData;
             AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(actData.activity.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string path, object obj, object param)
             {
                 Texture t = obj as Texture;
                 if (t != null && texAnimal != null)

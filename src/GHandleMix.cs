@@ -506,8 +506,8 @@ public class GHandleShake : GuideHandlerBase
                     return true;
                 }
 
-                PanelLobby mPanelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
-                if (mPanelLobby == null)
+                PanelLobby panelLobby = UIUtility.GetPanelScript<PanelLobby>(UIState.LOBBY, UIUtility.DEFAULT_SCREEN);
+                if (panelLobby == null)
                 {
                     FinishGuide();
                     return true;

@@ -351,7 +351,7 @@ public static class GameTool
         char cbak = ' ';
         foreach (char c in tx)
         {
-            bool bAscii = false;
+            bool appendedBeforeBreak = false;
             // An existing newline starts a fresh line, so widths are counted per line.
             if (c == '\n') { width = 0; }
             else
@@ -366,13 +366,13 @@ public static class GameTool
                     if (!IsBlankDot(cbak) && IsBlankDot(c))
                     {
                         builder.Append(c);
-                        bAscii = true;
+                        appendedBeforeBreak = true;
                     }
                     builder.Append('\n');
                 }
                 else { width += cWidth; }
             }
-            if (!bAscii) { builder.Append(c); }
+            if (!appendedBeforeBreak) { builder.Append(c); }
             cbak = c;
         }
         return builder.ToString();
@@ -450,7 +450,7 @@ public static class GameTool
         char cbak = ' ';
         foreach (char c in tx)
         {
-            bool bAscii = false;
+            bool appendedBeforeBreak = false;
             if (c == '\n')
             {
                 width = 0;
@@ -468,13 +468,13 @@ public static class GameTool
                     if (!IsBlankDot(cbak) && IsBlankDot(c))
                     {
                         builder.Append(c);
-                        bAscii = true;
+                        appendedBeforeBreak = true;
                     }
                     lines.Add(builder.ToString());
                     builder.Length = 0;
                 }
                 else { width += cWidth; }
-                if (!bAscii) { builder.Append(c); }
+                if (!appendedBeforeBreak) { builder.Append(c); }
                 cbak = c;
             }
         }
@@ -681,16 +681,16 @@ public static class GameTool
             byte[] bts = System.Text.Encoding.Unicode.GetBytes(c.ToString());
             // Characters in the sChFrom..sChEnd range count double on top of the byte weight
             // below.
-            int flag = (c >= sChFrom && c <= sChEnd) ? 2 : 1;
+            int weight = (c >= sChFrom && c <= sChEnd) ? 2 : 1;
             // UTF-16 always gives at least two bytes per char, so in practice this branch is not
-            // taken and every char adds 2 * flag: 4 for a CJK ideograph, 2 for anything else.
+            // taken and every char adds 2 * weight: 4 for a CJK ideograph, 2 for anything else.
             if (bts.Length < 2)
             {
-                sumLength += 1 * flag;
+                sumLength += 1 * weight;
             }
             else
             {
-                sumLength += 2 * flag;
+                sumLength += 2 * weight;
             }
             // index counts only the leading chars that still fit; because sumLength keeps growing,
             // later chars never add to it.

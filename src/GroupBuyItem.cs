@@ -520,7 +520,7 @@ public class GroupBuyItem : MonoBehaviour {
             labelHoldName.text = name;
             // The texture loads asynchronously. The null check covers a card destroyed before the
             // load finishes.
-            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texHold != null)
@@ -605,7 +605,7 @@ public class GroupBuyItem : MonoBehaviour {
             }
 
             labelUnholdName.text = name;
-            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texUnhold != null)
@@ -638,7 +638,7 @@ public class GroupBuyItem : MonoBehaviour {
 
                     if(mData.winner.data != null)
                     {
-                        InstanceMng.instance.resLoader.GetUITex(mData.winner.data, delegate(string ppp, object obj, object param)
+                        InstanceMng.instance.resLoader.GetUITex(mData.winner.data, delegate(string path, object obj, object param)
                         {
                             Texture tex = obj as Texture;
                             if (tex != null && texUser != null)

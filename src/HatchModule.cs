@@ -153,11 +153,11 @@ public class HatchModule : ModuleBase, IHatch
         rinf.method = "getDiamondRequired";
         rinf.args = new object[] { itemId };
         rinf.type = typeof(int);
-        rinf.cb = ReplyGlobalBuyGetDiamond;
+        rinf.cb = ReplyGetDiamondRequired;
         rinf.param = cb;
         this.SendRequest(rinf);
     }
-    private void ReplyGlobalBuyGetDiamond(object data, object param)//GET抽奖消耗钻石数 回复
+    private void ReplyGetDiamondRequired(object data, object param)//GET抽奖消耗钻石数 回复
     {
         // Unboxed directly, so the reply must be an int.
         mGetDiamond = (int)data;

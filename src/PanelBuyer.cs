@@ -156,11 +156,11 @@ public class PanelBuyer : PanelLogic
 
         // One hour is added before dividing by a day, so the day count rounds up near the
         // boundary: 23 h left is 82800 s, plus 3600 gives 86400, which shows 1 day.
-        long leftTime0 = leftTime/1000 + 3600;
-        labelTalk0.text = string.Format(InstanceMng.instance.GetDesc(170036),leftTime0/(3600*24) );
-        long leftTime1 = leftTime / 1000 ;
+        long leftSecondsRoundedUp = leftTime/1000 + 3600;
+        labelTalk0.text = string.Format(InstanceMng.instance.GetDesc(170036),leftSecondsRoundedUp/(3600*24) );
+        long leftSeconds = leftTime / 1000 ;
         // Days and leftover hours: 93600 s shows 1 day and 2 hours.
-        labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftTime1/86400, (leftTime1/3600) % 24));
+        labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftSeconds/86400, (leftSeconds/3600) % 24));
     }
 
     protected override void OnClose()
@@ -268,19 +268,19 @@ public class PanelBuyer : PanelLogic
         {
             objClock.SetActive (true);
             long leftTime = mEnterData.endTime - LogicTime.curTime.AsLong ();
-            long leftTime1 = leftTime / 1000;
+            long leftSeconds = leftTime / 1000;
             // Expired time shows as 0 hours 0 minutes rather than a negative value.
             if (leftTime <= 0)
             {
                 labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380014), 0, 0));
             }
-            else if (leftTime1 / 86400 != 0)
+            else if (leftSeconds / 86400 != 0)
             {
-                labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftTime1 / 86400, (leftTime1 / 3600) % 24));
+                labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftSeconds / 86400, (leftSeconds / 3600) % 24));
             }
             else
             {
-                labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380014), (leftTime1 / 3600) % 24, (leftTime1 % 3600) / 60));
+                labelTime.text = (string.Format (InstanceMng.instance.GetDesc (380014), (leftSeconds / 3600) % 24, (leftSeconds % 3600) / 60));
             }
         }
     }
@@ -298,18 +298,18 @@ public class PanelBuyer : PanelLogic
         else
         {
             long leftTime = mResultData.endTime - LogicTime.curTime.AsLong ();
-            long leftTime1 = leftTime / 1000;
+            long leftSeconds = leftTime / 1000;
             if (leftTime <= 0)
             {
                 labelTime01.text = (string.Format (InstanceMng.instance.GetDesc (380014), 0, 0));
             }
-            else if (leftTime1 / 86400 != 0)
+            else if (leftSeconds / 86400 != 0)
             {
-                labelTime01.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftTime1 / 86400, (leftTime1 / 3600) % 24));
+                labelTime01.text = (string.Format (InstanceMng.instance.GetDesc (380005), leftSeconds / 86400, (leftSeconds / 3600) % 24));
             }
             else
             {
-                labelTime01.text = (string.Format (InstanceMng.instance.GetDesc (380014), (leftTime1 / 3600) % 24, (leftTime1 % 3600) / 60));
+                labelTime01.text = (string.Format (InstanceMng.instance.GetDesc (380014), (leftSeconds / 3600) % 24, (leftSeconds % 3600) / 60));
             }
         }
         // Result rows are refreshed after the time label, from the mResultData just read.
@@ -322,9 +322,9 @@ public class PanelBuyer : PanelLogic
         long leftTime = mNextTime - LogicTime.curTime.AsLong ();
         // Sixty seconds are added so a partial minute rounds up: 90 s left becomes 150 s and shows
         // 0 hours 2 minutes.
-        long leftTime1 = leftTime/1000 + 60;
+        long leftSecondsRoundedUp = leftTime/1000 + 60;
         // Only hours modulo 24 are shown, so a wait of a day or more loses its day part.
-        labelWaitTime.text = string.Format(InstanceMng.instance.GetDesc(380006), (leftTime1/3600)%24,(leftTime1%3600)/60);
+        labelWaitTime.text = string.Format(InstanceMng.instance.GetDesc(380006), (leftSecondsRoundedUp/3600)%24,(leftSecondsRoundedUp%3600)/60);
     }
 
     /// <summary>
@@ -433,7 +433,7 @@ public class PanelBuyer : PanelLogic
 
         // The icon loads asynchronously; a result that is not a Texture leaves the old icon in
         // place.
-        InstanceMng.instance.resLoader.GetUITex(prop.icon, new ResCallback ((string ppp,object obj,object param)=>{
+        InstanceMng.instance.resLoader.GetUITex(prop.icon, new ResCallback ((string path,object obj,object param)=>{
             Texture tex =  obj as Texture;
             if( tex != null )
             {
@@ -574,10 +574,10 @@ public class PanelBuyer : PanelLogic
 
         for (int i = 0; i < defs.Count; i++)
         {
-            Prop pp = defs[i];
-            if( pp != null && pp.level >= minLevel && pp.level <= maxLevel )
+            Prop prop = defs[i];
+            if( prop != null && prop.level >= minLevel && prop.level <= maxLevel )
             {
-                temps.Add(pp);
+                temps.Add(prop);
             }
         }
         return temps;

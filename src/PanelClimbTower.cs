@@ -108,7 +108,7 @@ public class PanelClimbTower : PanelLogic
     private List<CTRankItem> mItems = new List<CTRankItem>();
     private List<StairItem> mStairItems = new List<StairItem>();
 
-    private int num = 0;
+    private int mFloorInCycle = 0;
 
     private int mIndex = 0;
     private float mDiscount = 0f;
@@ -233,7 +233,7 @@ public class PanelClimbTower : PanelLogic
                 InstanceMng.instance.uiMng.PopState();
             });
         }
-        else if(num == 0 && mClimbTowerData.record.drawState == 1)
+        else if(mFloorInCycle == 0 && mClimbTowerData.record.drawState == 1)
         {
             OnClose();
             InstanceMng.instance.GetLogicModule<IClimbTower>().List(true,UpdataInfo);
@@ -421,7 +421,7 @@ public class PanelClimbTower : PanelLogic
                 labelDesc.text = InstanceMng.instance.GetDesc(50005);
             }
             mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mStairItems[key].stairData.prop.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (path, obj, param) =>
             {
                 Texture tt = obj as Texture;
                 if (tt != null)
@@ -501,8 +501,8 @@ public class PanelClimbTower : PanelLogic
         else
         {
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
-            int islandLV = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int nCapacity = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, islandLV);
+            int userPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
+            int nCapacity = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, userPrivilegeLevel);
             int targetCount = island.capacity + nCapacity;
             // Unfreezing requires free grazing space. The base island capacity plus the privilege
             // bonus gives the limit.
@@ -590,9 +590,9 @@ public class PanelClimbTower : PanelLogic
             PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005),
               InstanceMng.instance.GetLogicModule<IClimbTower>().getDiamond), obj =>
               {
-                  User mUser = InstanceMng.instance.GetLogicModule<IUser>().user;
+                  User selfUser = InstanceMng.instance.GetLogicModule<IUser>().user;
                   // Compares the balance with the getDiamond amount shown in the prompt.
-                  if (mUser.diamondValue >= InstanceMng.instance.GetLogicModule<IClimbTower>().getDiamond)
+                  if (selfUser.diamondValue >= InstanceMng.instance.GetLogicModule<IClimbTower>().getDiamond)
                   {
                       InstanceMng.instance.GetLogicModule<IClimbTower>().Submit(mSelectStair.id,
                            this.OnSubmit);
@@ -751,9 +751,9 @@ public class PanelClimbTower : PanelLogic
             // With nothing climbed, the first floor is the target and the player's portrait or the
             // default icon is shown at the bottom.
             mSelectStair = mStairItems[0].stairData;
-            User mUser = InstanceMng.instance.GetLogicModule<IUser>().user;
+            User selfUser = InstanceMng.instance.GetLogicModule<IUser>().user;
 
-            if (String.IsNullOrEmpty(mUser.portrait))
+            if (String.IsNullOrEmpty(selfUser.portrait))
             {
                 spriteBottomIcon.gameObject.SetActive(true);
                 texUser.gameObject.SetActive(false);
@@ -762,7 +762,7 @@ public class PanelClimbTower : PanelLogic
             {
                 spriteBottomIcon.gameObject.SetActive(false);
                 texUser.gameObject.SetActive(true);
-                InstanceMng.instance.resLoader.LoadHeadImage(mUser.id,mUser.portrait, (bool suc, Texture tex, object param) =>
+                InstanceMng.instance.resLoader.LoadHeadImage(selfUser.id,selfUser.portrait, (bool suc, Texture tex, object param) =>
                 {
                     if (suc && texUser != null)
                     {
@@ -781,43 +781,43 @@ public class PanelClimbTower : PanelLogic
             spriteBottom.gameObject.SetActive(false);
             for (int i = 0; i < mStairItems.Count; i++)
             {
-                StairItem item1 = mStairItems[i];
+                StairItem stairItem = mStairItems[i];
                 // A full cycle marks every floor as passed except the last, which stays
                 // highlighted.
-                if (num == 0 && mClimbTowerData.record.drawState == 1) //全开
+                if (mFloorInCycle == 0 && mClimbTowerData.record.drawState == 1) //全开
                 {
                     if (i == mStairItems.Count - 1)
                     {
-                        item1.SelectItem(true);
+                        stairItem.SelectItem(true);
                     }
                     else
                     {
-                        item1.Pass();
+                        stairItem.Pass();
                     }
                  
                 }
                 else
                 {
-                    // Floors below num-1 are passed. Only the given item is highlighted, and the
+                    // Floors below mFloorInCycle-1 are passed. Only the given item is highlighted, and the
                     // target becomes the next floor unless this is the top one.
-                    if (num <= i + 1)
+                    if (mFloorInCycle <= i + 1)
                     {
-                        if (item1.Equals(item))
+                        if (stairItem.Equals(item))
                         {
                             if (i != mStairItems.Count - 1)
                             {
                                 mSelectStair = mStairItems[i + 1].stairData;
                             }
-                            item1.SelectItem(true);
+                            stairItem.SelectItem(true);
                         }
                         else
                         {
-                            item1.SelectItem(false);
+                            stairItem.SelectItem(false);
                         }
                     }
                     else
                     {
-                        item1.Pass();
+                        stairItem.Pass();
                     }
                 }
                 
@@ -836,7 +836,7 @@ public class PanelClimbTower : PanelLogic
             // whatever state it had.
             if(!String.IsNullOrEmpty(mClimbTowerData.activity.md5))
             {
-                InstanceMng.instance.resLoader.GetUITex(mClimbTowerData.activity.icon, (ppp, obj, param) =>
+                InstanceMng.instance.resLoader.GetUITex(mClimbTowerData.activity.icon, (path, obj, param) =>
                 {
                     Texture tt = obj as Texture;
                     if (tt != null)
@@ -1019,10 +1019,10 @@ public class PanelClimbTower : PanelLogic
     private void UpdateStairList()
     {
         Dictionary<int,ActivityItem> items = InstanceMng.instance.GetLogicModule<IClimbTower>().data;
-        // num is the position within the current 7-floor cycle. Example: countTotal=9 gives num=2.
-        // num=0 means either no floor climbed yet or a full cycle finished; drawState tells the
+        // mFloorInCycle is the position within the current 7-floor cycle. Example: countTotal=9 gives mFloorInCycle=2.
+        // mFloorInCycle=0 means either no floor climbed yet or a full cycle finished; drawState tells the
         // two apart.
-        num = mClimbTowerData.record.countTotal % 7;
+        mFloorInCycle = mClimbTowerData.record.countTotal % 7;
         if (items != null)
         {
             int stairIndex = 0;
@@ -1055,7 +1055,7 @@ public class PanelClimbTower : PanelLogic
                     bgIcon = items[i].icon;
                     if (!String.IsNullOrEmpty(items[i].md5))
                     {
-                        InstanceMng.instance.resLoader.GetUITex(items[i].icon, (ppp, obj, param) =>
+                        InstanceMng.instance.resLoader.GetUITex(items[i].icon, (path, obj, param) =>
                         {
                             Texture tt = obj as Texture;
                             if (tt != null)
@@ -1081,9 +1081,9 @@ public class PanelClimbTower : PanelLogic
             }
         }
 
-        // A finished cycle (drawState 1) highlights the last floor. Otherwise num==0 means nothing
+        // A finished cycle (drawState 1) highlights the last floor. Otherwise mFloorInCycle==0 means nothing
         // has been climbed yet, and null selects the first floor as the next target.
-        if (num == 0)
+        if (mFloorInCycle == 0)
         {
             if (mClimbTowerData.record.drawState != 1)
             {
@@ -1098,7 +1098,7 @@ public class PanelClimbTower : PanelLogic
         {
             // The last climbed floor is passed, so SelectItem aims mSelectStair at the floor after
             // it.
-            this.SelectItem(mStairItems[num - 1]);
+            this.SelectItem(mStairItems[mFloorInCycle - 1]);
         }
 
     }
@@ -1215,7 +1215,7 @@ public class PanelClimbTower : PanelLogic
             AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mSelectStair.animalDefId);
             labelRewardsDescription.text = String.Format(InstanceMng.instance.GetDesc(340026),
                 GameTool.GetStringByLanguage(animalDef.name), mSelectStair.count);
-            InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (path, obj, param) =>
             {
                 Texture tt = obj as Texture;
                 if (tt != null)
@@ -1247,7 +1247,7 @@ public class PanelClimbTower : PanelLogic
         {           
             texDiscountProp.gameObject.SetActive(false);
             AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(sale.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (path, obj, param) =>
             {
                 Texture tt = obj as Texture;
                 if (tt != null)
@@ -1314,10 +1314,10 @@ public class PanelClimbTower : PanelLogic
                 }
                 else
                 {
-                    Int64 timetamp = timeLeft / 1000;
+                    Int64 secondsLeft = timeLeft / 1000;
                     // Shows hours (wrapped to 0..23) and minutes of the remaining seconds.
                     // Example: 5400 s gives 1 and 30; a wait of 25 hours shows as 1 hour.
-                    labelPowerRecover.text = String.Format(InstanceMng.instance.GetDesc(340017), timetamp / 3600 % 24, timetamp % 3600 / 60);
+                    labelPowerRecover.text = String.Format(InstanceMng.instance.GetDesc(340017), secondsLeft / 3600 % 24, secondsLeft % 3600 / 60);
                 }
                 #endregion
             }

@@ -342,11 +342,11 @@ public class PanelGlobalBuy : PanelLogic
 
     public void OnClickRewardBig()
     {
-        List<long> id = InstanceMng.instance.GetLogicModule<IGlobalBuy>().id;
+        List<long> ids = InstanceMng.instance.GetLogicModule<IGlobalBuy>().id;
         texReward.SetCommonIcon(InstanceMng.instance.GetLogicModule<IGlobalBuy>().bigGift.displayData);
         // The last id in the module's list is stored as the activity to claim. With an empty list
         // this index is -1 and throws.
-        GetActivityId(id[id.Count - 1]);
+        GetActivityId(ids[ids.Count - 1]);
         Reward();
         CloseEff();
     }
@@ -378,9 +378,9 @@ public class PanelGlobalBuy : PanelLogic
     /// <summary>
     /// index is not read. The popup is placed at the clicked object's world position.
     /// </summary>
-    void OnProp(int index, GameObject gameObject)
+    void OnProp(int index, GameObject anchor)
     {
-        objPropFrom.transform.position = gameObject.transform.position;
+        objPropFrom.transform.position = anchor.transform.position;
         mTfProp = objPropFrom.transform;
         objPropFrom.SetActive(true);
 
@@ -420,7 +420,7 @@ public class PanelGlobalBuy : PanelLogic
         // panel may be destroyed before the load finishes.
         if (mAnimalDef.portrait!= null)
         {
-            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (string ppp, object obj, object param) =>
+            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (string path, object obj, object param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texAnimal != null)
@@ -538,7 +538,7 @@ public class PanelGlobalBuy : PanelLogic
         // measured against LogicTime. An expired event shows the same alert as server status 3.
         if (mGlobalItem.activity.endTime >= LogicTime.curTime.AsLong())
         {
-            InstanceMng.instance.GetLogicModule<IGlobalBuy>().DrawReward(activityId, GetDrawReward);
+            InstanceMng.instance.GetLogicModule<IGlobalBuy>().DrawReward(activityId, OnDrawReward);
         }
         else
         {
@@ -546,7 +546,7 @@ public class PanelGlobalBuy : PanelLogic
         }
     }
 
-    void GetDrawReward(int statusCode)
+    void OnDrawReward(int statusCode)
     {
         // On success the gift effects are restored and personal data is refetched, so the claimed
         // tier shows as drawn.

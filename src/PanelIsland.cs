@@ -256,7 +256,7 @@ public class PanelIsland : PanelLogic
             if ((levelUpTips != null) && (i < levelUpTips.Count))
             {
                 texCommon.gameObject.SetActive(true);
-                InstanceMng.instance.resLoader.GetUITex(levelUpTips[i].icon, (string ppp, object obj, object param) =>
+                InstanceMng.instance.resLoader.GetUITex(levelUpTips[i].icon, (string path, object obj, object param) =>
                 {
                     Texture tex = obj as Texture;
                     if ((tex != null) && (texCommon != null))

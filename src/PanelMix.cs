@@ -143,7 +143,7 @@ public class PanelMix : PanelLogic
 
         mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(prop.animalDefId);
         InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait,
-            delegate(string ppp, object obj, object param)
+            delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texAnimal != null)
@@ -422,7 +422,7 @@ public class PanelMix : PanelLogic
         objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE));
 
         InstanceMng.instance.resLoader.GetUITex(icon,
-            delegate(string ppp, object obj, object param)
+            delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texCommon != null)
@@ -662,7 +662,7 @@ public class PanelMix : PanelLogic
             // Fragment rules the player can afford come first, then the unaffordable ones, each
             // group keeping its rule order.
             case MixType.MT_FRAGMENT:
-                List<PropMixRule> dlist = new List<PropMixRule>();
+                List<PropMixRule> unaffordableRules = new List<PropMixRule>();
                 for (int i = 0; i < rules.Count; i++)
                 {
                     PropMixRule rule = rules[i];
@@ -687,11 +687,11 @@ public class PanelMix : PanelLogic
                         }
                         else
                         {
-                            dlist.Add(rule);
+                            unaffordableRules.Add(rule);
                         }
                     }
                 }
-                list.AddRange(dlist);
+                list.AddRange(unaffordableRules);
                 break;
         }
         return list;

@@ -209,7 +209,7 @@ public class PanelShipping : PanelLogic
             mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(p.animalDefId);
             // The portrait loads asynchronously. The callback checks texAnimal because the panel
             // may be destroyed before the texture arrives.
-            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (path, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texAnimal != null)
@@ -386,7 +386,7 @@ public class PanelShipping : PanelLogic
             labelReputation.text = mSelectItem.data.reputation.ToString();
         }
 
-        InstanceMng.instance.resLoader.GetUITex(mSelectItem.data.prop.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mSelectItem.data.prop.icon, (path, obj, param) =>
         {
             Texture tex = obj as Texture;
             if (tex != null && texProp != null)
@@ -916,7 +916,7 @@ public class PanelShipping : PanelLogic
             // The index is copied into a local so each asynchronous callback writes to its own
             // icon slot.
             int index = i;
-            InstanceMng.instance.resLoader.GetUITex(prop.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(prop.icon, (path, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texProps != null && index < texProps.Length)

@@ -28,7 +28,7 @@ public class PopupRecharge : PanelLogic
 	public UIScrollView svMobileItem;
 	public UIGrid gridMobileItem;
 	private List<RechargeItem> mItems = new List<RechargeItem>();
-	private List<MobileRechargeItem> Items = new List<MobileRechargeItem>();
+	private List<MobileRechargeItem> mMobileItems = new List<MobileRechargeItem>();
 	private RechargeItem mSelectItem;
 	private MobileRechargeItem mSelectMobileItem;
 	private bool mNoRecharged;
@@ -56,7 +56,7 @@ public class PopupRecharge : PanelLogic
 		});
 	}
 	
-	private void OnPlantformPay(string receipt)
+	private void OnPlatformPay(string receipt)
 	{
 		InstanceMng.instance.GetLogicModule<ICharge>().Charge(this.mSelectItem != null ? this.mSelectItem.data.id : this.mSelectMobileItem.data.id, receipt, new LogicCallback(this.OnPay));
 	}
@@ -94,12 +94,12 @@ public class PopupRecharge : PanelLogic
 	{
 		// Subscribed in Awake and removed in OnDestroy rather than on enable and disable, so a
 		// receipt that arrives while the popup is hidden is still handled.
-		SDKWrapper.PayEvent += OnPlantformPay;
+		SDKWrapper.PayEvent += OnPlatformPay;
 	}
 	
 	private void OnDestroy()
 	{
-		SDKWrapper.PayEvent -= OnPlantformPay;
+		SDKWrapper.PayEvent -= OnPlatformPay;
 	}
 
 	private void OnEnable()
@@ -145,9 +145,9 @@ public class PopupRecharge : PanelLogic
 			item.gameObject.SetActive(false);
 		}
 		
-		for (int i = 0; i < Items.Count; ++i)
+		for (int i = 0; i < mMobileItems.Count; ++i)
 		{
-			MobileRechargeItem item = Items[i];
+			MobileRechargeItem item = mMobileItems[i];
 			item.SetData(null);
 			item.gameObject.SetActive(false);
 		}
@@ -166,9 +166,9 @@ public class PopupRecharge : PanelLogic
 		for (int i=0; i<count; ++i)
 		{
 			MobileRechargeItem item = null;
-			if (i < Items.Count)
+			if (i < mMobileItems.Count)
 			{
-				item = Items[i];
+				item = mMobileItems[i];
 				item.gameObject.SetActive(true);
 			}
 			else
@@ -177,14 +177,14 @@ public class PopupRecharge : PanelLogic
 				item = instObj.GetComponent<MobileRechargeItem>();
 				item.Init(this);
 				item.name = string.Format("MobileRechargeItem{0:000}", i);
-				Items.Add(item);
+				mMobileItems.Add(item);
 			}
 			item.SetData(charges[i]);
 		}
 		
-		for (int i=count; i<Items.Count; ++i)
+		for (int i=count; i<mMobileItems.Count; ++i)
 		{
-			Items[i].gameObject.SetActive(false);
+			mMobileItems[i].gameObject.SetActive(false);
 		}
 
 		gridMobileItem.repositionNow = true;

@@ -168,19 +168,19 @@ public class PrivilegeModlue : ModuleBase, IPrivilege
             });
         for (int i = 0; i < levels.Count; ++i)
         {
-            Privilege level = levels[i];
-            List<DropGroupItem> items = level.dropGroup.items;
+            Privilege privilege = levels[i];
+            List<DropGroupItem> items = privilege.dropGroup.items;
             for (int j = 0; j < items.Count; ++j)
             {
                 DropGroupItem item = items[j];
                 item.UpdateData(items[j]);
                 List<DropGroupItem> rewards = null;
-                if (!mRewards.TryGetValue(level.level, out rewards))
+                if (!mRewards.TryGetValue(privilege.level, out rewards))
                 {
                     rewards = new List<DropGroupItem>();
                     // Rewards are grouped by tier level; two tiers with the same level share one
                     // list.
-                    mRewards[level.level] = rewards;
+                    mRewards[privilege.level] = rewards;
                 }
 
                 rewards.Add(item);
@@ -234,21 +234,21 @@ public class PrivilegeModlue : ModuleBase, IPrivilege
         if (result.statusCode == 0)
         {
             mPrivilegeData.drawState = result.data.drawState;
-            DropGroupDrawData dropGroupData = result.data;
+            DropGroupDrawData drawData = result.data;
 
             User user = this.GetModule<IUser>().user;
             // Diamond and money are absolute totals from the server, overwriting the local values.
             user.diamondValue = result.data.dropGroupData.diamond;
             user.moneyValue = result.data.dropGroupData.money;
 
-            if (dropGroupData.dropGroupData.userProps != null)
+            if (drawData.dropGroupData.userProps != null)
             {
-                this.GetModule<IProp>().UpdateNewProps(dropGroupData.dropGroupData.userProps);
+                this.GetModule<IProp>().UpdateNewProps(drawData.dropGroupData.userProps);
             }
 
-            if (dropGroupData.dropGroupData.animals != null)
+            if (drawData.dropGroupData.animals != null)
             {
-                this.GetModule<IAnimal>().UpdateAnimals(dropGroupData.dropGroupData.animals);
+                this.GetModule<IAnimal>().UpdateAnimals(drawData.dropGroupData.animals);
             }
         }
 

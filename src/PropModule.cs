@@ -149,7 +149,7 @@ public class PropModule : ModuleBase, IProp
             return;
         }
 
-        UserProp orgiProp = null;
+        UserProp existingProp = null;
         Dictionary<long, UserProp> dic = null;
         if (prop.prop.type == Prop.TYPE_FOOD)
         {
@@ -164,11 +164,11 @@ public class PropModule : ModuleBase, IProp
             dic = mProps;
         }
 
-        if (dic.TryGetValue(prop.id, out orgiProp))
+        if (dic.TryGetValue(prop.id, out existingProp))
         {
             // Existing entries are updated in place, so a count of 0 keeps the entry with zero
             // stock.
-            orgiProp.count = prop.count;
+            existingProp.count = prop.count;
         }
         else
         {

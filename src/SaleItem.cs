@@ -61,7 +61,7 @@ public class SaleItem : MonoBehaviour
 				labelPhrase.text = GameTool.GetStringByLanguage(animalDef.phrase);
                 // The texture arrives later through a callback, and the label may be destroyed by
                 // then, so the null check on texAnimal stays.
-                InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (ppp, obj, param) =>
+                InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (path, obj, param) =>
 				{
 					Texture tex = obj as Texture;
 					if (tex != null && texAnimal!=null)
@@ -84,7 +84,7 @@ public class SaleItem : MonoBehaviour
                     objFood.SetActive(true);
 
                     labelName.text = GameTool.GetStringByLanguage(prop.name);
-                    InstanceMng.instance.resLoader.GetUITex(prop.icon, (ppp, obj, param) =>
+                    InstanceMng.instance.resLoader.GetUITex(prop.icon, (path, obj, param) =>
                     {
                         Texture tex = obj as Texture;
                         if (tex != null && texFood != null)
@@ -111,7 +111,7 @@ public class SaleItem : MonoBehaviour
                     var animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.animalDefId);
 					labelName.text = GameTool.GetStringByLanguage(animalDef.name);
 					labelPhrase.text = GameTool.GetStringByLanguage(animalDef.phrase);
-                    InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (ppp, obj, param) =>
+                    InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, (path, obj, param) =>
 					{
 						Texture tex = obj as Texture;
 						if (tex != null && texAnimal!=null)
@@ -141,7 +141,7 @@ public class SaleItem : MonoBehaviour
 						labelValue.text = string.Empty;
 					}
 					labelName.text = GameTool.GetStringByLanguage(mData.prop.name);
-                    InstanceMng.instance.resLoader.GetUITex(mData.prop.icon, (ppp, obj, param) =>
+                    InstanceMng.instance.resLoader.GetUITex(mData.prop.icon, (path, obj, param) =>
 					{
 						Texture tex = obj as Texture;
 						if (tex != null && texFood != null)

@@ -189,24 +189,24 @@ public class SystemModule : ModuleBase, ISystem {
     private void ReplySimpleStartupData(object data, object param) {
         InvokeResult<SimpleStartupData> result = data as InvokeResult<SimpleStartupData>;
         if(result.statusCode == 0) {
-            SimpleStartupData reqData = result.data;
+            SimpleStartupData startupData = result.data;
             // The session is set before anything else so requests made from the module updates
             // below already carry it.
-            mMng.net.SetSession(reqData.user.session);
-            GetModule<ICharge>().charges = reqData.charges;
-            GetModule<ILevelReward>().nextLevel = reqData.levelReward;
-            GetModule<IUser>().user = reqData.user;
-            GetModule<IUser>().InitFunctionLevelData(reqData.functionLevelDatas);
-            GetModule<IUser>().levelUpTips = reqData.levelUpTips;
+            mMng.net.SetSession(startupData.user.session);
+            GetModule<ICharge>().charges = startupData.charges;
+            GetModule<ILevelReward>().nextLevel = startupData.levelReward;
+            GetModule<IUser>().user = startupData.user;
+            GetModule<IUser>().InitFunctionLevelData(startupData.functionLevelDatas);
+            GetModule<IUser>().levelUpTips = startupData.levelUpTips;
             GetModule<IUser>().InitTD();
-            GetModule<IIsland>().island = reqData.island;
-            GetModule<IStorage>().InitStorage(reqData.storages);
+            GetModule<IIsland>().island = startupData.island;
+            GetModule<IStorage>().InitStorage(startupData.storages);
             // Cleared but never refilled here, so CheckFunctionHidden returns false for every
             // function after startup.
             mFunctionHidden.Clear();
 
             CheckinInfo checkinInfo = InstanceMng.instance.GetLogicModule<ICheckin>().checkinInfo;
-            checkinInfo.checkin = reqData.checkin;
+            checkinInfo.checkin = startupData.checkin;
             mLogin = true;
         }
         LogicCallback cb = param as LogicCallback;

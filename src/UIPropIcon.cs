@@ -67,7 +67,7 @@ public class UIPropIcon : MonoBehaviour
             }
 
             // 加载图片
-            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(icon, delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null)
