@@ -37,7 +37,7 @@ public class BuyResultItem : MonoBehaviour
 		}
 		this.labelPropNum.text = string.Format("x" + this.mData.mark, new object[0]);
 		this.labelPropMoney.text = this.mData.value.ToString();
-		InstanceMng.instance.resLoader.GetUITex(this.mResultData.prop.icon, delegate(string ppp, object obj, object param)
+		InstanceMng.instance.resLoader.GetUITex(this.mResultData.prop.icon, delegate(string resPath, object obj, object param)
 		{
 			Texture texture = obj as Texture;
 			if (texture != null)

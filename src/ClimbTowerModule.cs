@@ -197,12 +197,12 @@ public class ClimbTowerModule : ModuleBase, IClimbTower
         info.method = "addStrength";
         info.args = new object[]{ count };
         info.type = typeof(InvokeResult<AddStrengthData>);
-        info.cb = ReplyAddCount;
+        info.cb = ReplyAddStrength;
         info.param = cb;
         SendRequest(info);
     }
 
-    void ReplyAddCount(object data, object param)
+    void ReplyAddStrength(object data, object param)
     {
         InvokeResult<AddStrengthData> hd = data as InvokeResult<AddStrengthData>;
         if (hd.statusCode == 0)

@@ -57,7 +57,7 @@ public class DecorateShopItem : MonoBehaviour {
         {
             labelName.text = GameTool.GetStringByLanguage(mPropData.name);
             labelPrice.text = mPropData.diamond.ToString();
-            InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (resPath, obj, param) =>
             {
                 Texture texture = obj as Texture;
                 if (texture != null && texDecorate != null)
@@ -79,7 +79,7 @@ public class DecorateShopItem : MonoBehaviour {
                     {
                         labelName.text = GameTool.GetStringByLanguage(mSuitData[i].name);
                         labelPrice.text = mSuitData[i].diamond.ToString();
-                        InstanceMng.instance.resLoader.GetUITex(mSuitData[i].icon, (ppp, obj, param) =>
+                        InstanceMng.instance.resLoader.GetUITex(mSuitData[i].icon, (resPath, obj, param) =>
                         {
                             Texture tex = obj as Texture;
                             if (tex != null && texDecorate != null)

@@ -25,7 +25,7 @@ public class FishBuffItem : MonoBehaviour
         }
         // Texture loads asynchronously, so the callback checks texBuff is still present before
         // assigning.
-        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string resPath, object obj, object param)
         {
             Texture t = obj as Texture;
             if (t != null && texBuff != null)
@@ -40,7 +40,7 @@ public class FishBuffItem : MonoBehaviour
             // animal.
             labelAddition.text = string.Format("{0}%", mData.value);
             AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(actData.activity.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string resPath, object obj, object param)
             {
                 Texture t = obj as Texture;
                 if (t != null && texAnimal != null)

@@ -117,11 +117,11 @@ public class FishingModule : ModuleBase, IFishing
         mFishingData = data as ClimbTowerData;
         mFishRewards.Clear();
         mUserBuffs.Clear();
-        List<DropGroupItem> mRewards = mFishingData.activity.gift.dropGroupItems;
-        for (int i = 0; i < mRewards.Count; i++)
+        List<DropGroupItem> rewards = mFishingData.activity.gift.dropGroupItems;
+        for (int i = 0; i < rewards.Count; i++)
         {
             DropGroupItem dropGroupItem = new DropGroupItem();
-            dropGroupItem.UpdateData(mRewards[i]);
+            dropGroupItem.UpdateData(rewards[i]);
             mFishRewards.Add(dropGroupItem);
         }
         // Rewards are shown in ascending id order; owned buffs are ordered by buff type.
@@ -160,9 +160,9 @@ public class FishingModule : ModuleBase, IFishing
         mBuffData = data as List<Buff>;
         if (mBuffData == null)
         {
-            LogicEmptyCallback temp = param as LogicEmptyCallback;
-            if (temp != null)
-                temp();
+            LogicEmptyCallback cb = param as LogicEmptyCallback;
+            if (cb != null)
+                cb();
             return;
         }
 

@@ -21,7 +21,7 @@ public class ForenoticeItem : MonoBehaviour
         {
             // The texture arrives through a callback, and the background is only shown once it has
             // loaded, so a missing icon leaves the background as it was.
-            InstanceMng.instance.resLoader.GetUITex(mData.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mData.icon, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 // The panel can be destroyed before the load finishes, which is why texBg is
@@ -47,7 +47,7 @@ public class ForenoticeItem : MonoBehaviour
             return;
         if (mLateData.icon != null)
         {
-            InstanceMng.instance.resLoader.GetUITex(mLateData.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mLateData.icon, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texBg != null)

@@ -28,7 +28,7 @@ public class FriendRankItem : MonoBehaviour
 
         // Hides all medals first, because rows are reused and an earlier top-three medal would
         // otherwise stay visible.
-        ShowCrown();
+        HideMedals();
 
         labelName.text				= mData.userBaseInfo.name;
         labelPoint.text				= string.Format(InstanceMng.instance.GetDesc(290006), mData.value);
@@ -48,9 +48,9 @@ public class FriendRankItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, this only resets the three medal sprites to hidden.
+    /// Resets the three medal sprites to hidden.
     /// </summary>
-    void ShowCrown()
+    void HideMedals()
     {
         spriteFirst.gameObject.SetActive(false);
         spriteSecond.gameObject.SetActive(false);

@@ -68,9 +68,9 @@ public class GlobalBuyGiftItem : MonoBehaviour
 
     public void OnClickGift()
     {
-        List<DropGroupItem> roll = InstanceMng.instance.GetLogicModule<IGlobalBuy>().personalRewards;
+        List<DropGroupItem> rewards = InstanceMng.instance.GetLogicModule<IGlobalBuy>().personalRewards;
         // mData.limit also indexes personalRewards, so it must be a valid index into that list.
-        mPanelGlobalBuy.ShowGift(roll[mData.limit].displayData);
+        mPanelGlobalBuy.ShowGift(rewards[mData.limit].displayData);
         mPanelGlobalBuy.GetActivityId(mData.id);
         mPanelGlobalBuy.Reward();
         mPanelGlobalBuy.CloseEff();

@@ -152,9 +152,9 @@ public class GroupBuyModule : ModuleBase, IGroupBuy
 			buyData.totalTarget = r.data.totalTarget;		
 			
 			// 减少用户钻石
-			IUser user = GetModule<IUser>();
-			User u = user.user;
-			u.diamondValue = r.data.diamond;
+			IUser userModule = GetModule<IUser>();
+			User user = userModule.user;
+			user.diamondValue = r.data.diamond;
 			// The server's code list replaces the earlier one; it is not merged.
 			buyData.relativeCodes = r.data.codes;
 		}else{
@@ -165,12 +165,12 @@ public class GroupBuyModule : ModuleBase, IGroupBuy
 			    	break;
 			    }
 			    case (int)StatusCode.ACTIVITY_GET_TARGET:{
-			    	IUser user = GetModule<IUser>();
-			    	User u = user.user;
+			    	IUser userModule = GetModule<IUser>();
+			    	User user = userModule.user;
 			    	// A diamond failure still carries data: the usable amount is stored, and
 			    	// diamonds and codes are synced to the server.
 			    	mValidDiamond = r.data.validLimit;
-			    	u.diamondValue = r.data.diamond;
+			    	user.diamondValue = r.data.diamond;
 			    	buyData.relativeCodes = r.data.codes;
 			    	break;
 			    }

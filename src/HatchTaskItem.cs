@@ -78,7 +78,7 @@ public class HatchTaskItem : MonoBehaviour {
     public void UpdataInfo()
     {
         labelTaskName.text = GameTool.GetStringByLanguage(mData.name);
-        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string resPath, object obj, object param)
         {
             Texture tex = obj as Texture;
             if(tex != null && texTaskIcon != null)

@@ -42,14 +42,14 @@ public class IslandModule : ModuleBase , IIsland
         InvokeResult<IslandCapacityData> result = data as InvokeResult<IslandCapacityData>;
         if (result.statusCode == 0)
         {
-            IslandCapacityData istlandData = result.data;
+            IslandCapacityData islandData = result.data;
             // Set through the property so CapacityChangeEvent listeners are notified. Writing the
             // capacity field directly would skip the event.
-            mIsland.capacityVaule = istlandData.capacity;
-            mIsland.capacityRule = istlandData.capacityRule;
+            mIsland.capacityVaule = islandData.capacity;
+            mIsland.capacityRule = islandData.capacityRule;
             User user = this.GetModule<IUser>().user;
-            user.moneyValue = istlandData.money;
-            user.diamondValue = istlandData.diamond;
+            user.moneyValue = islandData.money;
+            user.diamondValue = islandData.diamond;
 
         }
 

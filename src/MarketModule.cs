@@ -85,8 +85,8 @@ public class MarketModule : ModuleBase, IMarket
                     if (mDecorateItems[i].value == defs[j].id)
                     {
                         MarketItem tempItem = null;
-                        Prop temprop = defs[j];
-                        if (position == temprop.position)
+                        Prop def = defs[j];
+                        if (position == def.position)
                         {
                             tempItem = mDecorateItems[i];
                             mDecorateList.Add(tempItem);
@@ -97,11 +97,11 @@ public class MarketModule : ModuleBase, IMarket
         }
         mDecorateList.Sort((x, y) => { return x.saleType.CompareTo(y.saleType); });
 
-        Dictionary<long, UserProp> temp1 = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_DECORATION);
+        Dictionary<long, UserProp> decorateProps = InstanceMng.instance.GetLogicModule<IProp>().GetProps(Prop.TYPE_DECORATION);
 
         List<UserProp> sortList = new List<UserProp>();
 
-        foreach(var it in temp1.Values)
+        foreach(var it in decorateProps.Values)
         {
             sortList.Add(it);
         }

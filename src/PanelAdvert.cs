@@ -189,7 +189,7 @@ public class PanelAdvert : PanelLogic
     public UILabel labelPageRight;
 
     private int mPage;
-    private int mAdvertCout;
+    private int mAdvertCount;
 
     private List<AdvertItem> mItems = new List<AdvertItem>();
 	
@@ -202,7 +202,7 @@ public class PanelAdvert : PanelLogic
     {
         // Page p shows adverts 4p to 4p+3, so a next page exists only if at least one advert lies
         // past them. With 8 adverts on page 1, 8 < 8 fails and paging stops.
-        if ((mPage + 1) * 4 < mAdvertCout)
+        if ((mPage + 1) * 4 < mAdvertCount)
         {
             SoundMng.Play("audio/sound/advert_page");
             mPage++;
@@ -271,7 +271,7 @@ public class PanelAdvert : PanelLogic
             mPage = InstanceMng.instance.uiInfo.advertPageNum;
         }
         // The count is cached at open, so adverts added later stay unseen until the panel reopens.
-        mAdvertCout = logicModule.adverts.Count;
+        mAdvertCount = logicModule.adverts.Count;
         this.UpdateList();
     }
 
@@ -307,7 +307,7 @@ public class PanelAdvert : PanelLogic
         {
             AdvertItem item = mItems[i];
             int index = 4 * mPage + i;
-            if (index < mAdvertCout)
+            if (index < mAdvertCount)
             {
                 item.gameObject.SetActive(true);
                 item.SetData(adverts[index]);

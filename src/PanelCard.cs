@@ -315,7 +315,7 @@ public class PanelCard : PanelLogic
 
 	private void InitAnimalObj()
 	{
-		InstanceMng.instance.resLoader.GetRes<GameObject>(mAnimalDef.modelRes, (ppp, obj, param) =>
+		InstanceMng.instance.resLoader.GetRes<GameObject>(mAnimalDef.modelRes, (resPath, obj, param) =>
 		{
 			// The load callback may arrive after the panel has closed. Skipping it here avoids
 			// placing a model and render texture that OnClose would never clean up.
@@ -365,7 +365,7 @@ public class PanelCard : PanelLogic
 		labelPhrase.text = GameTool.GetStringByLanguage(mAnimalDef.phrase);
 		labelBrief.text = GameTool.GetStringByLanguage(mAnimalDef.description);
 		labelPropName.text = GameTool.GetStringByLanguage(mAnimalDef.producePropYouth.name);
-		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.producePropYouth.icon, (ppp, obj, param) =>
+		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.producePropYouth.icon, (resPath, obj, param) =>
 		{
 			Texture tex = obj as Texture;
 			if (tex != null && texProp != null)
@@ -373,13 +373,13 @@ public class PanelCard : PanelLogic
 		});
 		labelReleasePropCount.text = string.Format("X{0}", mAnimalDef.releasePropCount);
 		labelReleaseCrownCount.text = string.Format("X{0}", mAnimalDef.releaseCrownCount);
-		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.releaseProp.icon, (ppp, obj, param) =>
+		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.releaseProp.icon, (resPath, obj, param) =>
 		{
 			Texture tex = obj as Texture;
             if (tex != null && texReleaseProp != null)
 				texReleaseProp.mainTexture = tex;
 		});
-		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.releaseCrown.icon, (ppp, obj, param) =>
+		InstanceMng.instance.resLoader.GetUITex(mAnimalDef.releaseCrown.icon, (resPath, obj, param) =>
 		{
 			Texture tex = obj as Texture;
             if (tex != null && texReleaseCrown != null)

@@ -262,7 +262,7 @@ public class PanelCollect : PanelLogic
             labelEnd.text = InstanceMng.instance.GetDesc(190007);
             labelEndSubmit.text = InstanceMng.instance.GetDesc(190006);
             AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mItem.prop.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(def.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(def.portrait, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 // The null checks test TexAnimal and TexProp, but the assignments write to the End
@@ -272,7 +272,7 @@ public class PanelCollect : PanelLogic
                     EndTexAnimal.mainTexture = tex;
                 }
             }, null);
-            InstanceMng.instance.resLoader.GetUITex(mItem.prop.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mItem.prop.icon, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && TexProp != null)
@@ -293,7 +293,7 @@ public class PanelCollect : PanelLogic
             labelTrue.text = InstanceMng.instance.GetDesc(190011);
             labelCancel.text = InstanceMng.instance.GetDesc(10002);
             AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mItem.prop.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(def.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(def.portrait, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && TexAnimal != null)
@@ -301,7 +301,7 @@ public class PanelCollect : PanelLogic
                     TexAnimal.mainTexture = tex;
                 }
             }, null);
-            InstanceMng.instance.resLoader.GetUITex(mItem.prop.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mItem.prop.icon, (resPath, obj, param) =>
             {
                 Texture tex = obj as Texture;
                 if (tex != null && TexProp != null)

@@ -161,8 +161,8 @@ public class PanelFishing : PanelLogic
             objBtn.SetActive(true);
             // When the check returns true, the share button is hidden and the action button is
             // centered. Otherwise the two sit at -80 and +80.
-            bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
-            if (isOpenShare)
+            bool isShareHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
+            if (isShareHidden)
             {
                 objBtnShare.SetActive(false);
                 objBtn.transform.localPosition = Vector3.zero;
@@ -191,7 +191,7 @@ public class PanelFishing : PanelLogic
                 labelDesc.text = InstanceMng.instance.GetDesc(50005);
             }
             mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(propMenuItem.prop.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, (resPath, obj, param) =>
             {
                 Texture texture = obj as Texture;
                 if (texture != null && texPropAnimal != null)
@@ -391,7 +391,7 @@ public class PanelFishing : PanelLogic
             objBuff.SetActive(true);
             // Puts the empty container at y = 90 while the buff panel is open.
             objEmpty.transform.localPosition = new Vector3(0, 90, 0);
-            ShowErineAdd();
+            ShowErnieAdd();
         }
     }
 
@@ -468,10 +468,10 @@ public class PanelFishing : PanelLogic
             mFishTime = 0;
             labelFishing.gameObject.SetActive(false);
             labelFishTime.gameObject.SetActive(true);
-            long totleTime = LogicTime.curTime.AsLong();
+            long now = LogicTime.curTime.AsLong();
             // Wait ends FISHING_WAIT_TIME ms after the cast, shortened by any reduce-time buff.
             // Example: a 3 s buff gives mReduceTime 3000, so 8000 - 3000 = 5000 ms from now.
-            mFishTime = totleTime + FISHING_WAIT_TIME-mReduceTime;
+            mFishTime = now + FISHING_WAIT_TIME-mReduceTime;
             labelFoodCount.text = string.Format("x{0}", mData.record.value);
             FishingTime();
         }
@@ -543,8 +543,8 @@ public class PanelFishing : PanelLogic
             // Unity's integer Range excludes its upper bound, so the bite window lasts 3 to 10
             // whole seconds.
             long more = UnityEngine.Random.Range(3, 11);
-            long totleTime = LogicTime.curTime.AsLong();
-            mFinishTime = totleTime + more * LogicTime.MILLISECOND_IN_SECONDS;
+            long now = LogicTime.curTime.AsLong();
+            mFinishTime = now + more * LogicTime.MILLISECOND_IN_SECONDS;
             // From here OnClickFish calls GetResult instead of casting again. The second branch
             // also needs mFinishTime, set just above, to be non-zero.
             mCanFish = true;           
@@ -666,7 +666,7 @@ public class PanelFishing : PanelLogic
         else
         {
             objFragment.SetActive(false);
-            InstanceMng.instance.resLoader.GetUITex(ernieReward.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(ernieReward.icon, (resPath, obj, param) =>
             {
                 Texture texture = obj as Texture;
                 if (texture != null && texBuff != null)
@@ -703,7 +703,7 @@ public class PanelFishing : PanelLogic
                 User user = InstanceMng.instance.GetLogicModule<IUser>().user;
                 if (user.diamondValue >= Diamond)
                 {
-                    InstanceMng.instance.GetLogicModule<IFishing>().Exchange(OnExchangFood);
+                    InstanceMng.instance.GetLogicModule<IFishing>().Exchange(OnExchangeFood);
                 }
                 else
                 {
@@ -713,10 +713,10 @@ public class PanelFishing : PanelLogic
         }
         else
         {
-            InstanceMng.instance.GetLogicModule<IFishing>().Exchange(OnExchangFood);
+            InstanceMng.instance.GetLogicModule<IFishing>().Exchange(OnExchangeFood);
         }
     }
-    void OnExchangFood(int statusCode)
+    void OnExchangeFood(int statusCode)
     {
         if (statusCode == 0)
         {
@@ -746,7 +746,7 @@ public class PanelFishing : PanelLogic
             // animal first, and the server draw happens only through OnClickShare.
             if (mData.activity.subType == ActivityItem.HATCH_SHARE)
             {
-                InstanceMng.instance.GetLogicModule<IFishing>().DrawAnimal(OnExchangFragment);
+                InstanceMng.instance.GetLogicModule<IFishing>().DrawAnimal(OnExchangeFragment);
             }
             else if (mData.activity.subType == ActivityItem.HATCH_SHARE_DRAW)
             {
@@ -754,7 +754,7 @@ public class PanelFishing : PanelLogic
             }
         }
     }
-    void OnExchangFragment(int statusCode)
+    void OnExchangeFragment(int statusCode)
     {
         if (statusCode == 0)
         {
@@ -880,15 +880,15 @@ public class PanelFishing : PanelLogic
     public void UpdateInfo()
     {
         mData = InstanceMng.instance.GetLogicModule<IFishing>().fishingData;
-        time_t reminTime = new time_t(mData.activity.startTime);
-        System.DateTime dt = reminTime.dTime;
+        time_t beginTime = new time_t(mData.activity.startTime);
+        System.DateTime dt = beginTime.dTime;
         time_t endTime = new time_t(mData.activity.endTime);
         System.DateTime dtendTime = endTime.dTime;
         //活动时长
         labelActTime.text =string.Format("{0}-{1}-{2} —— {3}-{4}-{5}",dt.Year,dt.Month,dt.Day,dtendTime.Year,dtendTime.Month,dtendTime.Day);
         labelRewardDes.text = GameTool.GetStringByLanguage(mData.activity.description);
         labelErnieValue.text = mData.activity.diamond.ToString();
-        InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, (resPath, obj, param) =>
         {
             Texture texture = obj as Texture;
             if (texture != null && texBackground != null)
@@ -950,7 +950,7 @@ public class PanelFishing : PanelLogic
         }        
     }
 
-    void ShowErineAdd()
+    void ShowErnieAdd()
     {
         List<Buff> buffDatas = InstanceMng.instance.GetLogicModule<IFishing>().buffData;
         ShowAnimal(texErnieAnimal00);
@@ -988,15 +988,15 @@ public class PanelFishing : PanelLogic
         
     }
 
-    void ShowAnimal(UITexture AniamlTex)
+    void ShowAnimal(UITexture animalTex)
     {
         AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.activity.animalDefId);
-        InstanceMng.instance.resLoader.GetUITex(def.portrait, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(def.portrait, (resPath, obj, param) =>
         {
             Texture texture = obj as Texture;
-            if (texture != null && AniamlTex != null)
+            if (texture != null && animalTex != null)
             {
-                AniamlTex.mainTexture = texture;
+                animalTex.mainTexture = texture;
             }
         }, null);
     }
@@ -1065,8 +1065,8 @@ public class PanelFishing : PanelLogic
         objDrawSucceed.SetActive(true);
         objDrawAnimal.SetActive(true);
         objDrawProp.SetActive(false);
-        bool isOpenShare = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
-        objShareBtn.SetActive(!isOpenShare);
+        bool isShareHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);   //分享功能是否开启
+        objShareBtn.SetActive(!isShareHidden);
         labelShareDes.text = GameTool.GetStringByLanguage(mData.activity.information);
         ShowAnimal(texCommon);
         if (mData.activity.subType == ActivityItem.HATCH_SHARE)
@@ -1195,17 +1195,17 @@ public class PanelFishing : PanelLogic
     /// </summary>
     void UpdateFoodList()
     {
-        List<SpecialMarket> foodItem = InstanceMng.instance.GetLogicModule<ISpecialMarket>().fishFood;
+        List<SpecialMarket> foods = InstanceMng.instance.GetLogicModule<ISpecialMarket>().fishFood;
         //按钻石消耗排升序序
-        foodItem.Sort((SpecialMarket x, SpecialMarket y) =>
+        foods.Sort((SpecialMarket x, SpecialMarket y) =>
         {
             return x.currency.CompareTo(y.currency);
         });
         for (int i = 0; i < foodMarketItem.Length; i++)
         {
-            FishFoodMarketItem foodItems= foodMarketItem[i];
-            foodItems.Init(this);
-            foodItems.SetData(foodItem[i]);
+            FishFoodMarketItem marketItem= foodMarketItem[i];
+            marketItem.Init(this);
+            marketItem.SetData(foods[i]);
         }        
     }
     #endregion

@@ -495,9 +495,9 @@ public class PanelLevelReward : PanelLogic
         }
     }
 
-    public void GetDropGroupId(long DrapGroupItemId)
+    public void GetDropGroupId(long itemId)
     {
-        dropGroupItemId = DrapGroupItemId;
+        dropGroupItemId = itemId;
     }
 
     /// <summary>

@@ -149,8 +149,8 @@ public class PrivilegeRewardItem : MonoBehaviour
             objDraw.SetActive(false);
             btnGrayDraw.gameObject.SetActive(false);
         }
-        int temp = Convert.ToInt32(sliderProgress.value * 100.0f);
-        labelProgress.text = temp.ToString() + "%";
+        int percent = Convert.ToInt32(sliderProgress.value * 100.0f);
+        labelProgress.text = percent.ToString() + "%";
     }
 
     public void OnClickRecharge()

@@ -83,7 +83,7 @@ public class PurchaseItem : MonoBehaviour
 		}
 		else if (this.mData.state == BoothItem.STATE_BOUGHT || this.mData.state == BoothItem.STATE_TIMEOUT)
 		{
-			InstanceMng.instance.GetLogicModule<IBooth>().Draw(this.mData, new LogicCallback(this.OnFinsh));
+			InstanceMng.instance.GetLogicModule<IBooth>().Draw(this.mData, new LogicCallback(this.OnFinish));
 		}
 		else if (this.mData.state == BoothItem.STATE_BUYING && !InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(this.mData.id))
 		{
@@ -94,7 +94,7 @@ public class PurchaseItem : MonoBehaviour
 	/// <summary>
 	/// Only success refreshes the slot; failure codes are ignored and the old view stays.
 	/// </summary>
-	private void OnFinsh(int statusCode)
+	private void OnFinish(int statusCode)
 	{
 		if (statusCode == 0)
 		{

@@ -398,12 +398,12 @@ public class RestaurantModule : ModuleBase,IRestaurant
         }
     }
 
-    public void Buy(long dropGoupId, LogicCallback cb)
+    public void Buy(long dropGroupId, LogicCallback cb)
     {
         RequestInfo info = new RequestInfo();
         info.service = SERVICE_NAME;
         info.method = "buy";
-        info.args = new object[] { dropGoupId };
+        info.args = new object[] { dropGroupId };
         info.type = typeof(InvokeResult<IceShopBuyData>);
         info.cb = new ReplyDelegate(ReplyRestaurantBuy);
         info.param = cb;
