@@ -25,7 +25,7 @@ public class ActItem : MonoBehaviourClicker
         objUpcoming.SetActive(mData.title == ActivityAccessItem.TITLE_UPCOMING);
         // The texture loads asynchronously; the callback checks texAct because the tile may be
         // gone by then, and md5 is passed with the picture name.
-        InstanceMng.instance.resLoader.GetUITex(mData.pic, delegate(string ppp, System.Object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mData.pic, delegate(string path, System.Object obj, object param)
         {
             Texture tex = obj as Texture;
             if (tex != null && texAct != null)

@@ -8,8 +8,8 @@ public class AnimalMng : MonoBehaviour {
     // 上下晃动的加速度阈值
     public static float sShakeLen = 0.5f;
     // 复用
-    private float mOldValueX;
-    private float mOldValueY;
+    private float mOldAccelY;
+    private float mOldAccelY2;
 
     // 特效管理
     public StageEffMng stageEffMng;
@@ -47,11 +47,11 @@ public class AnimalMng : MonoBehaviour {
             return;
         }
         // 上下晃动摇晃所有动物
-        float delta1 = Input.acceleration.y - mOldValueX;
-        mOldValueX = Input.acceleration.y;
+        float delta1 = Input.acceleration.y - mOldAccelY;
+        mOldAccelY = Input.acceleration.y;
 
-        float delta2 = Input.acceleration.y - mOldValueY;
-        mOldValueY = Input.acceleration.y;
+        float delta2 = Input.acceleration.y - mOldAccelY2;
+        mOldAccelY2 = Input.acceleration.y;
 
         if (delta1 > sShakeLen || delta2 > sShakeLen) {
             for (int index = 0; index < mAnimals.Count; ++index) {
@@ -162,7 +162,7 @@ public class AnimalMng : MonoBehaviour {
             // only in the callback, after this method returns.
             InstanceMng.instance.resLoader.GetRes<GameObject>(
                 animalDef.modelRes,
-                (ppp, obj, param) => {
+                (path, obj, param) => {
                     GameObject animalGo = obj as GameObject;
                     if (animalGo != null) {
                         if (!user.NeedGuide(User.GUIDE_FEED)) {
@@ -174,7 +174,7 @@ public class AnimalMng : MonoBehaviour {
                         // The enable state is applied at load time so pets loaded while disabled
                         // start frozen.
                         animalBrain.SetEnable(mEnable);
-                        mAnimals.Add(new AnimalWrapper(ppp, animalBrain));
+                        mAnimals.Add(new AnimalWrapper(path, animalBrain));
                     }
                 },
                 null,

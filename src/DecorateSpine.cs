@@ -22,9 +22,9 @@ public class DecorateSpine : DecorateBase
 
 		GameObject go = Resources.Load(mSpineRes, typeof(GameObject)) as GameObject;
 		// The instance is never parented or stored here; the callback owns placement.
-		var obj1 = (GameObject)Instantiate(go);
+		var spineObj = (GameObject)Instantiate(go);
 		
-		SkeletonAnimation ske = obj1.GetComponent<SkeletonAnimation>();
+		SkeletonAnimation ske = spineObj.GetComponent<SkeletonAnimation>();
 		
 		// Set the callback before SetData, or the new skeleton goes unreported.
 		if (mCallback != null)

@@ -37,7 +37,7 @@ public class FishBuffMarketItem : MonoBehaviour
             return;
         }
         labelDiamond.text = mData.diamond.ToString();
-        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mData.icon, delegate(string path, object obj, object param)
         {
             Texture t = obj as Texture;
             if (t != null && texBuff != null)
@@ -45,11 +45,11 @@ public class FishBuffMarketItem : MonoBehaviour
                 texBuff.mainTexture = t;
             }
         }, null, null);
-        // Must run after mData is set; UpdataInfo and ShowBtn both read it.
-        UpdataInfo();
+        // Must run after mData is set; UpdateInfo and ShowBtn both read it.
+        UpdateInfo();
     }
 
-    private void UpdataInfo()
+    private void UpdateInfo()
     {
         ShowBtn();
         ClimbTowerData actData = InstanceMng.instance.GetLogicModule<IFishing>().fishingData;
@@ -59,7 +59,7 @@ public class FishBuffMarketItem : MonoBehaviour
             objAdd.SetActive(true);
             objReduce.SetActive(false);
             AnimalDef def = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(actData.activity.animalDefId);
-            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string path, object obj, object param)
             {
                 Texture t = obj as Texture;
                 if (t != null && texAnimal != null)

@@ -48,9 +48,9 @@ public class ForenoticeModule : ModuleBase, IForenotice
         mForenotice = data as ChargeActivityData;
         if (mForenotice == null)
         {
-            LogicEmptyCallback temp = param as LogicEmptyCallback;
-            if (temp != null)
-                temp();
+            LogicEmptyCallback cb = param as LogicEmptyCallback;
+            if (cb != null)
+                cb();
             return;
         }
         mRewards.Clear();

@@ -89,7 +89,7 @@ public class FusionModule : ModuleBase, IFusion
 	    info.service = SERVICE_NAME;
 	    info.method = "expdite";
 	    info.type = typeof(InvokeResult<FusionExpditeData>);
-	    info.cb = new ReplyDelegate(ReplyExpdite);
+	    info.cb = new ReplyDelegate(ReplyExpedite);
 	    info.param = cb;
 	    SendRequest(info);
 	}
@@ -99,7 +99,7 @@ public class FusionModule : ModuleBase, IFusion
 	/// </summary>
 	/// <param name="data">Data.</param>
 	/// <param name="param">Parameter.</param>
-	private void ReplyExpdite(object data, object param){
+	private void ReplyExpedite(object data, object param){
 		InvokeResult<FusionExpditeData> r = (InvokeResult<FusionExpditeData>)data;
 		if(r.statusCode == 0){
 			FusionExpditeData d = r.data;

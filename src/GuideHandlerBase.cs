@@ -333,13 +333,13 @@ public class GuideHandlerBase : MonoBehaviour
 		// nextLevel 0 means no level rewards are left; that marks ALL_LEVEL_REWARD and returns
 		// false. Otherwise it is true only once the player has reached that level, for example
 		// next 5 at level 5.
-		int excLevel = InstanceMng.instance.GetLogicModule<ILevelReward>().nextLevel;
-		if (excLevel == 0)
+		int nextRewardLevel = InstanceMng.instance.GetLogicModule<ILevelReward>().nextLevel;
+		if (nextRewardLevel == 0)
 		{
 			//所有激活器用完
 			InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide((long)(User.GUIDE_LEVELREWARD | User.GUIDE_LEVELREWARD3 | User.GUIDE_LEVELREWARD5 | User.GUIDE_LEVELREWARD7));
 		}
-		else if (excLevel <= User.mainUser.level)
+		else if (nextRewardLevel <= User.mainUser.level)
 		{
 			return true;
 		}

@@ -22,7 +22,7 @@ public interface IDecorate
     List<long> defaultDecorationIds { get; }
 
     // 根据ID获得装饰品
-    List<Prop> GetDecorateProp(List<long> mDecoratePropId);
+    List<Prop> GetDecorateProp(List<long> decoratePropIds);
 
 	// 许可证套装列表
 	void ListSuits(LogicEmptyCallback cb);

@@ -85,7 +85,7 @@ public interface IRestaurant
     void EnterMarket(LogicCallback cb);
 
     // 购物
-    void Buy(long dropGoupId, LogicCallback cb);
+    void Buy(long dropGroupId, LogicCallback cb);
 
     // 领取
     void Draw(int type, LogicCallback cb);

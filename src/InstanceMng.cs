@@ -104,12 +104,12 @@ public class InstanceMng : MonoBehaviour {
     void Init9GameSDK()
     {
     // Tag - 9game
-        Dictionary<string, string> temp = new Dictionary<string, string> ();
-        temp.Add (SDKUnityProtocolKeys.APP_ID, "YOUR_APP_ID");
-        temp.Add (SDKUnityProtocolKeys.PRI_KEY, "YOUR_PRIVATE_KEY");
-        temp.Add (SDKUnityProtocolKeys.PUB_KEY, "MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCXmJHViSy/gV88zNeibHlZSCVMZVratrQ6iu46fs+mT9kSf0YT4mcYP6io8VEGwz2+EDpqpz4NzjDcBc5lzzKzuL0g7AQ9wJIsLuX0sTaxHcCCDNS1Du1ehj5mVGp41gRm2FrEelk38qQt3PxBzFsPf4kWsep0DvuzPuCmOCnr2QIDAQAB");
+        Dictionary<string, string> sdkParams = new Dictionary<string, string> ();
+        sdkParams.Add (SDKUnityProtocolKeys.APP_ID, "YOUR_APP_ID");
+        sdkParams.Add (SDKUnityProtocolKeys.PRI_KEY, "YOUR_PRIVATE_KEY");
+        sdkParams.Add (SDKUnityProtocolKeys.PUB_KEY, "MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCXmJHViSy/gV88zNeibHlZSCVMZVratrQ6iu46fs+mT9kSf0YT4mcYP6io8VEGwz2+EDpqpz4NzjDcBc5lzzKzuL0g7AQ9wJIsLuX0sTaxHcCCDNS1Du1ehj5mVGp41gRm2FrEelk38qQt3PxBzFsPf4kWsep0DvuzPuCmOCnr2QIDAQAB");
         
-        string json = MiniJSON.Json.Serialize (temp);
+        string json = MiniJSON.Json.Serialize (sdkParams);
         SDKUnityCore.init (json);
     }
 

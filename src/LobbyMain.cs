@@ -26,8 +26,8 @@ public class LobbyMain : MainBase
   private float mSrcSize = 0.0f;
   private Vector3 mTargetPos = Vector3.zero;
   private Vector3 mSrcPos = Vector3.zero;
-  private float mGuideLength = 0.0f;
-  private float mDetlaTime = 0.0f;
+  private float mGuideDuration = 0.0f;
+  private float mDeltaTime = 0.0f;
   private VoidDelegate mGuideEndCb;
 
   protected virtual void Awake()
@@ -107,7 +107,7 @@ public class LobbyMain : MainBase
   {
     mGuideEndCb = cb;
     mTargetPos = pos;
-    mDetlaTime = 0.0f;
+    mDeltaTime = 0.0f;
     mGuidePlay = true;
     mGuideStart = true;
     UILocker.LockUI("LobbyMain::EnterGuide");
@@ -160,14 +160,14 @@ public class LobbyMain : MainBase
     {
       // Travel time at sMoveStep units per second: 8 units away takes 2 s. A zero distance
       // finishes on the first frame.
-      mGuideLength = (mTargetPos - lobbyControl.currentCamera.transform.position).magnitude / sMoveStep;
+      mGuideDuration = (mTargetPos - lobbyControl.currentCamera.transform.position).magnitude / sMoveStep;
       mSrcPos = lobbyControl.currentCamera.transform.position;
       mSrcSize = lobbyControl.currentCamera.orthographicSize;
       mGuideStart = false;
     }
     
-    mDetlaTime += Time.deltaTime;
-    if (mDetlaTime >= mGuideLength)
+    mDeltaTime += Time.deltaTime;
+    if (mDeltaTime >= mGuideDuration)
     {
       lobbyControl.currentCamera.transform.position = mTargetPos;
       // Zoom returns to the default size over the same time span as the move.
@@ -176,8 +176,8 @@ public class LobbyMain : MainBase
     }
     else
     {
-      lobbyControl.currentCamera.transform.position = Vector3.Lerp(mSrcPos, mTargetPos, mDetlaTime / mGuideLength);
-      lobbyControl.currentCamera.orthographicSize = mSrcSize + (LobbyControl.sCameraSizeDefault - mSrcSize) * (mDetlaTime / mGuideLength);
+      lobbyControl.currentCamera.transform.position = Vector3.Lerp(mSrcPos, mTargetPos, mDeltaTime / mGuideDuration);
+      lobbyControl.currentCamera.orthographicSize = mSrcSize + (LobbyControl.sCameraSizeDefault - mSrcSize) * (mDeltaTime / mGuideDuration);
     }
   }
 }

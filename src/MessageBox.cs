@@ -29,7 +29,7 @@ public class MessageBox : MonoBehaviour
     private static BtnClickCallBack m_CancleCallBack;
     private static BtnClickCallBack m_CloseCallBack;
     private static object m_OKParam;
-    private static object m_CanacleParam;
+    private static object m_CancelParam;
     private static object m_CloseParam;
 
 
@@ -59,36 +59,36 @@ public class MessageBox : MonoBehaviour
     {
         get { return _isInvoke; }
     }
-    private static void SetText(string[] arry)
+    private static void SetText(string[] lines)
     {
-        if (arry == null || arry.Length == 0)
+        if (lines == null || lines.Length == 0)
         {
             LogWrapper.LogError("NoText but called MessageBox!");
             return;
         }
         // Text that fits on one line goes in the single-line label; longer text goes in the
         // multi-line label.
-        if (arry.Length == 1)
+        if (lines.Length == 1)
         {
             instance.txtMultiLine.gameObject.SetActive(false);
-            instance.txtLable.text = GameTool.Concat(arry);
+            instance.txtLable.text = GameTool.Concat(lines);
             instance.txtLable.gameObject.SetActive(true);
         }
         else
         {
             instance.txtLable.gameObject.SetActive(false);
-            instance.txtMultiLine.text = GameTool.Concat(arry);
+            instance.txtMultiLine.text = GameTool.Concat(lines);
             instance.txtMultiLine.gameObject.SetActive(true);
         }
     }
 
     static public void Alert(string strTitle, string strTxt, string okText)
     {
-        string[] arry = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
+        string[] lines = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
         
         #region 设置文本
 
-        SetText(arry);
+        SetText(lines);
         #endregion
         instance.txtTitle.text = strTitle;
         instance.btnOkText.text = okText;
@@ -99,7 +99,7 @@ public class MessageBox : MonoBehaviour
         GameTool.SetActive(true, instance.btnOK);
 
         m_CancleCallBack = null;
-        m_CanacleParam = null;
+        m_CancelParam = null;
         m_CloseCallBack = null;
         m_CloseParam = null;
         GameTool.SetActive(false, instance.btnCancle);
@@ -112,11 +112,11 @@ public class MessageBox : MonoBehaviour
     }
     static public void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack callBack, object param)
     {
-        string[] arry = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
+        string[] lines = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
 
 
         #region 设置文本
-        SetText(arry);
+        SetText(lines);
         #endregion
 
         instance.txtTitle.text = strTitle;
@@ -126,7 +126,7 @@ public class MessageBox : MonoBehaviour
         m_OKParam = param;
         GameTool.SetActive(true, instance.btnOK);
         m_CancleCallBack = null;
-        m_CanacleParam = null;
+        m_CancelParam = null;
         m_CloseCallBack = null;
         m_CloseParam = null;
         GameTool.SetActive(false, instance.btnCancle);
@@ -137,9 +137,9 @@ public class MessageBox : MonoBehaviour
     }
     static public void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack OKCallBack, object OKparam, string cancleText, BtnClickCallBack cancleCallBack, object cancleParam)
     {
-        string[] arry = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
+        string[] lines = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
         #region 设置文本
-        SetText(arry);
+        SetText(lines);
         #endregion
 
         instance.txtTitle.text = strTitle;
@@ -150,7 +150,7 @@ public class MessageBox : MonoBehaviour
         m_OkCallBack = OKCallBack;
         m_OKParam = OKparam;
         m_CancleCallBack = cancleCallBack;
-        m_CanacleParam = cancleParam;
+        m_CancelParam = cancleParam;
 
         m_CloseCallBack = null;
         m_CloseParam = null;
@@ -162,10 +162,10 @@ public class MessageBox : MonoBehaviour
     }
     static public void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack OKCallBack, object OKparam, string cancleText, BtnClickCallBack cancleCallBack, object cancleParam, BtnClickCallBack CloseCallBack, object CloseParam)
     {
-        string[] arry = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
+        string[] lines = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
 
         #region 设置文本
-        SetText(arry);
+        SetText(lines);
         #endregion
 
         instance.txtTitle.text = strTitle;
@@ -176,7 +176,7 @@ public class MessageBox : MonoBehaviour
         m_OkCallBack = OKCallBack;
         m_OKParam = OKparam;
         m_CancleCallBack = cancleCallBack;
-        m_CanacleParam = cancleParam;
+        m_CancelParam = cancleParam;
         m_CloseCallBack = CloseCallBack;
         m_CloseParam = CloseParam;
         GameTool.SetActive(true, instance.btnCancle, instance.btnOK);
@@ -185,11 +185,11 @@ public class MessageBox : MonoBehaviour
         SetShow(true);
 
     }
-    static public void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack OKCallBack, object OKparam, BtnClickCallBack CloseCallBack, object closeKparam)
+    static public void Alert(string strTitle, string strTxt, string okText, BtnClickCallBack OKCallBack, object OKparam, BtnClickCallBack CloseCallBack, object closeParam)
     {
-        string[] arry = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
+        string[] lines = GameTool.BreakLines(strTxt, COUNT_PER_LINE);
         #region 设置文本
-        SetText(arry);
+        SetText(lines);
         #endregion
 
         instance.txtTitle.text = strTitle;
@@ -198,9 +198,9 @@ public class MessageBox : MonoBehaviour
         m_OkCallBack = OKCallBack;
         m_OKParam = OKparam;
         m_CancleCallBack = null;
-        m_CanacleParam = null;
+        m_CancelParam = null;
         m_CloseCallBack = CloseCallBack;
-        m_CloseParam = closeKparam;
+        m_CloseParam = closeParam;
         GameTool.SetActive(true, instance.btnOK);
         GameTool.SetActive(false, instance.btnCancle);
         instance.btnClose.gameObject.SetActive(false);
@@ -238,7 +238,7 @@ public class MessageBox : MonoBehaviour
             MessageBox.SetShow(false);
             if (m_CancleCallBack != null)
             {
-                m_CancleCallBack(m_CanacleParam);
+                m_CancleCallBack(m_CancelParam);
             }
         }
         else if (obj == instance.btnClose.gameObject)

@@ -139,7 +139,7 @@ public class BookItem : MonoBehaviour
 
         // The callback checks texAnimal because the item may be destroyed before the texture
         // arrives.
-        InstanceMng.instance.resLoader.GetUITex(mData.portrait, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mData.portrait, delegate(string path, object obj, object param)
         {
             Texture texture = obj as Texture;
             if (texture != null && null != texAnimal)
@@ -455,46 +455,46 @@ public class PanelBook : PanelLogic
         AnimalDef def = item.data;
         labelAnimalName.text = GameTool.GetStringByLanguage(def.name);
         // This is the fallback source text for any source not matched below.
-        string aa = InstanceMng.instance.GetDesc(120002);
+        string sourceText = InstanceMng.instance.GetDesc(120002);
         if (def.source == (int)AnimalDef.SOURCE_MARKET || def.source == (int)AnimalDef.SOURCE_MARKET_DIAMOND)
         {
-            aa = InstanceMng.instance.GetDesc(120003);
+            sourceText = InstanceMng.instance.GetDesc(120003);
         }
         else if (def.source == (int)AnimalDef.SOURCE_MIX)
         {
-            aa = InstanceMng.instance.GetDesc(120004);
+            sourceText = InstanceMng.instance.GetDesc(120004);
         }
         else if (def.source == (int)AnimalDef.SOURCE_MIX_JEWEL)
         {
-            aa = InstanceMng.instance.GetDesc(120008);
+            sourceText = InstanceMng.instance.GetDesc(120008);
         }
         else if (def.source == (int)AnimalDef.SOURCE_MIX_LIMIT)
         {
-            aa = InstanceMng.instance.GetDesc(120009);
+            sourceText = InstanceMng.instance.GetDesc(120009);
         }
         else if (def.source == (int)AnimalDef.SOURCE_FUSION)
         {
-            aa = InstanceMng.instance.GetDesc(120011);
+            sourceText = InstanceMng.instance.GetDesc(120011);
         }
         else if (def.source == (int)AnimalDef.SOURCE_FUSION_LIMIT)
         {
-            aa = InstanceMng.instance.GetDesc(120012);
+            sourceText = InstanceMng.instance.GetDesc(120012);
         }
         else if (def.source == (int)AnimalDef.SOURCE_SHIPPING)
         {
-            aa = InstanceMng.instance.GetDesc(120013);
+            sourceText = InstanceMng.instance.GetDesc(120013);
         }
         else if (def.source == (int)AnimalDef.SOURCE_INVITATION)
         {
-            aa = InstanceMng.instance.GetDesc(120014);
+            sourceText = InstanceMng.instance.GetDesc(120014);
         }
         else if (def.source == (int)AnimalDef.SOURCE_DIAMOND_TWO)
         {
-            aa = InstanceMng.instance.GetDesc(120015);
+            sourceText = InstanceMng.instance.GetDesc(120015);
         }
 
-        labelAnimalFrom.text = string.Format(InstanceMng.instance.GetDesc(120001), aa);
-        InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string ppp, object obj, object param)
+        labelAnimalFrom.text = string.Format(InstanceMng.instance.GetDesc(120001), sourceText);
+        InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string path, object obj, object param)
         {
             Texture texture = obj as Texture;
             if (texture != null && null != texAnimal)
@@ -569,7 +569,7 @@ public class PanelBook : PanelLogic
             }
         }
 
-        InstanceMng.instance.resLoader.GetUITex(icon, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(icon, delegate(string path, object obj, object param)
         {
             Texture texture = obj as Texture;
             if (texture != null && null != texAnimal)

@@ -182,28 +182,28 @@ public class CheckinItem : MonoBehaviour
     //签到 
     private void PrivilegeLevel(int num)
     {
-        List<int> privilegeLevel = new List<int>();
+        List<int> digits = new List<int>();
 
-        privilegeLevel.Clear();
+        digits.Clear();
         // The number is split into decimal digits, lowest first, then reversed; for example, 12
         // becomes [1, 2]. A num of 0 gives no digits, so every digit sprite is hidden.
         while (num > 0)
         {
-            privilegeLevel.Add(num % 10);
+            digits.Add(num % 10);
             num /= 10;
         }
 
-        privilegeLevel.Reverse();
+        digits.Reverse();
 
         for (int i = 0; i < renderExps.Length; i++)
         {
             UI2DSprite render = renderExps[i];
 
-            if (i < privilegeLevel.Count)
+            if (i < digits.Count)
             {
                 // spriteExps must be indexed by digit, so it needs at least 10 entries, one each
                 // for 0 to 9.
-                render.sprite2D = spriteExps[privilegeLevel[i]];
+                render.sprite2D = spriteExps[digits[i]];
                 render.gameObject.SetActive(true);
             }
             else

@@ -172,8 +172,8 @@ public class PanelDaily : PanelLogic
 
         // Bit 0x01 of drawState marks the step-1 chest as claimed; when it is set, only the return
         // button is offered instead of draw.
-        int drawCount = mRecord.drawState & 0x01;
-        if (drawCount == 1)
+        int drawnBit = mRecord.drawState & 0x01;
+        if (drawnBit == 1)
         {
             BtnReturn.gameObject.SetActive(true);
             BtnDraw.gameObject.SetActive(false);
@@ -227,8 +227,8 @@ public class PanelDaily : PanelLogic
         ShowGift(InstanceMng.instance.GetLogicModule<IDaily>().rewards01);
 
         // Bit 0x02 marks the middle (step-2) chest as claimed.
-        int drawCount = mRecord.drawState & 0x02;
-        if (drawCount == 2)
+        int drawnBit = mRecord.drawState & 0x02;
+        if (drawnBit == 2)
         {
             BtnReturn.gameObject.SetActive(true);
             BtnDraw.gameObject.SetActive(false);
@@ -263,8 +263,8 @@ public class PanelDaily : PanelLogic
         ShowGift(InstanceMng.instance.GetLogicModule<IDaily>().rewards00);
 
         // Bit 0x04 marks the step-3 chest, which has the highest threshold, as claimed.
-        int drawCount = mRecord.drawState & 0x04;
-        if (drawCount == 4)
+        int drawnBit = mRecord.drawState & 0x04;
+        if (drawnBit == 4)
         {
             BtnReturn.gameObject.SetActive(true);
             BtnDraw.gameObject.SetActive(false);
@@ -609,8 +609,8 @@ public class PanelDaily : PanelLogic
                 {
                     if (target01 <= this.mRecord.value)
                     {
-                        int drawCount = this.mRecord.drawState & 0x04;
-                        if (drawCount == 4)
+                        int drawnBit = this.mRecord.drawState & 0x04;
+                        if (drawnBit == 4)
                         {
                             effGift01.SetActive(false);
                             tpGift03.enabled = false;
@@ -623,8 +623,8 @@ public class PanelDaily : PanelLogic
                 {
                     if (target02 <= this.mRecord.value)
                     {
-                        int drawCount = this.mRecord.drawState & 0x02;
-                        if (drawCount == 2)
+                        int drawnBit = this.mRecord.drawState & 0x02;
+                        if (drawnBit == 2)
                         {
                             effGift02.SetActive(false);
                             tpGift02.enabled = false;
@@ -637,8 +637,8 @@ public class PanelDaily : PanelLogic
                 {
                     if (target03 <= this.mRecord.value)
                     {
-                        int drawCount = this.mRecord.drawState & 0x01;
-                        if (drawCount == 1)
+                        int drawnBit = this.mRecord.drawState & 0x01;
+                        if (drawnBit == 1)
                         {
                             effGift03.SetActive(false);
                             tpGift01.enabled = false;

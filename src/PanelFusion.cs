@@ -188,12 +188,12 @@ public class PanelFusion : PanelLogic
         // One diamond per started 15-minute block of remaining time, e.g. 20 minutes left = 1.33
         // blocks, rounded up to 2.
         double remainTimeD = remainTime * 1.0 / (15 * 1000 * 60);
-        int dimaond = (int)System.Math.Ceiling(remainTimeD);
-        PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005), dimaond), delegate(object obj)
+        int diamond = (int)System.Math.Ceiling(remainTimeD);
+        PopupMsgBox.Alert(string.Empty, string.Format(InstanceMng.instance.GetDesc(40005), diamond), delegate(object obj)
         {
             // The balance is checked when the dialog is confirmed, not when it opens, so it uses
             // the amount at that moment.
-            if (User.mainUser.diamondValue >= dimaond)
+            if (User.mainUser.diamondValue >= diamond)
             {
                 InstanceMng.instance.GetLogicModule<IFusion>().Expdite(OnExpedite);
             }
@@ -438,7 +438,7 @@ public class PanelFusion : PanelLogic
 
     void UpdateStatic()
     {
-        InstanceMng.instance.resLoader.GetUITex(mFusionData.icons, delegate (string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mFusionData.icons, delegate (string path, object obj, object param)
         {
             Texture tex = obj as Texture;
             if (tex != null && texLimited0 != null)
@@ -446,7 +446,7 @@ public class PanelFusion : PanelLogic
                 texLimited0.mainTexture = tex;
             }
         }, null, mFusionData.md5);
-        InstanceMng.instance.resLoader.GetUITex(mFusionData.iconsC, delegate (string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(mFusionData.iconsC, delegate (string path, object obj, object param)
         {
             Texture tex = obj as Texture;
             if (tex != null && texLimited1 != null)
@@ -549,7 +549,7 @@ public class PanelFusion : PanelLogic
             AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mFusionData.record.animals[mOutIndex]);
             if (animalDef != null)
             {
-                InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate (string ppp, object obj, object param)
+                InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate (string path, object obj, object param)
                 {
                     Texture tex = obj as Texture;
                     if (tex != null && texAnimal != null)
@@ -695,8 +695,8 @@ public class PanelFusion : PanelLogic
     void CheckResult()
     {
         // An empty name means there is no new result, so the result popup stays closed.
-        string name = InstanceMng.instance.GetLogicModule<IFusion>().GetLastResult();
-        if (string.IsNullOrEmpty(name))
+        string resultIcon = InstanceMng.instance.GetLogicModule<IFusion>().GetLastResult();
+        if (string.IsNullOrEmpty(resultIcon))
         {
             return;
         }
@@ -704,7 +704,7 @@ public class PanelFusion : PanelLogic
         objDraw.SetActive(true);
         // The share button is hidden when function 71 is turned off.
         objDrawShare.SetActive(!InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE));
-        InstanceMng.instance.resLoader.GetUITex(name, delegate (string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetUITex(resultIcon, delegate (string path, object obj, object param)
         {
             Texture tex = obj as Texture;
             if (tex != null && texCommon != null)

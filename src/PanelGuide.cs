@@ -29,8 +29,8 @@ public class PanelGuide : PanelLogic
     private Transform mTfArrow;
     Action mClickCb;
     bool mGuideShake;
-    float mOldValueX;
-    float mOldValueY;
+    float mOldAccelY;
+    float mOldAccelY2;
 
 	public static Vector3 sBgTop = new Vector3(0, 285);
 	public static Vector3 sBgBottom = new Vector3(0, -285);
@@ -52,12 +52,12 @@ public class PanelGuide : PanelLogic
             // Both samples read the y axis, so vel1 and vel2 are always equal and either test
             // gives the same result.
             var val1 = Input.acceleration.y;
-            var vel1 = val1 - mOldValueX;
-            mOldValueX = val1;
+            var vel1 = val1 - mOldAccelY;
+            mOldAccelY = val1;
 
             var val2 = Input.acceleration.y;
-            var vel2 = val2 - mOldValueY;
-            mOldValueY = val2;
+            var vel2 = val2 - mOldAccelY2;
+            mOldAccelY2 = val2;
 
             // A shake counts only when y acceleration rises by more than AnimalMng.sShakeLen
             // between two frames; a fall of any size is ignored.

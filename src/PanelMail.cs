@@ -49,12 +49,12 @@ public class MailItem : MonoBehaviour
         // Days left round up and never go below 1. For example, 2.3 days left shows 3, and an
         // expired mail shows 1.
         TimeSpan ts = deadline.dTime - LogicTime.curTime.dTime;
-        int tf = (int)ts.TotalDays + 1;
-        if (tf < 1)
+        int daysLeft = (int)ts.TotalDays + 1;
+        if (daysLeft < 1)
         {
-            tf = 1;
+            daysLeft = 1;
         }
-        labelTime.text = string.Format(InstanceMng.instance.GetDesc(90003), createTime.dTime.Year, createTime.dTime.Month, createTime.dTime.Day, createTime.dTime.Hour, createTime.dTime.Minute, tf);
+        labelTime.text = string.Format(InstanceMng.instance.GetDesc(90003), createTime.dTime.Year, createTime.dTime.Month, createTime.dTime.Day, createTime.dTime.Hour, createTime.dTime.Minute, daysLeft);
 
         if (mData.type == (int)Mail.TYPE_SYSTEM)
         {

@@ -338,9 +338,9 @@ public class PanelRestaurant : PanelLogic
             // Pasture capacity is the island base plus a privilege-level bonus. An unfreeze is
             // requested only while the current graze count is below that total; otherwise an alert
             // is shown.
-            int cpacity = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
-            int usedCaityCount = island.capacity + cpacity;
-            if (island.grazeCountVaule < usedCaityCount)
+            int privilegeCapacity = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
+            int totalCapacity = island.capacity + privilegeCapacity;
+            if (island.grazeCountVaule < totalCapacity)
             {
                 InstanceMng.instance.GetLogicModule<IAnimal>().Unfreeze(mAnimal.id, new LogicCallback(OnUnfreeze));                
             }
@@ -492,9 +492,9 @@ public class PanelRestaurant : PanelLogic
     /// 选中的道具
     /// </summary>
     /// <param name="index"></param>
-    void OnProp(int index, GameObject gameObject)
+    void OnProp(int index, GameObject propObj)
     {
-        objPropFrom.transform.position = gameObject.transform.position;
+        objPropFrom.transform.position = propObj.transform.position;
         mTfProp = objPropFrom.transform;
         objPropFrom.SetActive(true);
         // A prop whose animal definition can't be found leaves the popup open without the button
@@ -529,7 +529,7 @@ public class PanelRestaurant : PanelLogic
         mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mMenuData.menu.items[index].prop.animalDefId); 
         if (mAnimalDef.portrait != null)
         {
-            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texAnimal != null)
@@ -617,7 +617,7 @@ public class PanelRestaurant : PanelLogic
         // not a per-menu one.
         if (mMenuData.free)
         {
-            InstanceMng.instance.GetLogicModule<IRestaurant>().Reset(OnRest); 
+            InstanceMng.instance.GetLogicModule<IRestaurant>().Reset(OnReset); 
         }
         else
         {
@@ -626,7 +626,7 @@ public class PanelRestaurant : PanelLogic
                 User user = InstanceMng.instance.GetLogicModule<IUser>().user;
                 if (user.diamondValue >= mData.activity.diamond)
                 {
-                    InstanceMng.instance.GetLogicModule<IRestaurant>().Reset(OnRest);
+                    InstanceMng.instance.GetLogicModule<IRestaurant>().Reset(OnReset);
                 }
                 else
                 {
@@ -636,7 +636,7 @@ public class PanelRestaurant : PanelLogic
         }
     }
 
-    void OnRest(int statusCode)
+    void OnReset(int statusCode)
     {
         if (statusCode == 0) 
         {
@@ -656,7 +656,7 @@ public class PanelRestaurant : PanelLogic
     void OnConvert01() 
     {
         // Bit 2 of drawState drives the day-reward display here, in OnDraw and in
-        // UpdataMarketInfo. A set bit shows the 290030 text and the spriteChange01 marker.
+        // UpdateMarketInfo. A set bit shows the 290030 text and the spriteChange01 marker.
         int state01 = drawState & 2;
         //判断当前状态
         if (state01 == 0)
@@ -769,7 +769,7 @@ public class PanelRestaurant : PanelLogic
             //icon 
             if (mMenuData.icon != null)
             {
-                InstanceMng.instance.resLoader.GetUITex(mMenuData.icon, delegate(string ppp, object obj, object param)
+                InstanceMng.instance.resLoader.GetUITex(mMenuData.icon, delegate(string path, object obj, object param)
                 {
                     Texture tex = obj as Texture;
                     if (tex != null && texProSuccessIcon != null)
@@ -805,7 +805,7 @@ public class PanelRestaurant : PanelLogic
             objRank.SetActive(true);
             objSuccess.SetActive(false);
             objConvertibility.SetActive(false);
-            UpdataInfo();
+            UpdateInfo();
         }
     }
 
@@ -815,7 +815,7 @@ public class PanelRestaurant : PanelLogic
     public void OnClickRewardsClose()
     {
         long day = mData.activity.endTime - mData.activity.startTime;
-        // Day count is worked out the same way as in OnConvert01 and UpdataMarketInfo. If one copy
+        // Day count is worked out the same way as in OnConvert01 and UpdateMarketInfo. If one copy
         // changes, all three must change, or the dialog text and the claim request will disagree.
         long totalDay = day / 1000 / 86400;
         if (day / 1000 % 86400 > 0)
@@ -866,7 +866,7 @@ public class PanelRestaurant : PanelLogic
         spriteMainBack.gameObject.SetActive(true);
         objWidget.SetActive(true);
         objConvertibility.SetActive(false);
-        UpdataInfo();
+        UpdateInfo();
     }
 
     /// <summary>
@@ -884,7 +884,7 @@ public class PanelRestaurant : PanelLogic
             labelConvertAllRound.text = InstanceMng.instance.GetDesc(290017);
             labelConvertHardDescript.text = InstanceMng.instance.GetDesc(290016);
             labelConvertAllRoundDescript.text = InstanceMng.instance.GetDesc(290018);
-            UpdataMarketInfo();
+            UpdateMarketInfo();
         }
     }
     #endregion
@@ -938,7 +938,7 @@ public class PanelRestaurant : PanelLogic
         //icon
         if (mMenuData.icon != null)
         {
-            InstanceMng.instance.resLoader.GetUITex(mMenuData.icon, delegate(string ppp, object obj, object param)
+            InstanceMng.instance.resLoader.GetUITex(mMenuData.icon, delegate(string path, object obj, object param)
             {
                 Texture tex = obj as Texture;
                 if (tex != null && texProIcon != null)
@@ -1212,7 +1212,7 @@ public class PanelRestaurant : PanelLogic
     public void OnChangeDraw(DropGroupItem groupItem)
     {        
         // The remaining points shown after an exchange come from buyPoint, not mData.point, which
-        // is only refreshed on UpdataInfo.
+        // is only refreshed on UpdateInfo.
         labelConvertPoint.text = string.Format(InstanceMng.instance.GetDesc(290036), InstanceMng.instance.GetLogicModule<IRestaurant>().buyPoint);
         labelProSuccessTitle.text = InstanceMng.instance.GetDesc(290027);
         labelProSuccessDescript.text = InstanceMng.instance.GetDesc(290028);
@@ -1228,7 +1228,7 @@ public class PanelRestaurant : PanelLogic
 
     protected override void OnOpen()
     {
-        UpdataInfo();
+        UpdateInfo();
     }
 
     protected override void OnClose()
@@ -1251,7 +1251,7 @@ public class PanelRestaurant : PanelLogic
     void UpdateTime()
     {
         // Runs every frame from Update, so mData must be assigned before the first frame.
-        // UpdataInfo in OnOpen sets it, and re-calls this once so the labels are right
+        // UpdateInfo in OnOpen sets it, and re-calls this once so the labels are right
         // immediately.
         if (LogicTime.curTime.AsLong() > mData.nextTime)
         {
@@ -1275,7 +1275,7 @@ public class PanelRestaurant : PanelLogic
         }
     }
     
-    void UpdataInfo()
+    void UpdateInfo()
     {
         mData = InstanceMng.instance.GetLogicModule<IRestaurant>().restaurant;
         labelTitle.text = GameTool.GetStringByLanguage(mData.activity.name);
@@ -1287,12 +1287,12 @@ public class PanelRestaurant : PanelLogic
         labelValue.text = string.Format(InstanceMng.instance.GetDesc(290006), mData.point);//已赠付
 
         // The background texture is requested only until it has loaded once. isShow is cleared
-        // inside the callback, so a failed load is retried on the next UpdataInfo.
+        // inside the callback, so a failed load is retried on the next UpdateInfo.
         if (isShow)
         {
             if (mData.activity.icon != null)
             {
-                InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, delegate (string ppp, object obj, object param)
+                InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, delegate (string path, object obj, object param)
                 {
                     Texture tex = obj as Texture;
                     if (tex != null && texBg != null)
@@ -1311,7 +1311,7 @@ public class PanelRestaurant : PanelLogic
     /// <summary>
     /// 显示兑换物品界面
     /// </summary>
-    void UpdataMarketInfo()
+    void UpdateMarketInfo()
     {
         mMarketData = InstanceMng.instance.GetLogicModule<IRestaurant>().market;
         // drawState is loaded only here, so the milestone dialogs read the last market data until

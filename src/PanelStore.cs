@@ -905,7 +905,7 @@ public class MobileRechargeItem : MonoBehaviour
             labelOut.transform.localPosition = new Vector3(-labelOut.width / 2f, 0, 0);
         }
 
-        InstanceMng.instance.resLoader.GetUITex(mData.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mData.icon, (path, obj, param) =>
             {
                 Texture tex = obj as Texture;
 
@@ -1058,7 +1058,7 @@ public class PopupLevelUp : PanelLogic
             {
                 texCommon.gameObject.SetActive(true);
 
-                InstanceMng.instance.resLoader.GetUITex(list[i].icon, (ppp, obj, param) =>
+                InstanceMng.instance.resLoader.GetUITex(list[i].icon, (path, obj, param) =>
                     {
                         Texture tex = obj as Texture;
 

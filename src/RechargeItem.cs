@@ -56,7 +56,7 @@ public class RechargeItem : MonoBehaviour
             labelOut.transform.localPosition = new Vector3(-labelOut.width / 2f, 0, 0);
         }
 		
-        InstanceMng.instance.resLoader.GetUITex(this.mData.icon, delegate(string a, object obj, object b) {
+        InstanceMng.instance.resLoader.GetUITex(this.mData.icon, delegate(string path, object obj, object param) {
             Texture tex = obj as Texture;
             if (tex != null)
             {
