@@ -99,49 +99,49 @@ public class DailyModule : ModuleBase, IDaily
             // Items are sorted by step in place on the reply object, so later readers of
             // daily.activity.items see step order too.
             mDaily.activity.items.Sort((x, y) => x.step.CompareTo(y.step));
-            List<ActivityItem> mItemData = mDaily.activity.items;
-            for (int i = 0; i < mItemData.Count; i++)
+            List<ActivityItem> activityItems = mDaily.activity.items;
+            for (int i = 0; i < activityItems.Count; i++)
             {
                 // Step numbers map in reverse order: step 3 fills rewards00, step 2 fills
                 // rewards01, step 1 fills rewards02; other steps add nothing.
-                if (mItemData[i].step == 3)
+                if (activityItems[i].step == 3)
                 {
-                    List<DropGroupItem> mRewardData = mItemData[i].gift.dropGroupItems;
-                    for (int j = 0; j < mRewardData.Count; j++)
+                    List<DropGroupItem> rewardItems = activityItems[i].gift.dropGroupItems;
+                    for (int j = 0; j < rewardItems.Count; j++)
                     {
                         // Each reward is copied into a new DropGroupItem so the lists keep their
                         // own objects rather than the reply's.
                         DropGroupItem item = new DropGroupItem();
-                        item.UpdateData(mRewardData[j]);
+                        item.UpdateData(rewardItems[j]);
                         mRewards00.Add(item);
                     }
                 }
-                else if (mItemData[i].step == 2)
+                else if (activityItems[i].step == 2)
                 {
-                    List<DropGroupItem> mRewardData = mItemData[i].gift.dropGroupItems;
-                    for (int j = 0; j < mRewardData.Count; j++)
+                    List<DropGroupItem> rewardItems = activityItems[i].gift.dropGroupItems;
+                    for (int j = 0; j < rewardItems.Count; j++)
                     {
                         DropGroupItem item = new DropGroupItem();
-                        item.UpdateData(mRewardData[j]);
+                        item.UpdateData(rewardItems[j]);
                         mRewards01.Add(item);
                     }
                 }
-                else if (mItemData[i].step == 1)
+                else if (activityItems[i].step == 1)
                 {
-                    List<DropGroupItem> mRewardData = mItemData[i].gift.dropGroupItems;
-                    for (int j = 0; j < mRewardData.Count; j++)
+                    List<DropGroupItem> rewardItems = activityItems[i].gift.dropGroupItems;
+                    for (int j = 0; j < rewardItems.Count; j++)
                     {
                         DropGroupItem item = new DropGroupItem();
-                        item.UpdateData(mRewardData[j]);
+                        item.UpdateData(rewardItems[j]);
                         mRewards02.Add(item);
                     }
                 }
             }
         }      
 
-        LogicEmptyCallback temp = param as LogicEmptyCallback;
-        if (temp != null)
-            temp();
+        LogicEmptyCallback cb = param as LogicEmptyCallback;
+        if (cb != null)
+            cb();
     }
 
     /// <summary>
@@ -198,9 +198,9 @@ public class DailyModule : ModuleBase, IDaily
         }
 
         // The callback gets the status code whether the submit succeeded or not.
-        LogicCallback temp = param as LogicCallback;
-        if(temp != null)
-            temp(result.statusCode);
+        LogicCallback cb = param as LogicCallback;
+        if(cb != null)
+            cb(result.statusCode);
     }
 
     public void Draw(long activityItemId, LogicCallback cb)

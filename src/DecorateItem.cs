@@ -89,7 +89,7 @@ public class DecorateItem : MonoBehaviour
     /// Holds the market entry ids sent in one buy or use request. It is cleared before each
     /// request, so it never carries ids over from an earlier click.
     /// </summary>
-    private List<long> mDecrateId = new List<long>();
+    private List<long> mDecorateIds = new List<long>();
     private DecorationSuit mSelectSuit;
     private List<DecorationSuit> mSuitData = new List<DecorationSuit>();
     private Dictionary<long, DecorateTry> mTryData = new Dictionary<long, DecorateTry>();
@@ -133,7 +133,7 @@ public class DecorateItem : MonoBehaviour
         labelDescribe.text = GameTool.GetStringByLanguage(mPropData.description);
         // The icon loads asynchronously, so the callback checks that the texture widget still
         // exists before assigning to it.
-        InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (path, obj, param) =>
         {
             Texture texture = obj as Texture;
             if (texture != null && texDecoration != null)
@@ -198,7 +198,7 @@ public class DecorateItem : MonoBehaviour
             // selects.
             money = mPropData.price;
             diamond = mPropData.diamond;
-            InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (ppp, obj, param) =>
+            InstanceMng.instance.resLoader.GetUITex(mPropData.icon, (path, obj, param) =>
             {
                 Texture texture = obj as Texture;
                 if (texture != null && texDecoration != null)
@@ -223,7 +223,7 @@ public class DecorateItem : MonoBehaviour
                     labelDescribe.text = GameTool.GetStringByLanguage(mSuitData[i].description);
                     labelPrice.text = mSuitData[i].diamond.ToString();
                     spriteMoney.spriteName = "general_06";
-                    InstanceMng.instance.resLoader.GetUITex(mSuitData[i].icon,(ppp, obj, param)=>
+                    InstanceMng.instance.resLoader.GetUITex(mSuitData[i].icon,(path, obj, param)=>
                     {
                         Texture texture = obj as Texture;
                         if (texture != null && texDecoration != null)
@@ -323,9 +323,9 @@ public class DecorateItem : MonoBehaviour
     {
         mTryData = mPanelDecorate.GetDecorateTryList;
         
-        foreach(DecorateTry ID in mTryData.Values)
+        foreach(DecorateTry tryItem in mTryData.Values)
         {
-            if (mData.value == ID.value || mData.saleType == MarketItem.SALETYPE_MONEY)
+            if (mData.value == tryItem.value || mData.saleType == MarketItem.SALETYPE_MONEY)
             {
                 objTryBtn.SetActive(false);
                 return;
@@ -400,8 +400,8 @@ public class DecorateItem : MonoBehaviour
 
     public void OnClickBuy()
     {
-        mDecrateId.Clear();
-        mDecrateId.Add(mData.id);
+        mDecorateIds.Clear();
+        mDecorateIds.Add(mData.id);
         User user = InstanceMng.instance.GetLogicModule<IUser>().user;
         // Only single decorations can be bought from the cell. Suits go through the panel's cart.
         if (mData.type == 2)
@@ -415,7 +415,7 @@ public class DecorateItem : MonoBehaviour
                     // dialog opens, so it reflects the balance at that moment.
                     if (user.diamondValue >= mPropData.diamond)
                     {
-                        InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecrateId, new LogicCallback(OnBuy));
+                        InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecorateIds, new LogicCallback(OnBuy));
                     }
                     else
                     {
@@ -425,7 +425,7 @@ public class DecorateItem : MonoBehaviour
             }
             else
             {
-                InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecrateId, new LogicCallback(OnBuy));
+                InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecorateIds, new LogicCallback(OnBuy));
             }
         }      
     }
@@ -488,9 +488,9 @@ public class DecorateItem : MonoBehaviour
         User user = InstanceMng.instance.GetLogicModule<IUser>().user;
         List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(user.decorationIds);
         List<long> decorateId = new List<long>();
-        mDecrateId.Clear();
+        mDecorateIds.Clear();
         decorateId.Clear();
-        mDecrateId.Add(mPropData.id);
+        mDecorateIds.Add(mPropData.id);
         for (int i = 0; i < userProps.Count; i++)
         {
             if(userProps[i].position == mPropData.position)
@@ -498,7 +498,7 @@ public class DecorateItem : MonoBehaviour
                 decorateId.Add(userProps[i].id);
             }
         }
-        InstanceMng.instance.GetLogicModule<IDecorate>().Decorate(decorateId,mDecrateId, new LogicCallback(OnUse));
+        InstanceMng.instance.GetLogicModule<IDecorate>().Decorate(decorateId,mDecorateIds, new LogicCallback(OnUse));
     }
     void OnUse(int statusCode)
     {

@@ -35,11 +35,11 @@ public class FriendMain : MainBase
 		{
 			TargetData target = InstanceMng.instance.GetLogicModule<IUserLink>().targetData;
 			// A target without its own decorations falls back to the default set.
-			var decorationCdt = target.decorationIds != null ? target.decorationIds : InstanceMng.instance.GetLogicModule<IDecorate>().defaultDecorationIds;
+			var usedDecorationIds = target.decorationIds != null ? target.decorationIds : InstanceMng.instance.GetLogicModule<IDecorate>().defaultDecorationIds;
 
-			if (decorationCdt != null)
+			if (usedDecorationIds != null)
 			{
-				var props = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(decorationCdt);
+				var props = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(usedDecorationIds);
 				
 				if (props != null)
 				{

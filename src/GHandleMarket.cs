@@ -21,7 +21,7 @@ public class GHandleMarket : GuideHandlerBase
     private PanelLobby mPanelLobby;
     private PanelMarket mPanelMarket;
 
-    private float mTotalDelta = 0f;
+    private float mDragStep = 0f;
     private float mLength;
 
     [AttrGuideHandleMethod(STEP_0, STEP_1)]
@@ -172,8 +172,8 @@ public class GHandleMarket : GuideHandlerBase
 
         // This is a plain assignment, not a running total, so every call moves the list by the
         // same step.
-        mTotalDelta = -0.1f;
-        mPanelMarket.svItem.MoveAbsolute(new Vector3(mTotalDelta, 0f, 0f));
+        mDragStep = -0.1f;
+        mPanelMarket.svItem.MoveAbsolute(new Vector3(mDragStep, 0f, 0f));
 
         if (mLength >= MAX_LENGTH)
         {

@@ -142,67 +142,67 @@ public class GeneralActivityModule : ModuleBase, IGeneralActivity
 			{
 				if(items[i].step == 0)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						// Each list gets a new DropGroupItem filled by UpdateData, not the reply's
 						// own instance.
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards00.Add(dItem);
 					}
 				}else if(items[i].step == 1)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards01.Add(dItem);
 					}	
 				}else if(items[i].step == 2)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards02.Add(dItem);
 					}	
 				}else if(items[i].step == 3)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards03.Add(dItem);
 					}
 				}else if(items[i].step == 4)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards04.Add(dItem);
 					}	
 				}else if(items[i].step == 5)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards05.Add(dItem);
 					}	
 				}else if(items[i].step == 6)
 				{
-					List<DropGroupItem> aims = items[i].gift.dropGroupItems;
-					for(int j = 0; j < aims.Count; j++)
+					List<DropGroupItem> rewardItems = items[i].gift.dropGroupItems;
+					for(int j = 0; j < rewardItems.Count; j++)
 					{
 						DropGroupItem  dItem= new DropGroupItem();
-						dItem.UpdateData(aims[j]);
+						dItem.UpdateData(rewardItems[j]);
 						mRewards06.Add(dItem);
 					}	
 				}

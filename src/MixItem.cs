@@ -130,7 +130,7 @@ public class MixItem : MonoBehaviour
 			}
 		}
 
-        InstanceMng.instance.resLoader.GetUITex(icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(icon, (path, obj, param) =>
 		{
 			Texture tex = obj as Texture;
 			if (tex != null && texCommon!=null)

@@ -18,9 +18,9 @@ public class PanelAchieve : PanelLogic
     List<AchieveItem> mItems = new List<AchieveItem>();
 
     /// <summary>
-    /// Number of achievements with all three tiers claimed; shown as "j/total" in labelLimit.
+    /// Number of achievements with all three tiers claimed; shown as "mFinishedCount/total" in labelLimit.
     /// </summary>
-    int j=0;
+    int mFinishedCount=0;
     /// <summary>
     /// Number of rows created so far.
     /// </summary>
@@ -76,14 +76,14 @@ public class PanelAchieve : PanelLogic
         // row position.
         UpdateAchieveList(true);
         FinishValue();
-        labelLimit.text = string.Format(j+"/"+ mItems.Count.ToString());
+        labelLimit.text = string.Format(mFinishedCount+"/"+ mItems.Count.ToString());
     }
     /// <summary>
     /// Counts by index over mItems, so mData must be at least as long as the row pool and match it.
     /// </summary>
     public void FinishValue()
     {
-        j = 0;
+        mFinishedCount = 0;
         for (int i = 0; i < mItems.Count; i++)
         {
             if (mData[i] != null)
@@ -91,7 +91,7 @@ public class PanelAchieve : PanelLogic
                 int finish = mData[i].drawState & 7;
                 if (finish == 7)
                 {
-                    j++;
+                    mFinishedCount++;
                 }
             }
         }
@@ -101,8 +101,8 @@ public class PanelAchieve : PanelLogic
     /// </summary>
     public void Finish()
     {
-        j++;
-        labelLimit.text = j + "/" + mItems.Count.ToString();
+        mFinishedCount++;
+        labelLimit.text = mFinishedCount + "/" + mItems.Count.ToString();
     }
     protected override void OnClose()
     {

@@ -199,7 +199,7 @@ public class PanelChest : PanelLogic
                 // Copies the loop variable so the async callback writes to the slot it was started
                 // for.
                 int index = i;
-                InstanceMng.instance.resLoader.GetUITex(mChestData.propIcons[index], delegate(string ppp, object obj, object param)
+                InstanceMng.instance.resLoader.GetUITex(mChestData.propIcons[index], delegate(string path, object obj, object param)
                 {
                     Texture tex = obj as Texture;
                     if (tex != null && texProps != null)
@@ -305,7 +305,7 @@ public class PanelChest : PanelLogic
     {
         objDraw.SetActive(true);
         objSphere.SetActive(false);
-        InstanceMng.instance.resLoader.GetUITex(icon, delegate(string ppp, object obj, object param) 
+        InstanceMng.instance.resLoader.GetUITex(icon, delegate(string path, object obj, object param) 
         {
             Texture tex = obj as Texture;
             if (tex != null && texCommon != null)

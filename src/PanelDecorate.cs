@@ -28,8 +28,8 @@ public class PanelDecorate : PanelLogic {
     public UILabel labelTotal;
 
     private DecorateItem mSelectItem;
-    private List<long> mDecrateId = new List<long>();
-    private List<long> mDecratePropId = new List<long>();
+    private List<long> mDecorateIds = new List<long>();
+    private List<long> mDecoratePropIds = new List<long>();
     private List<long> mUserDecorateId = new List<long>();
     private List<Prop> mDecorateItems = new List<Prop>();
     private Dictionary<long , DecorateTry> mDecorateTrys = new Dictionary<long, DecorateTry>();
@@ -167,7 +167,7 @@ public class PanelDecorate : PanelLogic {
         int cost = mExpend;
         if (user.diamondValue >= cost)
         {
-            InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecrateId, new LogicCallback(OnBuy));
+            InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecorateIds, new LogicCallback(OnBuy));
         }
         else
         {
@@ -179,8 +179,8 @@ public class PanelDecorate : PanelLogic {
         if (statusCode == 0)
         {
             // Equipping runs only after the purchase succeeds, taking off mUserDecorateId and
-            // putting on mDecratePropId.
-            InstanceMng.instance.GetLogicModule<IDecorate>().Decorate(mUserDecorateId, mDecratePropId, new LogicCallback(OnSave));
+            // putting on mDecoratePropIds.
+            InstanceMng.instance.GetLogicModule<IDecorate>().Decorate(mUserDecorateId, mDecoratePropIds, new LogicCallback(OnSave));
         }
         else
         {
@@ -201,7 +201,7 @@ public class PanelDecorate : PanelLogic {
         {
             InstanceMng.instance.uiMng.PopState();
             BuildHandler.sLockAll = false;       
-            List<Prop> userData = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mDecratePropId);
+            List<Prop> userData = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mDecoratePropIds);
             // Clears the cart once it is saved, so reopening the panel starts empty.
             mDecorateTrys.Clear();
             for (int i = 0; i < userData.Count; i++)
@@ -246,11 +246,11 @@ public class PanelDecorate : PanelLogic {
         mExpend = 0;
         mDecorateTrys.Add(value,tryInfo);
         List<Prop> lists = InstanceMng.instance.GetLogicModule<IProp>().decorateDefs;
-        foreach (DecorateTry ID in mDecorateTrys.Values)
+        foreach (DecorateTry tryItem in mDecorateTrys.Values)
         {
             for (int i = 0; i < lists.Count; i++)
             {
-                if (ID.value == lists[i].id)
+                if (tryItem.value == lists[i].id)
                 {
                     mExpend += lists[i].diamond;
                 }
@@ -274,11 +274,11 @@ public class PanelDecorate : PanelLogic {
         }
         else
         {
-            foreach (DecorateTry ID in mDecorateTrys.Values)
+            foreach (DecorateTry tryItem in mDecorateTrys.Values)
             {
                 for (int i = 0; i < lists.Count; i++)
                 {
-                    if (ID.value == lists[i].id)
+                    if (tryItem.value == lists[i].id)
                     {
                         mExpend += lists[i].diamond;
                     }
@@ -309,8 +309,8 @@ public class PanelDecorate : PanelLogic {
                     propData = mDecorateItems[i];
                 }
             }
-            mDecrateId.Add(mSelectItem.data.id);
-            mDecratePropId.Add(propData.id);
+            mDecorateIds.Add(mSelectItem.data.id);
+            mDecoratePropIds.Add(propData.id);
             List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mUser.decorationIds);
             for (int i = 0; i < userProps.Count; i++)
             {
@@ -322,37 +322,37 @@ public class PanelDecorate : PanelLogic {
         }
         else
         {
-            List<UserProp> SuitData = InstanceMng.instance.GetLogicModule<IDecorate>().suitProp;
-            List<Prop> NoneData = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
+            List<UserProp> suitProps = InstanceMng.instance.GetLogicModule<IDecorate>().suitProp;
+            List<Prop> noneProps = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
             // With no suit props held, the suit is keyed by its market entry id. Otherwise the
             // cart gets the market entries matching the noneProp props.
-            if (SuitData.Count == 0)
+            if (suitProps.Count == 0)
             {
                 tryInfo.SelectData(mSelectItem.data);
                 GetTryList(mSelectItem.data.id, tryInfo);
-                mDecrateId.Add(mSelectItem.data.id);                  
+                mDecorateIds.Add(mSelectItem.data.id);                  
             }
             else
             {
-                List<MarketItem> itemValue = InstanceMng.instance.GetLogicModule<IMarket>().decorateItems;
-                for (int i = 0; i < NoneData.Count; i++)
+                List<MarketItem> marketDecorateItems = InstanceMng.instance.GetLogicModule<IMarket>().decorateItems;
+                for (int i = 0; i < noneProps.Count; i++)
                 {
-                    for (int j = 0; j < itemValue.Count; j++)
+                    for (int j = 0; j < marketDecorateItems.Count; j++)
                     {
-                        if (NoneData[i].id == itemValue[j].value)
+                        if (noneProps[i].id == marketDecorateItems[j].value)
                         {
-                            mDecrateId.Add(itemValue[j].id);
+                            mDecorateIds.Add(marketDecorateItems[j].id);
                             // Each matched market item gets its own try entry.
                             DecorateTry noneTry = new DecorateTry();
-                            noneTry.SelectData(itemValue[j]);
-                            GetTryList(itemValue[j].value, noneTry);
+                            noneTry.SelectData(marketDecorateItems[j]);
+                            GetTryList(marketDecorateItems[j].value, noneTry);
                         }
                     }                       
                 }
             }
-            for (int i = 0; i < NoneData.Count; i++)
+            for (int i = 0; i < noneProps.Count; i++)
             {
-                mDecratePropId.Add(NoneData[i].id);
+                mDecoratePropIds.Add(noneProps[i].id);
             }
         }
     }
@@ -377,8 +377,8 @@ public class PanelDecorate : PanelLogic {
             }
             // List.Remove drops only the first equal id, which is enough because each selection
             // adds one.
-            mDecrateId.Remove(deleteShopData.data.id);
-            mDecratePropId.Remove(propData.id);
+            mDecorateIds.Remove(deleteShopData.data.id);
+            mDecoratePropIds.Remove(propData.id);
             List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mUser.decorationIds);
             for (int i = 0; i < userProps.Count; i++)
             {
@@ -390,14 +390,14 @@ public class PanelDecorate : PanelLogic {
         }
         else if(deleteShopData.data.type==3)
         {
-            List<UserProp> SuitData = InstanceMng.instance.GetLogicModule<IDecorate>().suitProp;
-            if (SuitData.Count == 0)
+            List<UserProp> suitProps = InstanceMng.instance.GetLogicModule<IDecorate>().suitProp;
+            if (suitProps.Count == 0)
             {
-                mDecrateId.Remove(deleteShopData.data.id);
-                List<Prop> NoneData = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
-                for (int i = 0; i < NoneData.Count; i++)
+                mDecorateIds.Remove(deleteShopData.data.id);
+                List<Prop> noneProps = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
+                for (int i = 0; i < noneProps.Count; i++)
                 {
-                    mDecratePropId.Remove(NoneData[i].id);
+                    mDecoratePropIds.Remove(noneProps[i].id);
                 }
             }
         }
@@ -419,8 +419,8 @@ public class PanelDecorate : PanelLogic {
                     propData = mDecorateItems[i];
                 }
             }
-            mDecrateId.Remove(item1.data.id);
-            mDecratePropId.Remove(propData.id);
+            mDecorateIds.Remove(item1.data.id);
+            mDecoratePropIds.Remove(propData.id);
             List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mUser.decorationIds);
             for (int i = 0; i < userProps.Count; i++)
             {
@@ -500,9 +500,9 @@ public class PanelDecorate : PanelLogic {
     {
         Dictionary<long, DecorateTry> tryDecorate = mDecorateTrys;
         List<DecorateTry> trys = new List<DecorateTry>();
-        foreach (DecorateTry ID in tryDecorate.Values)
+        foreach (DecorateTry tryItem in tryDecorate.Values)
         {           
-            trys.Add(ID);
+            trys.Add(tryItem);
         }        
         // Sorted by id so the checkout order stays fixed, since dictionary order is not
         // guaranteed.
@@ -523,8 +523,8 @@ public class PanelDecorate : PanelLogic {
             }
             else
             {
-                GameObject go1 = GameTool.Inst(pfShopItem, gridShopItem.transform);
-                item = go1.GetComponent<DecorateShopItem>();
+                GameObject go = GameTool.Inst(pfShopItem, gridShopItem.transform);
+                item = go.GetComponent<DecorateShopItem>();
                 item.Init(this);
                 item.name = string.Format("DecorateShopItem{0:000}", i);
                 mShopItems.Add(item);

@@ -179,7 +179,7 @@ public class PanelFriend : PanelLogic
     {
         mDatas = GetList((int)UserLink.TYPE_FRIEND);
 
-        List<UserLink> qq = GetList((int)UserLink.TYPE_RECOMMEND);
+        List<UserLink> recommends = GetList((int)UserLink.TYPE_RECOMMEND);
 
         int count = mDatas.Count;
         // The friend part is rounded up to whole rows of 5. For example, 7 friends take 10 slots,
@@ -188,7 +188,7 @@ public class PanelFriend : PanelLogic
         {
             count = (count / 5 + 1) * 5;
         }
-        count += qq.Count;
+        count += recommends.Count;
 
         for (int i = 0; i < count; i++)
         {
@@ -217,18 +217,18 @@ public class PanelFriend : PanelLogic
                     item.ViewDesc();
                 }
             }
-            else if (i < count - qq.Count)
+            else if (i < count - recommends.Count)
             {
                 item.SetEmpty();
             }
             else
             {
-                // This index maps the slot to the suggestion: slot count - qq.Count is suggestion
+                // This index maps the slot to the suggestion: slot count - recommends.Count is suggestion
                 // 0.
-                item.SetData(qq[i - count + qq.Count]);
+                item.SetData(recommends[i - count + recommends.Count]);
                 item.SetDelete(mIsDelete);
 
-                if (i == count - qq.Count)
+                if (i == count - recommends.Count)
                 {
                     item.ViewDesc();
                 }
@@ -281,13 +281,13 @@ public class PanelFriend : PanelLogic
         }
         else
         {
-            List<UserLink> kk = new List<UserLink>();
-            Dictionary<long, UserLink> qq = InstanceMng.instance.GetLogicModule<IUserLink>().userLinkRecommends;
-            foreach (var VARIABLE in qq.Values)
+            List<UserLink> recommends = new List<UserLink>();
+            Dictionary<long, UserLink> recommendMap = InstanceMng.instance.GetLogicModule<IUserLink>().userLinkRecommends;
+            foreach (var userLink in recommendMap.Values)
             {
-                kk.Add(VARIABLE);
+                recommends.Add(userLink);
             }
-            return kk;
+            return recommends;
         }
     }
 

@@ -162,7 +162,7 @@ public class PanelHatch : PanelLogic
 				labelDesc.text = InstanceMng.instance.GetDesc(50005);
 			}
 			mAnimalDef = InstanceMng.instance.GetLogicModule<IAnimal> ().GetAnimalDef (drop.prop.animalDefId);		
-			InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, delegate(string ppp, object obj, object param)
+			InstanceMng.instance.resLoader.GetUITex(mAnimalDef.portrait, delegate(string path, object obj, object param)
 				{
 					Texture tex = obj as Texture;
 					if(tex != null && texPropAnimal != null)
@@ -218,12 +218,12 @@ public class PanelHatch : PanelLogic
 		}else
 		{
 			Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
-			int Privilege = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-			int PrivilegeIncrement = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM,Privilege);
+			int playerPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
+			int roomBonus = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM,playerPrivilegeLevel);
 			// An owned animal is unfrozen only while the island has room, where room is its base
 			// capacity plus the privilege bonus.
-			int integer = island.capacity + PrivilegeIncrement;
-			if(island.grazeCountVaule < integer)
+			int roomCapacity = island.capacity + roomBonus;
+			if(island.grazeCountVaule < roomCapacity)
 			{
 				InstanceMng.instance.GetLogicModule<IAnimal>().Unfreeze(mAnimal.id, OnUnfreeze);
 			}else
@@ -537,10 +537,10 @@ public class PanelHatch : PanelLogic
         if (mShowDialog)
         {
             long time = LogicTime.curTime.AsLong();
-            long count = mShowTime - time;
-            long sss = count / LogicTime.MILLISECOND_IN_SECONDS;
+            long remainingMs = mShowTime - time;
+            long remainingSeconds = remainingMs / LogicTime.MILLISECOND_IN_SECONDS;
 
-            if(sss <= 0)
+            if(remainingSeconds <= 0)
             {
                 objDialogBg.SetActive(false);
                 mShowDialog = false;
@@ -551,7 +551,7 @@ public class PanelHatch : PanelLogic
 	private void UpdataInfo()
 	{
 		mData = InstanceMng.instance.GetLogicModule<IHatch>().hatchData;
-        InstanceMng.instance.resLoader.GetRes<GameObject>(mData.activity.information, delegate(string ppp, object obj, object param)
+        InstanceMng.instance.resLoader.GetRes<GameObject>(mData.activity.information, delegate(string path, object obj, object param)
         {
             GameObject go = (GameObject)obj;
 
@@ -574,7 +574,7 @@ public class PanelHatch : PanelLogic
 		labelActTime.text = string.Format(InstanceMng.instance.GetDesc(390001),sTime.Month,sTime.Day, eTime.Month,eTime.Day);
 		labelActDescribe.text = GameTool.GetStringByLanguage(mData.activity.description);
 		labelAnimalCount.text = mData.activity.count.ToString();
-		InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, delegate(string ppp, object obj, object param) 
+		InstanceMng.instance.resLoader.GetUITex(mData.activity.icon, delegate(string path, object obj, object param) 
 		{
 			Texture tex = obj as Texture;
 			if(tex != null && texBackground != null)
@@ -586,7 +586,7 @@ public class PanelHatch : PanelLogic
 		// An animalDefId of zero means there is no featured animal, so the portrait is not loaded.
 		if(mData.activity.animalDefId != 0)
 		{
-			InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string ppp, object obj, object param) 
+			InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string path, object obj, object param) 
 			{
 				Texture tex = obj as Texture;
 				if(tex != null && texAnimal != null)
@@ -664,7 +664,7 @@ public class PanelHatch : PanelLogic
 				// fragment or crown badge for reward type 4 or 2.
 				if (mAchieveItem[i].animalDefId != 0)
 				{
-					InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string ppp, object obj, object param) 
+					InstanceMng.instance.resLoader.GetUITex(def.portrait, delegate(string path, object obj, object param) 
 					{
 						Texture tex = obj as Texture;
 						if(tex != null && TexIcon != null)
@@ -688,7 +688,7 @@ public class PanelHatch : PanelLogic
 					{
 						Crowm.gameObject.SetActive(false);
 					}
-					InstanceMng.instance.resLoader.GetUITex(mAchieveItem[i].prop.icon, delegate(string ppp, object obj, object param) 
+					InstanceMng.instance.resLoader.GetUITex(mAchieveItem[i].prop.icon, delegate(string path, object obj, object param) 
 					{
 						Texture tex = obj as Texture;
 						if(tex != null && TexIcon != null)
@@ -860,7 +860,7 @@ public class PanelHatch : PanelLogic
 		labelShareDes.text = GameTool.GetStringByLanguage (mData.activity.name);
 		if(animalDef != null)
 		{
-			InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string ppp, object obj, object param) 
+			InstanceMng.instance.resLoader.GetUITex(animalDef.portrait, delegate(string path, object obj, object param) 
 			{
 				Texture tex = obj as Texture;
 				if(tex != null && texCommon != null)

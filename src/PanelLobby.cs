@@ -232,7 +232,7 @@ public class PanelLobby : PanelLogic
         // The count shown is the bag count minus dropCount, the food already dropped but not yet
         // settled.
         FeedItem.UpdateFeedNum(mCurFoodInfo.userProp.count - mCurFoodInfo.dropCount, labelFeedNum, spriteFeedNum);
-        InstanceMng.instance.resLoader.GetUITex(mCurFoodInfo.userProp.prop.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mCurFoodInfo.userProp.prop.icon, (path, obj, param) =>
         {
             var tex = obj as Texture;
             // Texture loads finish later, so the label may be gone or the panel closed by then;
@@ -326,15 +326,15 @@ public class PanelLobby : PanelLogic
         // 0.
         if(val == 0)
         {
-            var find = LobbyMain.instance.foodMng.GetNextFoodInfo();
-            if(find != null)
+            var nextFood = LobbyMain.instance.foodMng.GetNextFoodInfo();
+            if(nextFood != null)
             {
                 mCurFoodInfo.BagCountChangeEvent -= OnBagCountChange;
-                find.BagCountChangeEvent += OnBagCountChange;
-                mCurFoodInfo = find;
+                nextFood.BagCountChangeEvent += OnBagCountChange;
+                mCurFoodInfo = nextFood;
                 // The shown count is taken from the new food, not the 0 that came in.
                 val = mCurFoodInfo.userProp.count - mCurFoodInfo.dropCount;
-                InstanceMng.instance.resLoader.GetUITex(mCurFoodInfo.userProp.prop.icon, (ppp, obj, param) =>
+                InstanceMng.instance.resLoader.GetUITex(mCurFoodInfo.userProp.prop.icon, (path, obj, param) =>
                 {
                     var tex = obj as Texture;
                     if (tex != null && texFeedBtn != null)
@@ -582,7 +582,7 @@ public class PanelLobby : PanelLogic
         mAnimal = animalBrain.animal;
         labelAnimalName.text = mAnimal.GetName();
         labelPropName.text = GameTool.GetStringByLanguage(mAnimal.animalDef.producePropYouth.name);
-        InstanceMng.instance.resLoader.GetUITex(mAnimal.animalDef.portrait, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mAnimal.animalDef.portrait, (path, obj, param) =>
         {
             var tex = obj as Texture;
             if(tex != null && texAnimal != null)
@@ -590,7 +590,7 @@ public class PanelLobby : PanelLogic
                 texAnimal.mainTexture = tex;
             }
         });
-        InstanceMng.instance.resLoader.GetUITex(mAnimal.animalDef.producePropYouth.icon, (ppp, obj, param) =>
+        InstanceMng.instance.resLoader.GetUITex(mAnimal.animalDef.producePropYouth.icon, (path, obj, param) =>
         {
             var tex = obj as Texture;
             if(tex != null && texProp != null)

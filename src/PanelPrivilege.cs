@@ -198,26 +198,26 @@ public class PanelPrivilege : PanelLogic
     /// </summary>
     public void SignType() 
     {
-        int mSymbol = 0;
+        int symbol = 0;
         if (mlevel != 0)
         {
             for (int i = 0; i < mData.privileges.Count; i++)
             {
                 if (mlevel == mData.privileges[i].level)
                 {
-                    mSymbol = mData.privileges[i].symbolId;
+                    symbol = mData.privileges[i].symbolId;
                 }
             }
         }
-        if (mSymbol == 1)
+        if (symbol == 1)
         {
             spriteSign.spriteName = "vip_huizhang1";            
         }
-        else if (mSymbol == 2)
+        else if (symbol == 2)
         {
             spriteSign.spriteName = "vip_huizhang2";
         }
-        else if (mSymbol == 3)
+        else if (symbol == 3)
         {
             spriteSign.spriteName = "vip_huizhang";
         }
@@ -281,7 +281,7 @@ public class PanelPrivilege : PanelLogic
     {
         objPrivilegeMain.SetActive(false);
         objGift.SetActive(true);
-        UpdataRewardList();
+        UpdateRewardList();
     }
 
     public void OnCloseGift()
@@ -292,9 +292,9 @@ public class PanelPrivilege : PanelLogic
         // reuse on the next open.
         for (int i = 0; i < mRewardItems.Count; i++)
         {
-            PrivilegeRewardItem guid = mRewardItems[i];
-            guid.SetData(null);
-            guid.gameObject.SetActive(false);
+            PrivilegeRewardItem item = mRewardItems[i];
+            item.SetData(null);
+            item.gameObject.SetActive(false);
         }
     }
 
@@ -428,7 +428,7 @@ public class PanelPrivilege : PanelLogic
     /// Copies the tier list so that sorting for the reward view leaves mData.privileges in its
     /// original order.
     /// </summary>
-    private List<Privilege> PrivilegeRewardItem()
+    private List<Privilege> CopyPrivileges()
     {
         List<Privilege> res = new List<Privilege>();
         List<Privilege> items = mData.privileges;
@@ -439,9 +439,9 @@ public class PanelPrivilege : PanelLogic
         return res;
     }
 
-    void UpdataRewardList()
+    void UpdateRewardList()
     {
-        List<Privilege> items = PrivilegeRewardItem();
+        List<Privilege> items = CopyPrivileges();
         items.Sort((Privilege x, Privilege y) =>
         {
             return x.level.CompareTo(y.level);

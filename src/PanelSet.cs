@@ -218,7 +218,7 @@ public class PanelSet : PanelLogic
     /// </summary>
     void EnterHelp()
     {
-        int[] NextHeight = new int[] { 
+        int[] descHeights = new int[] { 
             labelHelpDesc01.height,
             labelHelpDesc02.height,
             labelHelpDesc03.height,
@@ -237,10 +237,10 @@ public class PanelSet : PanelLogic
         int yPos = 0;
         // Only as many items are placed as both arrays allow; extra transforms or extra
         // descriptions are left where they are.
-        for (int i = 0; i < tfHelpItems.Length && i < NextHeight.Length; ++i)
+        for (int i = 0; i < tfHelpItems.Length && i < descHeights.Length; ++i)
         {
             tfHelpItems[i].localPosition = new Vector3(0, yPos, 0);
-            yPos -= (NextHeight[i] + 67);
+            yPos -= (descHeights[i] + 67);
         }        
     }
 

@@ -165,16 +165,16 @@ public class QuestModule : ModuleBase, IQuest
         InvokeResult<UserQuest> result = data as InvokeResult<UserQuest>;
         if (result.statusCode == 0)
         {
-            UserQuest orgiQuest = null;
+            UserQuest oldQuest = null;
             UserQuest newQuest = result.data;
 
             // Matching is by position, not quest id.
-            if (mUserQuests.TryGetValue(newQuest.position, out orgiQuest))
+            if (mUserQuests.TryGetValue(newQuest.position, out oldQuest))
             {
-                orgiQuest.UpdateData(newQuest);
+                oldQuest.UpdateData(newQuest);
             }
-            // Runs even when no quest matched, in which case orgiQuest is null and this throws.
-            orgiQuest.endTime = newQuest.endTime;
+            // Runs even when no quest matched, in which case oldQuest is null and this throws.
+            oldQuest.endTime = newQuest.endTime;
         }
 
         LogicCallback cb = param as LogicCallback;
@@ -202,20 +202,20 @@ public class QuestModule : ModuleBase, IQuest
         InvokeResult<QuestSubmitData> result = data as InvokeResult<QuestSubmitData>;
         if(result.statusCode == 0)
         {
-            QuestSubmitData data1 = result.data;
+            QuestSubmitData submitData = result.data;
 
             // Replaces the whole quest set, and the inventory when props are sent.
-            UpdateAllQuest(data1.userQuests);
+            UpdateAllQuest(submitData.userQuests);
 
             User user = this.GetModule<IUser>().user;
-            user.moneyValue = data1.money;
-            user.diamondValue = data1.diamond;
-            user.SetExpInfo(data1.exp, data1.expUpgrade);
-            user.levelValue = data1.level;
+            user.moneyValue = submitData.money;
+            user.diamondValue = submitData.diamond;
+            user.SetExpInfo(submitData.exp, submitData.expUpgrade);
+            user.levelValue = submitData.level;
 
-            if (data1.userProps != null)
+            if (submitData.userProps != null)
             {
-                this.GetModule<IProp>().UpdateProps(data1.userProps);
+                this.GetModule<IProp>().UpdateProps(submitData.userProps);
             }
         }
 

@@ -226,7 +226,7 @@ public class ResLoader
         else
         {
             // The caller's param is passed on, so it arrives as _param and reaches Callback.
-            GetRes<Texture>(path, delegate (string ppp, object obj, object _param) {
+            GetRes<Texture>(path, delegate (string loadedPath, object obj, object _param) {
                 Texture loadTex = obj as Texture;
                 // When the load fails, Callback is not invoked at all.
                 if (loadTex != null)

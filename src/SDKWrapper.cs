@@ -160,11 +160,11 @@ public class SDKWrapper : MonoBehaviour
 	#endif
 	}
 
-	private static void Pay9Game(string produceId, string orderId)
+	private static void Pay9Game(string productId, string orderId)
 	{
 		Dictionary<string, string> payData = new Dictionary<string, string>();
 		payData.Add(SDKUnityProtocolKeys.APP_NAME, InstanceMng.instance.GetDesc(11001));
-		payData.Add(SDKUnityProtocolKeys.PRODUCT_ID, produceId);
+		payData.Add(SDKUnityProtocolKeys.PRODUCT_ID, productId);
 		payData.Add(SDKUnityProtocolKeys.CP_ORDER_ID, orderId);
 		payData.Add(SDKUnityProtocolKeys.NOTIFY_URL, "http://notify.example:3321/notify/jiuyou");
 

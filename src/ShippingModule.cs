@@ -139,23 +139,23 @@ public class ShippingModule : ModuleBase,IShipping
         info.service = SERVICE_NAME;
         info.method = "expedite";
         info.type = typeof(InvokeResult<long>);
-        info.cb = new ReplyDelegate(ReplyExpdite);
+        info.cb = new ReplyDelegate(ReplyExpedite);
         info.param = cb;
 
         SendRequest(info);
     }
  
 
-    private void ReplyExpdite(object data, object param)
+    private void ReplyExpedite(object data, object param)
     {
         InvokeResult<long> res = (InvokeResult<long>)data;
         if(res.statusCode == 0)
         {
             // The stay length (stay time minus start time) is kept while the window restarts from
             // the current time.
-            long speed = mShippingRecord.nextStayTime - mShippingRecord.nextStartTime;
+            long stayDuration = mShippingRecord.nextStayTime - mShippingRecord.nextStartTime;
             mShippingRecord.nextStartTime = LogicTime.curTime.AsLong();
-            mShippingRecord.nextStayTime = mShippingRecord.nextStartTime + speed;
+            mShippingRecord.nextStayTime = mShippingRecord.nextStartTime + stayDuration;
 
             User user = GetModule<IUser>().user;
             user.diamondValue = res.data;

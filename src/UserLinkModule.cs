@@ -398,17 +398,17 @@ public class UserLinkModule : ModuleBase, IUserLink {
         DisplayData rewards = null;
         InvokeResult<UserLinkRewardData> result = data as InvokeResult<UserLinkRewardData>;
         if (result.statusCode == 0) {
-            UserLinkRewardData reqData = result.data;
+            UserLinkRewardData rewardData = result.data;
             mLinkReward.haveReward = false;
-            mLinkReward.requiredDiamond = reqData.costDiamond;
+            mLinkReward.requiredDiamond = rewardData.costDiamond;
             // Balances, prop and rewards are applied only when opening cost 0 diamonds; otherwise
             // requiredDiamond is kept and rewards stay null.
             if (mLinkReward.requiredDiamond == 0) {
                 User user = GetModule<IUser>().user;
-                user.diamondValue = reqData.diamond;
-                user.moneyValue = reqData.money;
-                GetModule<IProp>().UpdateProp(reqData.userProp);
-				rewards = reqData.displayData;
+                user.diamondValue = rewardData.diamond;
+                user.moneyValue = rewardData.money;
+                GetModule<IProp>().UpdateProp(rewardData.userProp);
+				rewards = rewardData.displayData;
             }
         }
         DisplayDataCallback cb = param as DisplayDataCallback;
@@ -437,11 +437,11 @@ public class UserLinkModule : ModuleBase, IUserLink {
         DisplayData rewards = null;
         InvokeResult<UserLinkRewardData> result = data as InvokeResult<UserLinkRewardData>;
         if (result.statusCode == 0) {
-            UserLinkRewardData reqData = result.data;
+            UserLinkRewardData rewardData = result.data;
             User user = GetModule<IUser>().user;
-            user.diamondValue = reqData.diamond;
-            GetModule<IProp>().UpdateProp(reqData.userProp);
-            rewards = reqData.displayData;
+            user.diamondValue = rewardData.diamond;
+            GetModule<IProp>().UpdateProp(rewardData.userProp);
+            rewards = rewardData.displayData;
         }
         DisplayDataCallback cb = param as DisplayDataCallback;
         if(cb != null) {
