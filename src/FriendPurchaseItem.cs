@@ -38,7 +38,7 @@ public class FriendPurchaseItem : MonoBehaviour
     public void OnClickType()
     {
         // Only open buy orders react to a tap.
-        if(mData.state == (int)BoothItem.STATE_BUYING)
+        if(mData.state == BoothItem.STATE_BUYING)
         {
             InstanceMng.instance.GetLogicModule<IBooth>().Deal(InstanceMng.instance.uiInfo.targetUserId, mData, OnDeal);
         }
@@ -50,12 +50,12 @@ public class FriendPurchaseItem : MonoBehaviour
         {
             UpdateData();
         }
-        else if(statusCode == (int)StatusCode.WRONG_ORDERLOCK)
+        else if(statusCode == StatusCode.WRONG_ORDERLOCK)
         {
             PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100008),PopupMsgBox.DefaultPriority);
             UpdateData();
         }
-        else if(statusCode == (int)StatusCode.Booth_NOT_DEALING)
+        else if(statusCode == StatusCode.Booth_NOT_DEALING)
         {
             PopupMsgBox.Alert(string.Empty, InstanceMng.instance.GetDesc(100011), PopupMsgBox.DefaultPriority);
             UpdateData();
@@ -75,24 +75,24 @@ public class FriendPurchaseItem : MonoBehaviour
 
     public void UpdateData()
     {
-        if(mData.state == (int)BoothItem.STATE_NULL)
+        if(mData.state == BoothItem.STATE_NULL)
         {
             ViewByType(ObjectType.OT_EMETY);
         }
-        else if (mData.state == (int)BoothItem.STATE_BUYING||
-                 mData.state == (int)BoothItem.STATE_TIMEOUT||
-                 mData.state == (int)BoothItem.STATE_BOUGHT)
+        else if (mData.state == BoothItem.STATE_BUYING||
+                 mData.state == BoothItem.STATE_TIMEOUT||
+                 mData.state == BoothItem.STATE_BOUGHT)
         {
             // BS_BUY_SELLED and BS_BOUGHT share the bought layout, and only the label text tells
             // them apart.
-            int type = mData.state == (int) BoothItem.STATE_BUYING
+            int type = mData.state == BoothItem.STATE_BUYING
                 ? (int) ObjectType.OT_BUYING
                 : (int) ObjectType.OT_BOUGHT;
             ViewByType((ObjectType)type);
 
             labelPropNum.text = String.Format("X{0}", mData.count);
             texProp.SetIcon(mData.prop.icon, mData.prop.type);
-            if(mData.state == (int)BoothItem.STATE_BUYING)
+            if(mData.state == BoothItem.STATE_BUYING)
             {
                 labelPrice.text = mData.price.ToString();
                 // This is a multiple of the base value, floored. For example, price 300, count 5
@@ -107,7 +107,7 @@ public class FriendPurchaseItem : MonoBehaviour
             }
             else
             {
-                labelBought.text = InstanceMng.instance.GetDesc(mData.state == (int)BoothItem.STATE_TIMEOUT? 100010 : 100009);
+                labelBought.text = InstanceMng.instance.GetDesc(mData.state == BoothItem.STATE_TIMEOUT? 100010 : 100009);
                 // The grey is set after ViewByType, which resets colours to white at every update.
                 spriteBg.color = Color.gray;
                 texProp.color = Color.gray;

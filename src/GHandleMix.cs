@@ -342,7 +342,7 @@ public class GHandleQuest : GuideHandlerBase
             // The walk and talk text only run while QUEST_AGAIN is still needed. Otherwise the
             // guide runs a short pointer with no text and ends itself through FinishGuide, never
             // reaching flag 2.
-            if (User.mainUser.NeedGuide((long)User.GUIDE_QUEST_AGAIN))
+            if (User.mainUser.NeedGuide(User.GUIDE_QUEST_AGAIN))
             {
 				//第一次进入，才需要走路
                 LobbyMain.instance.EnterGuide(LobbyMain.sQuestPos, () =>
@@ -432,10 +432,10 @@ public class GHandleQuest : GuideHandlerBase
 		{
 			// When quest completion is not unlocked, the guide ends before pointing at the submit
 			// button.
-			if (!InstanceMng.instance.GetLogicModule<IUser>().CheckFunction((int)FunctionLevelData.TYPE_QUEST))
+			if (!InstanceMng.instance.GetLogicModule<IUser>().CheckFunction(FunctionLevelData.TYPE_QUEST))
 				return true;
 
-			if (!InstanceMng.instance.GetLogicModule<IUser>().CheckFunction((int)FunctionLevelData.TYPE_QUEST))
+			if (!InstanceMng.instance.GetLogicModule<IUser>().CheckFunction(FunctionLevelData.TYPE_QUEST))
 				return true;
 
 			// These two components are enabled only while the pointer is shown and disabled again
@@ -486,7 +486,7 @@ public class GHandleShake : GuideHandlerBase
 		if (flag == 0)
 		{
 			flag++;
-            if (User.mainUser.NeedGuide((long)User.GUIDE_SHAKE))
+            if (User.mainUser.NeedGuide(User.GUIDE_SHAKE))
             {
                 PanelGuide.instance.GuideShake();
                 PanelGuide.instance.ShowGuide(null, PointState.PS_NONE, 170023,

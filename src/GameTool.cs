@@ -632,8 +632,7 @@ public static class GameTool
         long m = (r % 3600) / 60;
         long h = r / 3600;
         // Milliseconds to hh:mm:ss; hours are not wrapped at 24, so 90000000 ms gives "25:00:00".
-        string strTime = string.Format("{0:00}:{1:00}:{2:00}", h, m, s);
-        return strTime;
+        return string.Format("{0:00}:{1:00}:{2:00}", h, m, s);
     }
 
     public static string RatioString(bool enough, bool black = true)

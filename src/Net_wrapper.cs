@@ -221,7 +221,6 @@ public class NetWrapper:MonoBehaviour {
         request["id"] = 1;
         request["method"] = method;
         request["params"] = args;
-        byte[] requestData = Encoding.UTF8.GetBytes(JsonMapper.ToJson(request));
-        return requestData;
+        return Encoding.UTF8.GetBytes(JsonMapper.ToJson(request));
     }
 }

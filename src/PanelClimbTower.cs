@@ -410,7 +410,7 @@ public class PanelClimbTower : PanelLogic
                 labelBtn.text = InstanceMng.instance.GetDesc(50002);
                 labelDesc.text = InstanceMng.instance.GetDesc(50004);
             }
-            else if (mAnimal.state == (int)Animal.STATE_STORE)
+            else if (mAnimal.state == Animal.STATE_STORE)
             {
                 labelBtn.text = InstanceMng.instance.GetDesc(50001);
                 labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -447,51 +447,51 @@ public class PanelClimbTower : PanelLogic
             // Sources not listed here do nothing.
             switch(mAnimalDef.source)
             {
-                case (int)AnimalDef.SOURCE_MIX:
-                case (int)AnimalDef.SOURCE_MIX_JEWEL:
-                case (int)AnimalDef.SOURCE_MIX_LIMIT:
+                case AnimalDef.SOURCE_MIX:
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     {
                         InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_MARKET:
-                case (int)AnimalDef.SOURCE_MARKET_DIAMOND:
-                case (int)AnimalDef.SOURCE_DIAMOND_TWO:
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     {
                         InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_ACTIVITY:           
+                case AnimalDef.SOURCE_ACTIVITY:           
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_CHEST:
+                case AnimalDef.SOURCE_CHEST:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_CATEGORY:
+                case AnimalDef.SOURCE_CATEGORY:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_FUSION:
-                case (int)AnimalDef.SOURCE_FUSION_LIMIT:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_SHIPPING:
+                case AnimalDef.SOURCE_SHIPPING:
                     {
                         InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                         InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                         break;
                     }
-                case (int)AnimalDef.SOURCE_INVITATION:
+                case AnimalDef.SOURCE_INVITATION:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                         break;
@@ -502,7 +502,7 @@ public class PanelClimbTower : PanelLogic
         {
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int userPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int nCapacity = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, userPrivilegeLevel);
+            int nCapacity = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, userPrivilegeLevel);
             int targetCount = island.capacity + nCapacity;
             // Unfreezing requires free grazing space. The base island capacity plus the privilege
             // bonus gives the limit.
@@ -540,11 +540,11 @@ public class PanelClimbTower : PanelLogic
             objBuyPower.SetActive(false);
             UpdataInfo();
         }
-      else  if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
+      else  if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-      else if(statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
+      else if(statusCode == StatusCode.ACTIVITY_NO_ITEM)
       {
           PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
           {
@@ -561,18 +561,18 @@ public class PanelClimbTower : PanelLogic
             UpdateMarketList();
             objDiscount.SetActive(false);
         }
-        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
             {
                 InstanceMng.instance.uiMng.PopState();
             });
         }
-        else if(statusCode == (int)StatusCode.ACTIVITY_REWARD_DRAWED)
+        else if(statusCode == StatusCode.ACTIVITY_REWARD_DRAWED)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340030), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -633,7 +633,7 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(true);
             }
         }
-        else if (statusCode == (int)StatusCode.ACTIVITY_NOT_ENOUGH_STRENGTH)
+        else if (statusCode == StatusCode.ACTIVITY_NOT_ENOUGH_STRENGTH)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340020), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -641,7 +641,7 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(false);
             });
         }
-        else if (statusCode == (int)StatusCode.ACTIVITY_NO_ITEM)
+        else if (statusCode == StatusCode.ACTIVITY_NO_ITEM)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340021), InstanceMng.instance.GetDesc(10001), obj =>
             {
@@ -649,11 +649,11 @@ public class PanelClimbTower : PanelLogic
                 objDiscount.SetActive(false);
             });
         }
-        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND) // 余额不足，跳转至充值界面
         {
             PopupMng.Show(UIState.RECHARGE);
         }
-        else if (statusCode == (int)StatusCode.NOT_ENOUGH_PROP)
+        else if (statusCode == StatusCode.NOT_ENOUGH_PROP)
         {
             PopupMsgBox.Alert(null, InstanceMng.instance.GetDesc(340019), InstanceMng.instance.GetDesc(10001), obj =>
             {

@@ -404,7 +404,7 @@ public class PanelGlobalBuy : PanelLogic
             labelBtn.text = InstanceMng.instance.GetDesc(50002);
             labelDesc.text = InstanceMng.instance.GetDesc(50004);
         }
-        else if (mAnimal.state == (int)Animal.STATE_STORE)
+        else if (mAnimal.state == Animal.STATE_STORE)
         {
             labelBtn.text = InstanceMng.instance.GetDesc(50001);
             labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -484,7 +484,7 @@ public class PanelGlobalBuy : PanelLogic
             // privilege bonus. For example, capacity 5 and bonus 2 allow unfreezing while the
             // count is 0 to 6.
             int privilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-            int cap = GameTool.PrivilegeIncrement((int)(PrivilegeItem.TYPE_ISLAND_FREE_ROOM), privilegeLevel);
+            int cap = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, privilegeLevel);
             int maxGrazeCount = island.capacity + cap;
 
             if (island.grazeCountVaule < maxGrazeCount)
@@ -962,8 +962,7 @@ public class PanelGlobalBuy : PanelLogic
             long value = mGlobalItem.activity.target;
             labelNewValue.text = string.Format(InstanceMng.instance.GetDesc(200045), value.ToString("#,###"));
 
-            long value_2 = mGlobalItem.activity.target;
-            labelGLimit.text = string.Format(InstanceMng.instance.GetDesc(200045), value_2.ToString("#,###"));
+            labelGLimit.text = string.Format(InstanceMng.instance.GetDesc(200045), value.ToString("#,###"));
         }
     }
 

@@ -402,24 +402,23 @@ public class PanelIsland : PanelLogic
             icons[i].gameObject.SetActive(false);
         }
 
-        List<DropGroupItem> gs = items;
-        switch (gs.Count)
+        switch (items.Count)
         {
             // One reward goes in the middle slot and two go in the outer slots, which assumes at
             // least three icons. Counts of zero or above three leave every icon hidden.
             case 1:
-                icons[1].SetCommonIcon(gs[0].displayData);
+                icons[1].SetCommonIcon(items[0].displayData);
                 break;
             case 2:
-                icons[0].SetCommonIcon(gs[0].displayData);
-                icons[2].SetCommonIcon(gs[1].displayData);
+                icons[0].SetCommonIcon(items[0].displayData);
+                icons[2].SetCommonIcon(items[1].displayData);
                 break;
             case 3:
                 // Three rewards fill every slot, so this loop requires icons.Length to be at most
-                // three; a longer array indexes past gs.
+                // three; a longer array indexes past items.
                 for (int i = 0; i < icons.Length; i++)
                 {
-                    icons[i].SetCommonIcon(gs[i].displayData);
+                    icons[i].SetCommonIcon(items[i].displayData);
                 }
                 break;
         }
@@ -433,20 +432,19 @@ public class PanelIsland : PanelLogic
             icons01[i].gameObject.SetActive(false);
         }
 
-        List<DropGroupItem> gs = items;
-        switch (gs.Count)
+        switch (items.Count)
         {
             case 1:
-                icons01[1].SetCommonIcon(gs[0].displayData);
+                icons01[1].SetCommonIcon(items[0].displayData);
                 break;
             case 2:
-                icons01[0].SetCommonIcon(gs[0].displayData);
-                icons01[2].SetCommonIcon(gs[1].displayData);
+                icons01[0].SetCommonIcon(items[0].displayData);
+                icons01[2].SetCommonIcon(items[1].displayData);
                 break;
             case 3:
                 for (int i = 0; i < icons01.Length; i++)
                 {
-                    icons01[i].SetCommonIcon(gs[i].displayData);
+                    icons01[i].SetCommonIcon(items[i].displayData);
                 }
                 break;
         }

@@ -179,7 +179,7 @@ public class PanelShipping : PanelLogic
             }
 
             objBtn.SetActive(true);
-            bool functionHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)ServerConfig.FUNCTION_SHARE);
+            bool functionHidden = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);
             objBtnShare.SetActive(!functionHidden);
             // When sharing is hidden, the action button moves to the centre. Otherwise the two
             // buttons sit 80 units to each side.
@@ -192,7 +192,7 @@ public class PanelShipping : PanelLogic
                 labelBtn.text = InstanceMng.instance.GetDesc(50002);
                 labelDesc.text = InstanceMng.instance.GetDesc(50004);
             }
-            else if (mAnimal.state == (int)Animal.STATE_STORE)
+            else if (mAnimal.state == Animal.STATE_STORE)
             {
                 labelBtn.text = InstanceMng.instance.GetDesc(50001);
                 labelDesc.text = InstanceMng.instance.GetDesc(50003);
@@ -242,45 +242,45 @@ public class PanelShipping : PanelLogic
         {
             switch (mAnimalDef.source)
             {
-                case (int)AnimalDef.SOURCE_MIX:
-                case (int)AnimalDef.SOURCE_MIX_JEWEL:
-                case (int)AnimalDef.SOURCE_MIX_LIMIT:
+                case AnimalDef.SOURCE_MIX:
+                case AnimalDef.SOURCE_MIX_JEWEL:
+                case AnimalDef.SOURCE_MIX_LIMIT:
                     {
                         InstanceMng.instance.uiInfo.mixAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.MIX);
                     }
                     break;
-                case (int)AnimalDef.SOURCE_MARKET:
-                case (int)AnimalDef.SOURCE_MARKET_DIAMOND:
-                case (int)AnimalDef.SOURCE_DIAMOND_TWO:
+                case AnimalDef.SOURCE_MARKET:
+                case AnimalDef.SOURCE_MARKET_DIAMOND:
+                case AnimalDef.SOURCE_DIAMOND_TWO:
                     {
                         InstanceMng.instance.uiInfo.marketAnimalDefId = mAnimalDef.id;
                         InstanceMng.instance.uiInfo.selectMarketType = MarketType.MT_ANIMAL;
                         InstanceMng.instance.uiMng.SetState(UIState.MARKET);
                     }
                     break;
-                case (int)AnimalDef.SOURCE_ACTIVITY:
+                case AnimalDef.SOURCE_ACTIVITY:
                     {
                         InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ACTIVITY);
                     }
                     break;
-                case (int)AnimalDef.SOURCE_CHEST:
+                case AnimalDef.SOURCE_CHEST:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.CHEST);
                     break;
-                case (int)AnimalDef.SOURCE_CATEGORY:
+                case AnimalDef.SOURCE_CATEGORY:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.BOOK);
                     break;
-                case (int)AnimalDef.SOURCE_FUSION:
-                case (int)AnimalDef.SOURCE_FUSION_LIMIT:
+                case AnimalDef.SOURCE_FUSION:
+                case AnimalDef.SOURCE_FUSION_LIMIT:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.FUSION);
                     break;
-                case (int)AnimalDef.SOURCE_SHIPPING:
+                case AnimalDef.SOURCE_SHIPPING:
                     InstanceMng.instance.uiInfo.shippingUserId = User.mainUser.id;
                     // The same screen is reopened for the main user, and the current state is
                     // pushed so that back returns here.
                     InstanceMng.instance.uiMng.SetStateAndPushOldWithCheck(UIState.SHIPPING);
                     break;
-                case (int)AnimalDef.SOURCE_INVITATION:
+                case AnimalDef.SOURCE_INVITATION:
                     InstanceMng.instance.uiMng.SetStateWithCheck(UIState.ISLAND);
                     break;
             }
@@ -290,7 +290,7 @@ public class PanelShipping : PanelLogic
             IPrivilege logicPrivilege = InstanceMng.instance.GetLogicModule<IPrivilege>();
             Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
             int level = logicPrivilege.privilegeLevel;
-            int privilegeCapacityInc = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
+            int privilegeCapacityInc = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM, level);
             // Capacity is the island's base capacity plus the privilege bonus. For example, 20
             // plus 5 allows unfreezing while the graze count is 24 or less.
             int maxGrazeCount = island.capacity + privilegeCapacityInc;
@@ -471,14 +471,14 @@ public class PanelShipping : PanelLogic
         {
             switch (statusCode)
             {
-                case (int)StatusCode.NOT_ENOUGH_DIAMOND:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }
                     break;
                 // The server reports the box as already completed, so the UI marks it finished
                 // just as on success, but without the reward animation.
-                case (int)StatusCode.SHIPPING_COMPLETED:
+                case StatusCode.SHIPPING_COMPLETED:
                     {
                         mSelectItem.PlayFinished();
                         SelectItem(null);
@@ -554,7 +554,7 @@ public class PanelShipping : PanelLogic
         {
             switch (statusCode)
             {
-                case (int)StatusCode.NOT_ENOUGH_DIAMOND:
+                case StatusCode.NOT_ENOUGH_DIAMOND:
                     {
                         PopupMng.Show(UIState.RECHARGE);
                     }

@@ -51,7 +51,7 @@ public class SaleItem : MonoBehaviour
 			labelHot.text = InstanceMng.instance.GetDesc((int)Desc.Market.RE_XIAO);
 
             // Base sale entries always show an animal portrait, looked up by mData.animalDefId.
-            if (mData.type == (int)MarketItem.TYPE_ANIMAL && mData.category == (int)MarketItem.CATEGORY_COMMON)
+            if (mData.type == MarketItem.TYPE_ANIMAL && mData.category == MarketItem.CATEGORY_COMMON)
 			{
 				objAnimal.SetActive(true);
 				objFood.SetActive(false);
@@ -70,7 +70,7 @@ public class SaleItem : MonoBehaviour
 					}
                 });
             }
-            else if (mData.type == (int)MarketItem.TYPE_PROP && mData.category == (int)MarketItem.CATEGORY_COMMON)
+            else if (mData.type == MarketItem.TYPE_PROP && mData.category == MarketItem.CATEGORY_COMMON)
 			{
 				var prop = mData.prop;
 				labelContent.text = InstanceMng.instance.GetDesc((int)Desc.Market.JIA_GE);
@@ -78,7 +78,7 @@ public class SaleItem : MonoBehaviour
 
                 // For base coin entries only MIX props switch the view to the food picture; other
                 // prop types leave the visibility, name and picture as they were.
-                if (prop.type == (int)Prop.TYPE_FOOD)
+                if (prop.type == Prop.TYPE_FOOD)
                 {
                     objAnimal.SetActive(false);
                     objFood.SetActive(true);
@@ -94,7 +94,7 @@ public class SaleItem : MonoBehaviour
                     });
                 }
 			}
-            else if (mData.type == (int)MarketItem.TYPE_PROP && mData.category == (int)MarketItem.CATEGORY_PRIVILEGE)
+            else if (mData.type == MarketItem.TYPE_PROP && mData.category == MarketItem.CATEGORY_PRIVILEGE)
 			{
 				texFood.mainTexture = null;
 				texAnimal.mainTexture = null;
@@ -130,7 +130,7 @@ public class SaleItem : MonoBehaviour
 						var animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.prop.animalDefId);
 						labelContent.text = string.Format(InstanceMng.instance.GetDesc((int)Desc.Market.TE_SHU_PIN_ZHONG), GameTool.GetStringByLanguage(animalDef.name));
 					}
-					else if (mData.prop.type == (int)Prop.TYPE_FOOD)
+					else if (mData.prop.type == Prop.TYPE_FOOD)
 					{
 						labelContent.text = InstanceMng.instance.GetDesc((int)Desc.Market.JIA_GE);
 						labelValue.text = InstanceMng.instance.GetDesc((int)Desc.Market.ZHONG_LIANG);
@@ -166,7 +166,7 @@ public class SaleItem : MonoBehaviour
 	{
 		User user = InstanceMng.instance.GetLogicModule<IUser>().user;
 		int vipLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-        if (mData.category == (int)MarketItem.CATEGORY_COMMON)
+        if (mData.category == MarketItem.CATEGORY_COMMON)
 		{
 			// Base entries unlock by the player's level and food entries by privilege level. In
 			// both cases the Unlock flag overrides the level check. For example, with
@@ -179,7 +179,7 @@ public class SaleItem : MonoBehaviour
 				labelUnlockLevel.text = string.Format(InstanceMng.instance.GetDesc((int)Desc.Market.KAI_QI_JI_BI), mData.requiredLevel);
 			}
 		}
-        else if (mData.category == (int)MarketItem.CATEGORY_PRIVILEGE)
+        else if (mData.category == MarketItem.CATEGORY_PRIVILEGE)
 		{
 			mIsLock = (vipLevel < mData.requiredLevel) && !mData.Unlock;
 			objLock.SetActive(mIsLock);
@@ -192,22 +192,22 @@ public class SaleItem : MonoBehaviour
 
         // Both prices stay 0 when no branch matches, so such entries show a price of 0.
         int saleMoney = 0, saleDiamond = 0;
-        if (mData.type == (int)MarketItem.TYPE_ANIMAL && mData.category == (int)MarketItem.CATEGORY_COMMON)
+        if (mData.type == MarketItem.TYPE_ANIMAL && mData.category == MarketItem.CATEGORY_COMMON)
         {
             var animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(mData.animalDefId);
             saleMoney = animalDef.saleMoney;
             saleDiamond = animalDef.saleDiamond;
         }
-        else if (mData.type == (int)MarketItem.TYPE_PROP && mData.category == (int)MarketItem.CATEGORY_COMMON)
+        else if (mData.type == MarketItem.TYPE_PROP && mData.category == MarketItem.CATEGORY_COMMON)
         {
             var prop = mData.prop;
-            if (prop.type == (int)Prop.TYPE_FOOD)
+            if (prop.type == Prop.TYPE_FOOD)
             {
                 saleMoney = prop.price;
                 saleDiamond = prop.diamond;
             }
         }
-        else if (mData.category == (int)MarketItem.CATEGORY_PRIVILEGE)
+        else if (mData.category == MarketItem.CATEGORY_PRIVILEGE)
         {
             if (mData.animalDefId != 0)
             {
@@ -218,7 +218,7 @@ public class SaleItem : MonoBehaviour
             else
             {
                 var prop = mData.prop;
-                if (prop.type == (int)Prop.TYPE_MATIERAIL || prop.type == (int)Prop.TYPE_OTHERS || prop.type == (int)Prop.TYPE_FOOD)
+                if (prop.type == Prop.TYPE_MATIERAIL || prop.type == Prop.TYPE_OTHERS || prop.type == Prop.TYPE_FOOD)
                 {
                     saleMoney = prop.price;
                     saleDiamond = prop.diamond;
@@ -229,12 +229,12 @@ public class SaleItem : MonoBehaviour
 
         // The currency icon set here replaces the one set in the lock branch above. saleType picks
         // which price is shown: saleMoney with "general_05" or saleDiamond with "general_06".
-        if (mData.saleType == (int)MarketItem.SALETYPE_MONEY)
+        if (mData.saleType == MarketItem.SALETYPE_MONEY)
         {
             labelPrice.text = saleMoney.ToString();
             spriteMoney.spriteName = "general_05";
         }
-        else if (mData.saleType == (int)MarketItem.SALETYPE_DIAMOND)
+        else if (mData.saleType == MarketItem.SALETYPE_DIAMOND)
         {
             labelPrice.text = saleDiamond.ToString();
             spriteMoney.spriteName = "general_06";

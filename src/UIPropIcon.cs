@@ -48,10 +48,10 @@ public class UIPropIcon : MonoBehaviour
 
             // Fragments get the fragment badge and packages the crown badge. Other types reset the
             // texture scale and hide the badge.
-            if (type == (int)Prop.TYPE_FRAGMENT || type == (int)Prop.TYPE_CROWM)
+            if (type == Prop.TYPE_FRAGMENT || type == Prop.TYPE_CROWM)
             {
                 spriteExtra.gameObject.SetActive(true);
-                if (type == (int)Prop.TYPE_FRAGMENT)
+                if (type == Prop.TYPE_FRAGMENT)
                 {
                     spriteExtra.spriteName = "general_fragment";
                 }
