@@ -75,8 +75,7 @@ public class AchieveModule : ModuleBase, IAchieve
 		// runs.
 		if (0 == iData.statusCode)
 		{
-			var module = this.GetModule<IUser>();
-			var user = module.user;
+			var user = this.GetModule<IUser>().user;
 			// The reply carries the new diamond total, which replaces the user's value rather than
 			// adding to it.
 			user.diamondValue = iData.data.diamond;

@@ -52,7 +52,7 @@ public class BuyResultItem : MonoBehaviour
 		User user = InstanceMng.instance.GetLogicModule<IUser>().user;
 		// Checks money locally first, but the server can still answer 1 for not enough money,
 		// handled below.
-		if ((long)user.moneyValue >= this.mData.value)
+		if (user.moneyValue >= this.mData.value)
 		{
 			InstanceMng.instance.GetLogicModule<IBuyer>().BuyProp(this.mData.mark, new LogicCallback(this.OnBuy));
 		}

@@ -152,21 +152,19 @@ public class GroupBuyModule : ModuleBase, IGroupBuy
 			buyData.totalTarget = r.data.totalTarget;		
 			
 			// 减少用户钻石
-			IUser userModule = GetModule<IUser>();
-			User user = userModule.user;
+			User user = GetModule<IUser>().user;
 			user.diamondValue = r.data.diamond;
 			// The server's code list replaces the earlier one; it is not merged.
 			buyData.relativeCodes = r.data.codes;
 		}else{
 			switch(r.statusCode){
 			    // On the buyer limit nothing local changes; only the status reaches the callback.
-			    case (int)ErrorCode.ERR_BUYER_MAX:{
+			    case ErrorCode.ERR_BUYER_MAX:{
 			    	// 参团上限
 			    	break;
 			    }
-			    case (int)StatusCode.ACTIVITY_GET_TARGET:{
-			    	IUser userModule = GetModule<IUser>();
-			    	User user = userModule.user;
+			    case StatusCode.ACTIVITY_GET_TARGET:{
+			    	User user = GetModule<IUser>().user;
 			    	// A diamond failure still carries data: the usable amount is stored, and
 			    	// diamonds and codes are synced to the server.
 			    	mValidDiamond = r.data.validLimit;

@@ -84,12 +84,10 @@ public class MarketModule : ModuleBase, IMarket
                 {
                     if (mDecorateItems[i].value == defs[j].id)
                     {
-                        MarketItem tempItem = null;
                         Prop def = defs[j];
                         if (position == def.position)
                         {
-                            tempItem = mDecorateItems[i];
-                            mDecorateList.Add(tempItem);
+                            mDecorateList.Add(mDecorateItems[i]);
                         }
                     }
                 }
@@ -138,13 +136,11 @@ public class MarketModule : ModuleBase, IMarket
     public void GetSuit()
     {
         mDecorateList.Clear();
-        MarketItem temp = null;
         for (int i = 0; i < mDecorateItems.Count; i++)
         {
             if (mDecorateItems[i].type == 3)
             {
-                temp = mDecorateItems[i];
-                mDecorateList.Add(temp);
+                mDecorateList.Add(mDecorateItems[i]);
             }
         }
     }

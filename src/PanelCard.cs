@@ -114,11 +114,11 @@ public class PanelCard : PanelLogic
         {
             // The server can still report a full storage. The storage type passed next (0 or 1)
             // depends on which kind of storage is full.
-            if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
+            if (statusCode == StatusCode.STORAGE_ANIMAL_FULL)
             {
                 InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, new LogicEmptyCallback(EnterNoCapacity));
             }
-            else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
+            else if (statusCode == StatusCode.STORAGE_PROP_FULL)
             {
                 InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, new LogicEmptyCallback(EnterNoCapacity));
             }
@@ -177,7 +177,7 @@ public class PanelCard : PanelLogic
 
             InstanceMng.instance.uiMng.SetState(UIState.LOBBY);
         }
-        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
         {
             PopupMng.Show(UIState.RECHARGE);
         }
@@ -187,7 +187,7 @@ public class PanelCard : PanelLogic
 	{
         if (statusCode == 0)
             UpdateDynamic();
-        else if (statusCode == (int)StatusCode.NOT_ENOUGH_DIAMOND)
+        else if (statusCode == StatusCode.NOT_ENOUGH_DIAMOND)
             PopupMng.Show(UIState.RECHARGE);
 	}
 
@@ -392,7 +392,7 @@ public class PanelCard : PanelLogic
 		bool normal = mAnimal != null;
 
 		objBtnGroup.SetActive(normal);
-        bool hide = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden((int)(ServerConfig.FUNCTION_SHARE));
+        bool hide = InstanceMng.instance.GetLogicModule<ISystem>().CheckFunctionHidden(ServerConfig.FUNCTION_SHARE);
         // Sharing is shown only for a bare definition and only when the share function is not
         // hidden; for an owned animal the button group is shown instead.
         objShare.SetActive(!normal && !hide);

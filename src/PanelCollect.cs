@@ -191,19 +191,19 @@ public class PanelCollect : PanelLogic
                     if (mItem.exp > 0)
                     {
                         mOldPropNum = mPropNum;
-                        mPropPrice = System.Convert.ToInt32(mPropNum * mItem.exp);
+                        mPropPrice = mPropNum * mItem.exp;
                         labelPropPrice.text = mPropPrice.ToString();
                     }
                     else if (mItem.money > 0)
                     {
                         mOldPropNum = mPropNum;
-                        mPropPrice = System.Convert.ToInt32(mPropNum * mItem.money);
+                        mPropPrice = mPropNum * mItem.money;
                         labelPropPrice.text = mPropPrice.ToString();
                     }
                     else
                     {
                         mOldPropNum = mPropNum;
-                        mPropPrice = System.Convert.ToInt32(mPropNum * mItem.diamond);
+                        mPropPrice = mPropNum * mItem.diamond;
                         labelPropPrice.text = mPropPrice.ToString();
                     }
 

@@ -1119,8 +1119,7 @@ public class PanelFishing : PanelLogic
 
     public void UpdateRewardList(List<DropGroupItem> reward)
     {
-        List<DropGroupItem> rewards = reward;
-        for (int i = 0; i < rewards.Count; i++)
+        for (int i = 0; i < reward.Count; i++)
         {
             FishRewardItem rewardItem = null;
             if (i < mRewardItems.Count)
@@ -1135,9 +1134,9 @@ public class PanelFishing : PanelLogic
                 rewardItem.name = string.Format("FishRewardItem{0:000}", i);
                 mRewardItems.Add(rewardItem);
             }
-            rewardItem.SetData(rewards[i]);
+            rewardItem.SetData(reward[i]);
         }
-        for (int i = rewards.Count; i < mRewardItems.Count; i++)
+        for (int i = reward.Count; i < mRewardItems.Count; i++)
         {
             mRewardItems[i].gameObject.SetActive(false);
         }

@@ -109,7 +109,7 @@ public class PanelFriendLobby : PanelLogic
             {
                 // Delete is sent only after the user confirms in the dialog.
                 InstanceMng.instance.GetLogicModule<IUserLink>().Delete(mData.id, OnDelete);
-            }, null, null, null, (int)PopupMsgBox.DefaultPriority);
+            }, null, null, null, PopupMsgBox.DefaultPriority);
     }
 
     private void OnDelete(int statusCode)
@@ -194,7 +194,7 @@ public class PanelFriendLobby : PanelLogic
                 delegate(object obj)
                 {
                     InstanceMng.instance.GetLogicModule<IUserLink>().Draw(new DisplayDataCallback(OnDraw));
-                }, null, null, null, (int)PopupMsgBox.DefaultPriority);
+                }, null, null, null, PopupMsgBox.DefaultPriority);
         }
         else
         {
@@ -210,7 +210,7 @@ public class PanelFriendLobby : PanelLogic
                 ShowOpen(displayData);
                 break;
             // This status also routes to recharge.
-            case (int)StatusCode.NOT_ENOUGH_DIAMOND:
+            case StatusCode.NOT_ENOUGH_DIAMOND:
                 PopupMng.Show(UIState.RECHARGE);
                 break;
             default:
@@ -347,8 +347,8 @@ public class PanelFriendLobby : PanelLogic
             objNext.SetActive(true);
             objStranger.SetActive(false);
             // System friends hide the stolen count and cannot be deleted.
-            objStolen.SetActive(mData.target.type != (int)User.TYPE_NPC);
-            btnDelete.isEnabled = mData.target.type != (int)User.TYPE_NPC;
+            objStolen.SetActive(mData.target.type != User.TYPE_NPC);
+            btnDelete.isEnabled = mData.target.type != User.TYPE_NPC;
             OnLeftStolenChange(mTargetData.leftStolenCountValue);
             ShowPrivilegeSign();
             FriendDecorate();

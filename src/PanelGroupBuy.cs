@@ -161,7 +161,7 @@ public class PanelGroupBuy : PanelLogic {
             }
             else
             {
-                GameObject go = GameTool.Inst(pfGroupBuyItem, gridItem.transform as Transform);
+                GameObject go = GameTool.Inst(pfGroupBuyItem, gridItem.transform);
                 gb = go.GetComponent<GroupBuyItem>();
                 // The zero-padded index keeps the grid's name-based order equal to the data order,
                 // up to 999 items.

@@ -672,7 +672,6 @@ public class PanelLevelReward : PanelLogic
 	/// </summary>
 	public void UpdateTwoRewardList(List<DropGroupItem> reward)
     {
-        List<DropGroupItem> moveLibrary = reward;
         for (int i = 0; i < reward.Count; i++)
         {
             TwoRewardItem item = null;
@@ -691,7 +690,7 @@ public class PanelLevelReward : PanelLogic
                 item.name = string.Format("TwoRewardItem{0:000}", i);
                 mTwoRewardItem.Add(item);
             }
-            item.SetData(moveLibrary[i]);
+            item.SetData(reward[i]);
         }
 
         // This loop starts at the pool size, which is already at least reward.Count after the loop
@@ -714,7 +713,6 @@ public class PanelLevelReward : PanelLogic
 
 	public void UpdateSixRewardList(List<DropGroupItem> reward)
     {
-        List<DropGroupItem> moveLibrary = reward;
         for (int i = 0; i < reward.Count; i++)
         {
             SixRewardItem item = null;
@@ -731,7 +729,7 @@ public class PanelLevelReward : PanelLogic
                 item.name = string.Format("SixRewardItem{0:000}", i);
                 mSixRewardItem.Add(item);
             }
-            item.SetData(moveLibrary[i]);
+            item.SetData(reward[i]);
         }
 
         for (int i = mSixRewardItem.Count; i < reward.Count; i++)
@@ -749,7 +747,6 @@ public class PanelLevelReward : PanelLogic
 
 	public void UpdateTwelveRewardList(List<DropGroupItem> reward)
     {
-        List<DropGroupItem> moveLibrary = reward;
         for (int i = 0; i < reward.Count; i++)
         {
             TwelveRewardItem item = null;
@@ -766,7 +763,7 @@ public class PanelLevelReward : PanelLogic
                 item.name = string.Format("TwelveRewardItem{0:000}", i);
                 mTwelveRewardItem.Add(item);
             }
-            item.SetData(moveLibrary[i]);
+            item.SetData(reward[i]);
         }
 
         for (int i = mTwelveRewardItem.Count; i < reward.Count; i++)

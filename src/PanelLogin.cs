@@ -141,14 +141,12 @@ public class PanelLogin : PanelLogic
 
     string getTitle()
     {
-        string name = NGUIText.StripSymbols(inputContactTile.value);
-        return name;
+        return NGUIText.StripSymbols(inputContactTile.value);
     }
 
     string getContent()
     {
-        string content = NGUIText.StripSymbols(inputContactContent.value);
-        return content;
+        return NGUIText.StripSymbols(inputContactContent.value);
     }
 
 
