@@ -614,7 +614,7 @@ public class AnimalStrategyNormal : AnimalStrategyBase
         else if (mMng)
         {
             mEffGrow = GameTool.Inst(mMng.lobbyMain.stageEffMng.pfEffGrow, mAnimalBrain.transform);
-            mEffGrow.transform.localPosition = (Vector2)new Vector2(0, -0.3f);
+            mEffGrow.transform.localPosition = new Vector2(0, -0.3f);
         }
     }
 

@@ -32,7 +32,7 @@ public class BuyTypeItem : MonoBehaviour
 	public void OnClickHunterBuy()
 	{
 		User user = InstanceMng.instance.GetLogicModule<IUser>().user;
-		if ((long)user.diamondValue >= this.mData.diamond)
+		if (user.diamondValue >= this.mData.diamond)
 		{
 			InstanceMng.instance.GetLogicModule<IBuyer>().BuyHunter(this.mData.id, new LogicCallback(this.OnHunterBuy));
 		}

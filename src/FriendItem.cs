@@ -67,7 +67,7 @@ public class FriendItem : MonoBehaviour
     {
         // The delete button only shows on real friend rows that are not bots, and never on empty
         // or suggested rows.
-        objDelete.SetActive(val && mData != null && mData.type == (int)UserLink.TYPE_FRIEND && mData.target.type != (int)User.TYPE_NPC);
+        objDelete.SetActive(val && mData != null && mData.type == UserLink.TYPE_FRIEND && mData.target.type != User.TYPE_NPC);
     }
 
     public void SetEmpty()
@@ -78,7 +78,7 @@ public class FriendItem : MonoBehaviour
     public void ViewDesc()
     {
         // This is the section heading: 80004 heads the friends part and 80005 the suggested part.
-        labelDesc.text = InstanceMng.instance.GetDesc(mData.type==(int)UserLink.TYPE_FRIEND?80004:80005);
+        labelDesc.text = InstanceMng.instance.GetDesc(mData.type==UserLink.TYPE_FRIEND?80004:80005);
     }
 
     public void SetData(UserLink data)

@@ -476,8 +476,7 @@ public class GlobalBuyModule : ModuleBase, IGlobalBuy
 			mGlobalBuyItem.selfTarget = itemData.data.selfTarget;
 			mGlobalBuyItem.userRanks = itemData.data.userRanks;
 			
-			IUser user = GetModule<IUser>();
-			User u = user.user;
+			User u = GetModule<IUser>().user;
 			// These are server totals and are assigned directly.
 			u.moneyValue = itemData.data.money;
 			u.diamondValue = itemData.data.diamond;
@@ -548,16 +547,13 @@ public class GlobalBuyModule : ModuleBase, IGlobalBuy
 	private void ReplyGlobalBuyDraw(object data, object param){
 		InvokeResult<DropGroupData> itemData= data as InvokeResult<DropGroupData>;
 		if(itemData.statusCode == 0){
-			IUser user = GetModule<IUser>();
-			User u = user.user;
+			User u = GetModule<IUser>().user;
 			u.moneyValue = itemData.data.money;
 			u.diamondValue = itemData.data.diamond;
 			u.levelValue = itemData.data.level;
 			u.SetExpInfo(itemData.data.exp, itemData.data.expUpgrade);
-			IProp prop = GetModule<IProp>();
-			prop.UpdateNewProps(itemData.data.userProps);
-			IAnimal animal = GetModule<IAnimal>();
-			animal.UpdateAnimals(itemData.data.animals);
+			GetModule<IProp>().UpdateNewProps(itemData.data.userProps);
+			GetModule<IAnimal>().UpdateAnimals(itemData.data.animals);
 		}
 
 		LogicCallback cb = param as LogicCallback;

@@ -68,7 +68,7 @@ public class GuideHandlerBase : MonoBehaviour
 			return;
 
 		// Loop guides only replay below level 5 and only after the market guide is done.
-		if (User.mainUser.NeedGuide((long)User.GUIDE_MARKET) || User.mainUser.level >= 5)
+		if (User.mainUser.NeedGuide(User.GUIDE_MARKET) || User.mainUser.level >= 5)
 			return;
 
 		if (entry == GuideHandleEntry.Feed && User.mainUser.level == 2)
@@ -104,7 +104,7 @@ public class GuideHandlerBase : MonoBehaviour
 		// never block later entries.
 		if (User.mainUser.level == 1)
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_FEED))
+			if (User.mainUser.NeedGuide(User.GUIDE_FEED))
 			{
 				CreateHandler(GuideHandleEntry.Feed, GuideEndType.NONE, 0);
 				return;
@@ -112,12 +112,12 @@ public class GuideHandlerBase : MonoBehaviour
 		}
 		else
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_FEED))
-				logUser.UpdateGuide((long)User.GUIDE_FEED);
+			if (User.mainUser.NeedGuide(User.GUIDE_FEED))
+				logUser.UpdateGuide(User.GUIDE_FEED);
 		}
 
 		//仓库
-		if (User.mainUser.NeedGuide((long)User.GUIDE_STORE))
+		if (User.mainUser.NeedGuide(User.GUIDE_STORE))
 		{
 			CreateHandler(GuideHandleEntry.Store, GuideEndType.TRIGGER_COMMON, 0);
 			return;
@@ -127,7 +127,7 @@ public class GuideHandlerBase : MonoBehaviour
 		//再次喂食
 		if (User.mainUser.level == 2)
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_FEED_AGAIN))
+			if (User.mainUser.NeedGuide(User.GUIDE_FEED_AGAIN))
 			{
 				CreateHandler(GuideHandleEntry.Feed_Again, GuideEndType.TRIGGER_COMMON, 1);
 				return;
@@ -135,24 +135,24 @@ public class GuideHandlerBase : MonoBehaviour
 		}
 		else
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_FEED_AGAIN))
-				logUser.UpdateGuide((long)User.GUIDE_FEED_AGAIN);
+			if (User.mainUser.NeedGuide(User.GUIDE_FEED_AGAIN))
+				logUser.UpdateGuide(User.GUIDE_FEED_AGAIN);
 		}
 
 		//勋章等级礼包
-		if (User.mainUser.NeedGuide((long)User.GUIDE_LEVELREWARD) && CheckLevelGuide())
+		if (User.mainUser.NeedGuide(User.GUIDE_LEVELREWARD) && CheckLevelGuide())
 		{
 			CreateHandler(GuideHandleEntry.LevelReward, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
-		if (User.mainUser.NeedGuide((long)User.GUIDE_QUEST))
+		if (User.mainUser.NeedGuide(User.GUIDE_QUEST))
 		{
 			CreateHandler(GuideHandleEntry.Quest, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
-		if (User.mainUser.NeedGuide((long)User.GUIDE_SHAKE))
+		if (User.mainUser.NeedGuide(User.GUIDE_SHAKE))
 		{
 			CreateHandler(GuideHandleEntry.Shake, GuideEndType.TRIGGER_COMMON, 0);
 			return;
@@ -160,7 +160,7 @@ public class GuideHandlerBase : MonoBehaviour
 
 		if (User.mainUser.level == 2)
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_QUEST_AGAIN))
+			if (User.mainUser.NeedGuide(User.GUIDE_QUEST_AGAIN))
 			{
 				CreateHandler(GuideHandleEntry.Quest_Again, GuideEndType.TRIGGER_COMMON, 0);
 				return;
@@ -168,11 +168,11 @@ public class GuideHandlerBase : MonoBehaviour
 		}
 		else
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_QUEST_AGAIN))
-				logUser.UpdateGuide((long)User.GUIDE_QUEST_AGAIN);
+			if (User.mainUser.NeedGuide(User.GUIDE_QUEST_AGAIN))
+				logUser.UpdateGuide(User.GUIDE_QUEST_AGAIN);
 		}
 
-		if (User.mainUser.NeedGuide((long)User.GUIDE_MARKET))
+		if (User.mainUser.NeedGuide(User.GUIDE_MARKET))
 		{
 			CreateHandler(GuideHandleEntry.Market, GuideEndType.NONE, 0);
 			return;
@@ -180,7 +180,7 @@ public class GuideHandlerBase : MonoBehaviour
 
 		//成就
 		MainPanelData datas = InstanceMng.instance.GetLogicModule<ISystem>().mainPanelData;
-		if (User.mainUser.NeedGuide((long)User.GUIDE_ACHIEVE) && datas.achieve)
+		if (User.mainUser.NeedGuide(User.GUIDE_ACHIEVE) && datas.achieve)
 		{
 			CreateHandler(GuideHandleEntry.Achieve, GuideEndType.NONE, 0);
 			return;
@@ -194,7 +194,7 @@ public class GuideHandlerBase : MonoBehaviour
 			return;
 
 		//第3级勋章引导
-		if (User.mainUser.NeedGuide((long)User.GUIDE_LEVELREWARD3) && CheckLevelGuide())
+		if (User.mainUser.NeedGuide(User.GUIDE_LEVELREWARD3) && CheckLevelGuide())
 		{
 			CreateHandler(GuideHandleEntry.LevelReward_3, GuideEndType.TRIGGER_COMMON, 0);
 			return;
@@ -204,7 +204,7 @@ public class GuideHandlerBase : MonoBehaviour
 		//仓库
 		if (User.mainUser.level == 3)
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_PROP_STORE))
+			if (User.mainUser.NeedGuide(User.GUIDE_PROP_STORE))
 			{
 				CreateHandler(GuideHandleEntry.PropStore, GuideEndType.NONE, 0);
 				return;
@@ -212,8 +212,8 @@ public class GuideHandlerBase : MonoBehaviour
 		}
 		else
 		{
-			if (User.mainUser.NeedGuide((long)User.GUIDE_PROP_STORE))
-				logUser.UpdateGuide((long)User.GUIDE_PROP_STORE);
+			if (User.mainUser.NeedGuide(User.GUIDE_PROP_STORE))
+				logUser.UpdateGuide(User.GUIDE_PROP_STORE);
 		}
 
 		//第4级
@@ -221,13 +221,13 @@ public class GuideHandlerBase : MonoBehaviour
 			return;
 
 		//岛屿容量
-		if (User.mainUser.NeedGuide((long)User.GUIDE_ISLAND_CAPACITY))
+		if (User.mainUser.NeedGuide(User.GUIDE_ISLAND_CAPACITY))
 		{
 			Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
 			//判断是否有开放扩建，没有直接跳过
 			if (island.capacityRule == null)
 			{
-				logUser.UpdateGuide((long)User.GUIDE_ISLAND_CAPACITY);
+				logUser.UpdateGuide(User.GUIDE_ISLAND_CAPACITY);
 			}
 			else
 			{
@@ -237,7 +237,7 @@ public class GuideHandlerBase : MonoBehaviour
 		}
 
 		//每日
-		if (User.mainUser.NeedGuide((long)User.GUIDE_DAILY))
+		if (User.mainUser.NeedGuide(User.GUIDE_DAILY))
 		{
 			CreateHandler(GuideHandleEntry.Daily, GuideEndType.NONE, 0);
 			return;
@@ -247,28 +247,28 @@ public class GuideHandlerBase : MonoBehaviour
 		if (User.mainUser.level < 5)
 			return;
 
-		if (User.mainUser.NeedGuide((long)User.GUIDE_LEVELREWARD5) && CheckLevelGuide())
+		if (User.mainUser.NeedGuide(User.GUIDE_LEVELREWARD5) && CheckLevelGuide())
 		{
 			CreateHandler(GuideHandleEntry.LevelReward_5, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//免费体力
-		if (User.mainUser.NeedGuide((long)User.GUIDE_ADVERT) && logUser.CheckFunction((int)FunctionLevelData.TYPE_ADVERT))
+		if (User.mainUser.NeedGuide(User.GUIDE_ADVERT) && logUser.CheckFunction(FunctionLevelData.TYPE_ADVERT))
 		{
 			CreateHandler(GuideHandleEntry.Advert, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//展示台
-		if (User.mainUser.NeedGuide((long)User.GUIDE_BOOTH) && logUser.CheckFunction((int)FunctionLevelData.TYPE_BOOTH))
+		if (User.mainUser.NeedGuide(User.GUIDE_BOOTH) && logUser.CheckFunction(FunctionLevelData.TYPE_BOOTH))
 		{
 			CreateHandler(GuideHandleEntry.Booth, GuideEndType.NONE, 0);
 			return;
 		}
 
 		//活动
-		if (User.mainUser.NeedGuide((long)User.GUIDE_ACTIVITY) && logUser.CheckFunction((int)FunctionLevelData.TYPE_ACTIVITY))
+		if (User.mainUser.NeedGuide(User.GUIDE_ACTIVITY) && logUser.CheckFunction(FunctionLevelData.TYPE_ACTIVITY))
 		{
 			CreateHandler(GuideHandleEntry.Activity, GuideEndType.NONE, 0);
 			return;
@@ -279,49 +279,49 @@ public class GuideHandlerBase : MonoBehaviour
 			return;
 
 		//礼包
-		if (User.mainUser.NeedGuide((long)User.GUIDE_LEVELREWARD7) && CheckLevelGuide())
+		if (User.mainUser.NeedGuide(User.GUIDE_LEVELREWARD7) && CheckLevelGuide())
 		{
 			CreateHandler(GuideHandleEntry.LevelReward_7, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//合成
-		if (User.mainUser.NeedGuide((long)User.GUIDE_MIX) && logUser.CheckFunction((int)FunctionLevelData.TYPE_MIX))
+		if (User.mainUser.NeedGuide(User.GUIDE_MIX) && logUser.CheckFunction(FunctionLevelData.TYPE_MIX))
 		{
 			CreateHandler(GuideHandleEntry.Mix, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//限时买家
-		if (User.mainUser.NeedGuide((long)User.GUIDE_BUYER) && logUser.CheckFunction((int)FunctionLevelData.TYPE_BUYER))
+		if (User.mainUser.NeedGuide(User.GUIDE_BUYER) && logUser.CheckFunction(FunctionLevelData.TYPE_BUYER))
 		{
 			CreateHandler(GuideHandleEntry.Buyer, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//再次限时买家
-		if (User.mainUser.NeedGuide((long)User.GUIDE_BUYERAGAIN) && logUser.CheckFunction((int)FunctionLevelData.TYPE_BUYER) && datas.hunterState == (int)MainPanelData.STATE_READY)
+		if (User.mainUser.NeedGuide(User.GUIDE_BUYERAGAIN) && logUser.CheckFunction(FunctionLevelData.TYPE_BUYER) && datas.hunterState == MainPanelData.STATE_READY)
 		{
 			CreateHandler(GuideHandleEntry.Buyer_Again, GuideEndType.TRIGGER_COMMON, 0);
 			return;
 		}
 
 		//合成材料
-		if (User.mainUser.NeedGuide((long)User.GUIDE_MIX_ABLE) && logUser.CheckFunction((int)FunctionLevelData.TYPE_MIX) && InstanceMng.instance.GetLogicModule<IMix>().CheckMixAble())
+		if (User.mainUser.NeedGuide(User.GUIDE_MIX_ABLE) && logUser.CheckFunction(FunctionLevelData.TYPE_MIX) && InstanceMng.instance.GetLogicModule<IMix>().CheckMixAble())
 		{
 			CreateHandler(GuideHandleEntry.Mix_Able, GuideEndType.NONE, 0);
 			return;
 		}
 
 		//宝箱
-		if (User.mainUser.NeedGuide((long)User.GUIDE_CHEST) && logUser.CheckFunction((int)FunctionLevelData.TYPE_CHEST))
+		if (User.mainUser.NeedGuide(User.GUIDE_CHEST) && logUser.CheckFunction(FunctionLevelData.TYPE_CHEST))
 		{
 			CreateHandler(GuideHandleEntry.Chest, GuideEndType.NONE, 0);
 			return;
 		}
 
 		//出售
-		if (User.mainUser.NeedGuide((long)User.GUIDE_SHIPPING) && logUser.CheckFunction((int)FunctionLevelData.TYPE_SHIPPING))
+		if (User.mainUser.NeedGuide(User.GUIDE_SHIPPING) && logUser.CheckFunction(FunctionLevelData.TYPE_SHIPPING))
 		{
 			CreateHandler(GuideHandleEntry.Shipping, GuideEndType.NONE, 0);
 			return;
@@ -337,7 +337,7 @@ public class GuideHandlerBase : MonoBehaviour
 		if (nextRewardLevel == 0)
 		{
 			//所有激活器用完
-			InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide((long)(User.GUIDE_LEVELREWARD | User.GUIDE_LEVELREWARD3 | User.GUIDE_LEVELREWARD5 | User.GUIDE_LEVELREWARD7));
+			InstanceMng.instance.GetLogicModule<IUser>().UpdateGuide(User.GUIDE_LEVELREWARD | User.GUIDE_LEVELREWARD3 | User.GUIDE_LEVELREWARD5 | User.GUIDE_LEVELREWARD7);
 		}
 		else if (nextRewardLevel <= User.mainUser.level)
 		{

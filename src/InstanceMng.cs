@@ -159,7 +159,7 @@ public class InstanceMng : MonoBehaviour {
 
     public T GetLogicModule<T>() where T : class
     {
-        return mLogic.moduleMng.GetModule<T>() as T;
+        return mLogic.moduleMng.GetModule<T>();
     }
 
     public string GetDesc(int id)

@@ -50,7 +50,7 @@ public class LobbyMain : MainBase
       List<long> ids = null != user.decorationIds ? user.decorationIds : InstanceMng.instance.GetLogicModule<IDecorate>().defaultDecorationIds;
       for (int i = 0; i < ids.Count; ++i)
       {
-        UserProp data = InstanceMng.instance.GetLogicModule<IProp>().GetProp(ids[i], (int)Prop.TYPE_DECORATION);
+        UserProp data = InstanceMng.instance.GetLogicModule<IProp>().GetProp(ids[i], Prop.TYPE_DECORATION);
         if (null != data)
         {
           stageMng.SetBuildIcon(data.prop.position, data.prop.dropIcon);

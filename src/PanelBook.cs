@@ -456,39 +456,39 @@ public class PanelBook : PanelLogic
         labelAnimalName.text = GameTool.GetStringByLanguage(def.name);
         // This is the fallback source text for any source not matched below.
         string sourceText = InstanceMng.instance.GetDesc(120002);
-        if (def.source == (int)AnimalDef.SOURCE_MARKET || def.source == (int)AnimalDef.SOURCE_MARKET_DIAMOND)
+        if (def.source == AnimalDef.SOURCE_MARKET || def.source == AnimalDef.SOURCE_MARKET_DIAMOND)
         {
             sourceText = InstanceMng.instance.GetDesc(120003);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_MIX)
+        else if (def.source == AnimalDef.SOURCE_MIX)
         {
             sourceText = InstanceMng.instance.GetDesc(120004);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_MIX_JEWEL)
+        else if (def.source == AnimalDef.SOURCE_MIX_JEWEL)
         {
             sourceText = InstanceMng.instance.GetDesc(120008);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_MIX_LIMIT)
+        else if (def.source == AnimalDef.SOURCE_MIX_LIMIT)
         {
             sourceText = InstanceMng.instance.GetDesc(120009);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_FUSION)
+        else if (def.source == AnimalDef.SOURCE_FUSION)
         {
             sourceText = InstanceMng.instance.GetDesc(120011);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_FUSION_LIMIT)
+        else if (def.source == AnimalDef.SOURCE_FUSION_LIMIT)
         {
             sourceText = InstanceMng.instance.GetDesc(120012);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_SHIPPING)
+        else if (def.source == AnimalDef.SOURCE_SHIPPING)
         {
             sourceText = InstanceMng.instance.GetDesc(120013);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_INVITATION)
+        else if (def.source == AnimalDef.SOURCE_INVITATION)
         {
             sourceText = InstanceMng.instance.GetDesc(120014);
         }
-        else if (def.source == (int)AnimalDef.SOURCE_DIAMOND_TWO)
+        else if (def.source == AnimalDef.SOURCE_DIAMOND_TWO)
         {
             sourceText = InstanceMng.instance.GetDesc(120015);
         }

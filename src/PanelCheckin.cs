@@ -371,7 +371,7 @@ public class PanelCheckin : PanelLogic
             // are more rewards than existing items.
             if (i < mItems.Count)
             {
-                item = mItems[i] as CheckinItem;
+                item = mItems[i];
                 item.gameObject.SetActive(true);
             }
             else

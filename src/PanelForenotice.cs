@@ -52,7 +52,7 @@ public class PanelForenotice : PanelLogic
         {
             // Only bit 0 of drawState is read: 0 means the reward is unclaimed, 1 means it has
             // been claimed.
-            int state = (int)mData.drawState & 0x01;
+            int state = mData.drawState & 0x01;
             if (state == 0)
             {
                 labelDescription.text = InstanceMng.instance.GetDesc(330003);
@@ -81,7 +81,7 @@ public class PanelForenotice : PanelLogic
 
         // Draw is only sent while bit 0 is clear, so a second tap after claiming just closes the
         // panel.
-        int state = (int)mData.drawState & 0x01;
+        int state = mData.drawState & 0x01;
         if (state == 0)
             InstanceMng.instance.GetLogicModule<IForenotice>().Draw(OnGet);
         else
@@ -160,14 +160,13 @@ public class PanelForenotice : PanelLogic
     {
         mSelectItem = item;
 
-        List<SelectItem> sitem = mSelects;
         for (int i = 0; i < mItems.Count; i++)
         {
             ForenoticeItem fitem = mItems[i];
             if (fitem.Equals(item))
             {
                 fitem.gameObject.SetActive(true);
-                sitem[i].Show(true);
+                mSelects[i].Show(true);
                 // The gift sprite and version label show only on the last page. Any later
                 // non-matching item also hides them, so this works only because the last page
                 // comes last in the loop.
@@ -187,7 +186,7 @@ public class PanelForenotice : PanelLogic
                 spriteGift.gameObject.SetActive(false);
                 labelVersion.gameObject.SetActive(false);
                 fitem.gameObject.SetActive(false);
-                sitem[i].Show(false);
+                mSelects[i].Show(false);
             }
             
         }

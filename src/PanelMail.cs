@@ -56,7 +56,7 @@ public class MailItem : MonoBehaviour
         }
         labelTime.text = string.Format(InstanceMng.instance.GetDesc(90003), createTime.dTime.Year, createTime.dTime.Month, createTime.dTime.Day, createTime.dTime.Hour, createTime.dTime.Minute, daysLeft);
 
-        if (mData.type == (int)Mail.TYPE_SYSTEM)
+        if (mData.type == Mail.TYPE_SYSTEM)
         {
             objSystem.SetActive(true);
             objFriend.SetActive(false);
@@ -76,7 +76,7 @@ public class MailItem : MonoBehaviour
             }
         }
 
-        if (mData.type == (int)Mail.TYPE_FRIEDND)
+        if (mData.type == Mail.TYPE_FRIEDND)
         {
             objSystem.SetActive(false);
             objFriend.SetActive(true);
@@ -119,7 +119,7 @@ public class MailItem : MonoBehaviour
     /// </summary>
     public void OnClickLeft()
     {
-        if (mData.type == (int)Mail.TYPE_SYSTEM)
+        if (mData.type == Mail.TYPE_SYSTEM)
         {
             mPanelMail.OpenMail(mData);
             if (mData.contain == false)
@@ -129,7 +129,7 @@ public class MailItem : MonoBehaviour
 
         }
 
-        if (mData.type == (int)Mail.TYPE_FRIEDND)
+        if (mData.type == Mail.TYPE_FRIEDND)
         {
             InstanceMng.instance.GetLogicModule<IUserLink>().Accept(mData.id, OnAccept);
         }
@@ -180,16 +180,16 @@ public class MailItem : MonoBehaviour
         {
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)StatusCode.USER_MAX_FRIEND || statusCode == (int)StatusCode.USER_LINK_TARGET_FULL || statusCode == (int)StatusCode.USER_LINK_FRIENDED)
+        else if (statusCode == StatusCode.USER_MAX_FRIEND || statusCode == StatusCode.USER_LINK_TARGET_FULL || statusCode == StatusCode.USER_LINK_FRIENDED)
         {
             PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), PopupMsgBox.DefaultPriority);
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)StatusCode.MAIL_NO_THIS_MAIL)
+        else if (statusCode == StatusCode.MAIL_NO_THIS_MAIL)
         {
             mPanelMail.UpdateList();
         }
-        else if (statusCode == (int)StatusCode.WRONG_ARGUMENT)
+        else if (statusCode == StatusCode.WRONG_ARGUMENT)
         {
             PopupMsg.Show(InstanceMng.instance.GetDesc(statusCode));
         }
@@ -315,7 +315,7 @@ public class PanelMail : PanelLogic
 
         for (int i = 0; i < ls.Count; ++i)
         {
-            if (ls[i].type == (int)Mail.TYPE_SYSTEM)
+            if (ls[i].type == Mail.TYPE_SYSTEM)
             {
                 if (ls[i].animalDefId != 0)
                 {
@@ -373,18 +373,18 @@ public class PanelMail : PanelLogic
                 PopupMng.Show(UIState.GIFT);
             }
         }
-        else if (statusCode == (int)StatusCode.USER_LINK_FRIENDED)
+        else if (statusCode == StatusCode.USER_LINK_FRIENDED)
         {
             PopupMsgBox.Alert("", InstanceMng.instance.GetDesc(statusCode), PopupMsgBox.DefaultPriority);
             UpdateList();
             OnClickClose();
         }
-        else if (statusCode == (int)StatusCode.STORAGE_ANIMAL_FULL)
+        else if (statusCode == StatusCode.STORAGE_ANIMAL_FULL)
         {
             InstanceMng.instance.uiInfo.storageType = Storage.TYPE_ANIMAL;
             InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_ANIMAL, EnterNoCapacity);
         }
-        else if (statusCode == (int)StatusCode.STORAGE_PROP_FULL)
+        else if (statusCode == StatusCode.STORAGE_PROP_FULL)
         {
             InstanceMng.instance.uiInfo.storageType = Storage.TYPE_PROP;
             InstanceMng.instance.GetLogicModule<IStorage>().GetRequiredDiamond(Storage.TYPE_PROP, EnterNoCapacity);

@@ -51,13 +51,13 @@ public class UICommonIcon : UIPropIcon
         }
 
         gameObject.SetActive(true);
-        if (data.type == (int)DisplayData.TYPE_DEFAULT || data.type == (int)DisplayData.TYPE_CROWN || data.type == (int)DisplayData.TYPE_FRAGMENT)
+        if (data.type == DisplayData.TYPE_DEFAULT || data.type == DisplayData.TYPE_CROWN || data.type == DisplayData.TYPE_FRAGMENT)
         {
             if (spriteCommon) spriteCommon.gameObject.SetActive(false);
             texIcon.gameObject.SetActive(true);
             SetIcon(data.icon, data.propType);
         }
-        else if (data.type == (int)DisplayData.TYPE_ACTIVITY_FRAGMENT)
+        else if (data.type == DisplayData.TYPE_ACTIVITY_FRAGMENT)
         {
             // Cake toggles the other parts only when spriteCommon is assigned.
             if (spriteCommon)
@@ -76,15 +76,15 @@ public class UICommonIcon : UIPropIcon
                 spriteCommon.gameObject.SetActive(true);
 
                 // Types other than these three keep the previous spriteName.
-                if (data.type == (int)DisplayData.TYPE_DIAMOND)
+                if (data.type == DisplayData.TYPE_DIAMOND)
                 {
                     spriteCommon.spriteName = "general_01";
                 }
-                else if (data.type == (int)DisplayData.TYPE_EXP)
+                else if (data.type == DisplayData.TYPE_EXP)
                 {
                     spriteCommon.spriteName = "general_05";
                 }
-                else if (data.type == (int)DisplayData.TYPE_MONEY)
+                else if (data.type == DisplayData.TYPE_MONEY)
                 {
                     spriteCommon.spriteName = "general_06";
                 }
@@ -110,7 +110,7 @@ public class UICommonIcon : UIPropIcon
         }
 
         gameObject.SetActive(true);
-        if (data.type == (int)SpecialMarket.TYPE_ANIMAL)
+        if (data.type == SpecialMarket.TYPE_ANIMAL)
         {
             AnimalDef animalDef = InstanceMng.instance.GetLogicModule<IAnimal>().GetAnimalDef(data.value);
             if (animalDef != null)
@@ -119,7 +119,7 @@ public class UICommonIcon : UIPropIcon
                 SetIcon(animalDef.portrait);
             }
         }
-        else if (data.type == (int)SpecialMarket.TYPE_PROP)
+        else if (data.type == SpecialMarket.TYPE_PROP)
         {
             texIcon.gameObject.SetActive(true);
             SetIcon(data.prop.icon, data.prop.type);
