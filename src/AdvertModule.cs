@@ -115,8 +115,7 @@ public class AdvertModule : ModuleBase, IAdvert
 		if (0 == iData.statusCode)
 		{
 			mAdvertInfo.adTimeNext = 0;
-			var module = this.GetModule<IUser>();
-			var user = module.user;
+			var user = this.GetModule<IUser>().user;
 			user.diamondValue = iData.data;
 		}
 		
@@ -148,9 +147,8 @@ public class AdvertModule : ModuleBase, IAdvert
 			// becomes 301500.
 			mAdvertInfo.adTimeNext = LogicTime.curTime.AsLong() + mAdvertInfo.adDuration + LogicTime.DELTA_TIME_THRESHOLD;
 			long itemId = (long)objParam[1];
-			var module = this.GetModule<IBooth>();
 			// Records the item as advertised in the booth config so the booth view can mark it.
-			module.cfg.adBoothItemIds.Add(itemId);
+			this.GetModule<IBooth>().cfg.adBoothItemIds.Add(itemId);
 		}
 		
 		LogicCallback cb = objParam[0] as LogicCallback;

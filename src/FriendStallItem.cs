@@ -39,7 +39,7 @@ public class FriendStallItem : MonoBehaviour
 
     public void OnClickType()
     {
-        if(mData.state == (int)BoothItem.STATE_SELLING)
+        if(mData.state == BoothItem.STATE_SELLING)
         {
             User user = InstanceMng.instance.GetLogicModule<IUser>().user;
             // This money check runs on the client before the request; the server may still answer
@@ -61,12 +61,12 @@ public class FriendStallItem : MonoBehaviour
         {
             UpdateData();
         }
-        else if(statusCode == (int)StatusCode.WRONG_ORDERLOCK)
+        else if(statusCode == StatusCode.WRONG_ORDERLOCK)
         {
             PopupMsgBox.Alert(string.Empty,InstanceMng.instance.GetDesc(100007),PopupMsgBox.DefaultPriority);
             UpdateData();
         }
-        else if(statusCode == (int)StatusCode.NOT_ENOUGH_MONEY)
+        else if(statusCode == StatusCode.NOT_ENOUGH_MONEY)
         {
             PopupMng.Show(UIState.NO_MONEY);
         }
@@ -86,14 +86,14 @@ public class FriendStallItem : MonoBehaviour
 
     public void UpdateData()
     {
-        if(mData.state == (int)BoothItem.STATE_NULL)
+        if(mData.state == BoothItem.STATE_NULL)
         {
             ViewByType(ObjectType.OT_EMETY);
         }
-        else if(mData.state==(int)BoothItem.STATE_SELLING||
-                mData.state==(int)BoothItem.STATE_SELLED)
+        else if(mData.state==BoothItem.STATE_SELLING||
+                mData.state==BoothItem.STATE_SELLED)
         {
-            int type = mData.state == (int) BoothItem.STATE_SELLING
+            int type = mData.state == BoothItem.STATE_SELLING
                 ? (int) ObjectType.OT_SELLING
                 : (int) ObjectType.OT_SELLED;
             ViewByType((ObjectType)type);
@@ -102,7 +102,7 @@ public class FriendStallItem : MonoBehaviour
             labelPropNum.text = String.Format("X{0}", mData.count);
             texProp.SetIcon(mData.prop.icon, mData.prop.type);
 
-            if(mData.state == (int)BoothItem.STATE_SELLING)
+            if(mData.state == BoothItem.STATE_SELLING)
             {
                 labelPrice.text = mData.price.ToString();
                 objAd.SetActive(InstanceMng.instance.GetLogicModule<IBooth>().cfg.CheckAd(mData.id));

@@ -39,7 +39,7 @@ public class FusionPropItem : MonoBehaviourClicker
         int count = mPanelFusion.GetPropCount(mData);
         FusionData datas = InstanceMng.instance.GetLogicModule<IFusion>().fusionData;
         // Items of type PROP use fusionData.count; all other types use countC.
-        int needCount = mData.prop.type == (int)Prop.TYPE_JEWEL ? datas.count : datas.countC;
+        int needCount = mData.prop.type == Prop.TYPE_JEWEL ? datas.count : datas.countC;
         mEnough = count >= needCount;
 
         if (mEnough)

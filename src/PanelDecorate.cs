@@ -164,8 +164,7 @@ public class PanelDecorate : PanelLogic {
     public void OnClickBuy()
     {
         User user = InstanceMng.instance.GetLogicModule<IUser>().user;
-        int cost = mExpend;
-        if (user.diamondValue >= cost)
+        if (user.diamondValue >= mExpend)
         {
             InstanceMng.instance.GetLogicModule<IMarket>().BuyDecoration(mDecorateIds, new LogicCallback(OnBuy));
         }
@@ -362,22 +361,20 @@ public class PanelDecorate : PanelLogic {
     /// <param name="shopItem"></param>
     public void DeleteShopItem(DecorateShopItem shopItem)
     {
-        DecorateShopItem deleteShopData = null;
-        deleteShopData = shopItem;
 
-        if (deleteShopData.data.type == 2)
+        if (shopItem.data.type == 2)
         {           
             Prop propData = null;
             for (int i = 0; i < mDecorateItems.Count; i++)
             {
-                if (deleteShopData.data.value == mDecorateItems[i].id)
+                if (shopItem.data.value == mDecorateItems[i].id)
                 {
                     propData = mDecorateItems[i];
                 }
             }
             // List.Remove drops only the first equal id, which is enough because each selection
             // adds one.
-            mDecorateIds.Remove(deleteShopData.data.id);
+            mDecorateIds.Remove(shopItem.data.id);
             mDecoratePropIds.Remove(propData.id);
             List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mUser.decorationIds);
             for (int i = 0; i < userProps.Count; i++)
@@ -388,12 +385,12 @@ public class PanelDecorate : PanelLogic {
                 }
             }
         }
-        else if(deleteShopData.data.type==3)
+        else if(shopItem.data.type==3)
         {
             List<UserProp> suitProps = InstanceMng.instance.GetLogicModule<IDecorate>().suitProp;
             if (suitProps.Count == 0)
             {
-                mDecorateIds.Remove(deleteShopData.data.id);
+                mDecorateIds.Remove(shopItem.data.id);
                 List<Prop> noneProps = InstanceMng.instance.GetLogicModule<IDecorate>().noneProp;
                 for (int i = 0; i < noneProps.Count; i++)
                 {
@@ -408,18 +405,17 @@ public class PanelDecorate : PanelLogic {
     /// <param name="item"></param>
     public void DeleteItemId(DecorateItem item)
     {
-        DecorateItem item1 = item;
-        if (item1.data.type == 2)
+        if (item.data.type == 2)
         {
             Prop propData = null;
             for (int i = 0; i < mDecorateItems.Count; i++)
             {
-                if (item1.data.value == mDecorateItems[i].id)
+                if (item.data.value == mDecorateItems[i].id)
                 {
                     propData = mDecorateItems[i];
                 }
             }
-            mDecorateIds.Remove(item1.data.id);
+            mDecorateIds.Remove(item.data.id);
             mDecoratePropIds.Remove(propData.id);
             List<Prop> userProps = InstanceMng.instance.GetLogicModule<IDecorate>().GetDecorateProp(mUser.decorationIds);
             for (int i = 0; i < userProps.Count; i++)
@@ -498,9 +494,8 @@ public class PanelDecorate : PanelLogic {
     /// <returns></returns>
     List<DecorateTry> GetShopItems()
     {
-        Dictionary<long, DecorateTry> tryDecorate = mDecorateTrys;
         List<DecorateTry> trys = new List<DecorateTry>();
-        foreach (DecorateTry tryItem in tryDecorate.Values)
+        foreach (DecorateTry tryItem in mDecorateTrys.Values)
         {           
             trys.Add(tryItem);
         }        

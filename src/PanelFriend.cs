@@ -166,7 +166,7 @@ public class PanelFriend : PanelLogic
     private void FriendPrivilege()
     {
         mPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-        increment = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_USERLINK, mPrivilegeLevel);
+        increment = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_USERLINK, mPrivilegeLevel);
         // Without a privilege bonus the cap is maxFriend; with a bonus it is maxFriend plus that
         // bonus.
         if (increment == 0)
@@ -177,9 +177,9 @@ public class PanelFriend : PanelLogic
 
     public void UpdateList()
     {
-        mDatas = GetList((int)UserLink.TYPE_FRIEND);
+        mDatas = GetList(UserLink.TYPE_FRIEND);
 
-        List<UserLink> recommends = GetList((int)UserLink.TYPE_RECOMMEND);
+        List<UserLink> recommends = GetList(UserLink.TYPE_RECOMMEND);
 
         int count = mDatas.Count;
         // The friend part is rounded up to whole rows of 5. For example, 7 friends take 10 slots,
@@ -272,7 +272,7 @@ public class PanelFriend : PanelLogic
 
     private List<UserLink> GetList(int type)
     {
-        if (type == (int)UserLink.TYPE_FRIEND)
+        if (type == UserLink.TYPE_FRIEND)
         {
             UIInfo uiInfo = InstanceMng.instance.uiInfo;
             // The shared list is reset and returned as is, so mDatas refers to uiInfo.userLinks.

@@ -219,7 +219,7 @@ public class PanelHatch : PanelLogic
 		{
 			Island island = InstanceMng.instance.GetLogicModule<IIsland>().island;
 			int playerPrivilegeLevel = InstanceMng.instance.GetLogicModule<IPrivilege>().privilegeLevel;
-			int roomBonus = GameTool.PrivilegeIncrement((int)PrivilegeItem.TYPE_ISLAND_FREE_ROOM,playerPrivilegeLevel);
+			int roomBonus = GameTool.PrivilegeIncrement(PrivilegeItem.TYPE_ISLAND_FREE_ROOM,playerPrivilegeLevel);
 			// An owned animal is unfrozen only while the island has room, where room is its base
 			// capacity plus the privilege bonus.
 			int roomCapacity = island.capacity + roomBonus;
@@ -713,7 +713,7 @@ public class PanelHatch : PanelLogic
 		// activity.count animals. A target of zero throws here.
 		int count = Convert.ToInt32(mData.point / mData.activity.target);
 		int rewardCount;
-		rewardCount = count * (int)mData.activity.count;
+		rewardCount = count * mData.activity.count;
 		labelRewardCount.text = rewardCount.ToString();
 		// Fraction of the current round only; with point 250 and target 100 the slider shows
 		// 50/100 = 0.5.

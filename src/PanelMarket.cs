@@ -228,7 +228,7 @@ public class PanelMarket : PanelLogic
 				
 				// For grain the counter counts cans, and each can is 50 units, so the request
 				// sends mNum*50. Example: 3 cans sends 150.
-				if(  marketItem.type == MarketItem.TYPE_PROP &&  marketItem.prop.type==(int)Prop.TYPE_FOOD ){//mNum是罐数 再乘以50
+				if(  marketItem.type == MarketItem.TYPE_PROP &&  marketItem.prop.type==Prop.TYPE_FOOD ){//mNum是罐数 再乘以50
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum*50, OnBuy);
 				}else{//普通购买数量
 					InstanceMng.instance.GetLogicModule<IMarket>().Buy(marketItem.id, mNum, OnBuy);
@@ -275,7 +275,7 @@ public class PanelMarket : PanelLogic
 		switch (statusCode)
 		{
 		case 0:
-			OnCapacityChange(mIsland.grazeCountVaule, (int)mIsland.capacityVaule);
+			OnCapacityChange(mIsland.grazeCountVaule, mIsland.capacityVaule);
 			EnterSure();
 			break;
 		case StatusCode.NOT_ENOUGH_DIAMOND:
@@ -371,7 +371,7 @@ public class PanelMarket : PanelLogic
 		OnDiamondChange(mUser.diamondValue);
 		OnMoneyChange(mUser.moneyValue);
 		OnLevelChange(mUser.levelValue);
-		OnCapacityChange(mIsland.grazeCountVaule, (int)mIsland.capacityVaule);
+		OnCapacityChange(mIsland.grazeCountVaule, mIsland.capacityVaule);
 	}
 	
 	/// <summary>
@@ -731,7 +731,7 @@ public class PanelMarket : PanelLogic
 			foreach (MarketItem item in items.Values)
 			{
 				// Only grain props in category 0 are listed under food.
-				if (item.type == MarketItem.TYPE_PROP && item.prop.type == (int)Prop.TYPE_FOOD && item.category == MarketItem.CATEGORY_COMMON)
+				if (item.type == MarketItem.TYPE_PROP && item.prop.type == Prop.TYPE_FOOD && item.category == MarketItem.CATEGORY_COMMON)
 				{
 					result.Add(item);
 				}
@@ -904,14 +904,14 @@ public class PanelMarket : PanelLogic
 		else if (item.type == MarketItem.TYPE_PROP)
 		{
 			Prop prop = item.prop;
-			if (prop.type ==(int)Prop.TYPE_FOOD
-			|| prop.type ==(int)Prop.TYPE_MATIERAIL
-			|| prop.type ==(int)Prop.TYPE_OTHERS)//道具
+			if (prop.type ==Prop.TYPE_FOOD
+			|| prop.type ==Prop.TYPE_MATIERAIL
+			|| prop.type ==Prop.TYPE_OTHERS)//道具
 			{
 				objBuyFood.SetActive(true);
 				objPLevel.SetActive(false);
 				
-				if(prop.type ==(int)Prop.TYPE_FOOD )
+				if(prop.type ==Prop.TYPE_FOOD )
 				{
 					//粮食
 					labelMaterial.text = string.Empty;
@@ -921,8 +921,8 @@ public class PanelMarket : PanelLogic
 					labelValue.text = InstanceMng.instance.GetDesc(70014);
 					labelCalories.text = prop.value.ToString();
 				}
-				else if(prop.type ==(int)Prop.TYPE_MATIERAIL 
-				|| prop.type ==(int)Prop.TYPE_OTHERS)
+				else if(prop.type ==Prop.TYPE_MATIERAIL 
+				|| prop.type ==Prop.TYPE_OTHERS)
 				{
 					labelContent.text = string.Empty;
 					labelEnergy.text = string.Empty;
@@ -930,7 +930,7 @@ public class PanelMarket : PanelLogic
 					labelValue.text = string.Empty;
 					labelCalories.text = string.Empty;
 					
-					if (prop.type ==(int)Prop.TYPE_MATIERAIL)
+					if (prop.type ==Prop.TYPE_MATIERAIL)
 					{
 						labelMaterial.text = string.Empty;
 						
@@ -1070,7 +1070,7 @@ public class PanelMarket : PanelLogic
 			else if (item.type == MarketItem.TYPE_PROP && item.category == MarketItem.CATEGORY_COMMON)
 			{
 				Prop prop = item.prop;
-				if (prop.type ==(int)Prop.TYPE_FOOD )
+				if (prop.type ==Prop.TYPE_FOOD )
 				{
 					labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70005), GameTool.GetStringByLanguage(prop.name));
 					InstanceMng.instance.resLoader.GetUITex(prop.icon, delegate (string path, object obj, object param) {
@@ -1101,9 +1101,9 @@ public class PanelMarket : PanelLogic
 				else if (item.type == MarketItem.TYPE_PROP)
 				{
 					Prop prop = item.prop;
-					if (prop.type == (int)Prop.TYPE_MATIERAIL 
-					    || prop.type == (int)Prop.TYPE_OTHERS
-					    || prop.type == (int)Prop.TYPE_FOOD)
+					if (prop.type == Prop.TYPE_MATIERAIL 
+					    || prop.type == Prop.TYPE_OTHERS
+					    || prop.type == Prop.TYPE_FOOD)
 					{
 						labelEnsure.text = string.Format(InstanceMng.instance.GetDesc(70005), GameTool.GetStringByLanguage(prop.name));
 						InstanceMng.instance.resLoader.GetUITex(prop.icon, delegate (string path, object obj, object param) {

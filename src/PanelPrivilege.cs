@@ -382,7 +382,7 @@ public class PanelPrivilege : PanelLogic
         List<PrivilegeItem> items = mData.privileges[index].items;
         items.Sort((PrivilegeItem x, PrivilegeItem y) => 
         {
-            int result = (int)x.type.CompareTo(y.type);
+            int result = x.type.CompareTo(y.type);
             if (result != 0)
                 return result;
             return x.target.CompareTo(y.target);

@@ -285,14 +285,12 @@ public class PanelSet : PanelLogic
 
     string getTitle()
     {
-        string strcontact = NGUIText.StripSymbols(inputContactTile.value);       
-        return strcontact;
+        return NGUIText.StripSymbols(inputContactTile.value);
     }
 
     string getContent()
     {
-        string strcontact = NGUIText.StripSymbols(inputContactContent.value);        
-        return strcontact;
+        return NGUIText.StripSymbols(inputContactContent.value);
     }
 
     void ShowProducer()

@@ -543,8 +543,7 @@ public class ResLoader
         }
         else if (type == typeof(Texture2D) || type == typeof(Texture))
         {
-            Texture2D tex2d = res.texture;
-            obj = tex2d;
+            obj = res.texture;
         }
         else if (type == typeof(System.String))
         {
