@@ -105,14 +105,7 @@ public class AdvertModule : ModuleBase, IAdvert
 	{
 		// A missing reply or a reply of another type is passed to the callback as a failure.
 		InvokeResult<int> iData = data as InvokeResult<int>;
-		if (null == iData)
-		{
-			LogicCallback failCb = param as LogicCallback;
-			if (null != failCb)
-				failCb(-1);
-			return;
-		}
-		if (0 == iData.statusCode)
+		if (null != iData && 0 == iData.statusCode)
 		{
 			mAdvertInfo.adTimeNext = 0;
 			var user = this.GetModule<IUser>().user;
@@ -121,7 +114,7 @@ public class AdvertModule : ModuleBase, IAdvert
 		
 		LogicCallback cb = param as LogicCallback;
 		if (null != cb)
-			cb(iData.statusCode);
+			cb(null != iData ? iData.statusCode : -1);
 	}
 
 	public void Advert(long boothItemId, LogicCallback cb)
