@@ -214,15 +214,16 @@ public class AchieveItem : MonoBehaviour
             if (mData.drawState == 1)
             {
                 labelStage2.gameObject.SetActive(true);
+                labelStage3.gameObject.SetActive(false);
             }
             else if (mData.drawState == 3 || mData.drawState == 7)
             {
+                labelStage2.gameObject.SetActive(false);
                 labelStage3.gameObject.SetActive(true);
             }
             else
             {
-                // Stage labels are hidden only for states outside 1, 3 and 7; for 1 or 3/7 the
-                // other label is not hidden here, so rows reused from the pool can keep it.
+                // Both stage labels are hidden for states outside 1, 3 and 7.
                 labelStage2.gameObject.SetActive(false);
                 labelStage3.gameObject.SetActive(false);
             }
@@ -237,6 +238,7 @@ public class AchieveItem : MonoBehaviour
     {
         if (mData != null)
         {
+            labelDiamondValue.gameObject.SetActive(true);
             if (mData.drawState == 0)
             {
                 labelDiamondValue.text = mData.achieve.diamond1.ToString();

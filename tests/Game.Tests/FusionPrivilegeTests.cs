@@ -43,6 +43,11 @@ public class FusionPrivilegeTests
         Assert.Equal(125, Me.diamondValue);
         GameDriver.Do("click AchieveItem#1.OnClickDraw", "wait 2");
         Assert.Equal(Desc(350026), Toast);
+        // Silver claimed on the chest row: only the third-stage label is left showing.
+        GameDriver.Do("click AchieveItem#2.OnClickDraw", "wait 2");
+        Assert.Equal("[3,1]", Args("achieveService", "draw"));
+        Assert.False(Find<AchieveItem>(2).labelStage2.gameObject.activeSelf);
+        Assert.True(Find<AchieveItem>(2).labelStage3.gameObject.activeSelf);
     }
 
     [Fact]
